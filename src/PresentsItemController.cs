@@ -1,0 +1,190 @@
+using System;
+using TALTETRA;
+using DorbeVans;
+using UnityEngine;
+
+/// <summary>
+/// One inbox row; mirrors every setter onto both a landscape and a portrait view so either layout
+/// is ready when orientation flips.
+/// </summary>
+public class PresentsItemController : MonoBehaviour
+{
+	private const string ACTION_GIVE = "give";
+	
+	private const string ACTION_ASK = "ask";
+	
+	private const string BOOST_TYPE_GIFT = "0";
+
+	public int expireTime;
+
+	public bool timeExpired;
+
+	public int viralityID;
+
+	[SerializeField]
+	private GameObject uiLandscape;
+
+	[SerializeField]
+	private GameObject uiPortrait;
+
+	private PresentsItemView viewLandscape;
+
+	private PresentsItemView viewPortrait;
+
+	public string notificationID = string.Empty;
+
+	public string friend_id = string.Empty;
+
+	private void Start()
+	{
+		viewLandscape = uiLandscape.GetComponent<PresentsItemView>();
+		viewPortrait = uiPortrait.GetComponent<PresentsItemView>();
+		// Must run after both views are fetched, since the handlers toggle the two layout objects.
+		FirstCheckOrientation();
+		OrientationController componentInParent = gameObject.GetComponentInParent<OrientationController>();
+		componentInParent.ToLandscapeEvent += OnChangeOrientationToLandscape;
+		componentInParent.ToPortraitEvent += OnChangeOrientationToPortrait;
+	}
+
+	private void Update()
+	{
+		// Seconds left until expiry; goes negative once the gift has lapsed.
+		int num = expireTime - DorbeVan.GetTimestamp();
+		// Expiry is flagged once; on later frames the else branch runs again and shows the
+		// negative remainder.
+		if (num < 0 && !timeExpired)
+		{
+			timeExpired = true;
+		}
+		else
+		{
+			viewLandscape.SetLeftedGiftTime(DorbeVan.SecondsToTime(num, true, true, true));
+			viewPortrait.SetLeftedGiftTime(DorbeVan.SecondsToTime(num, true, true, true));
+		}
+	}
+
+	/// <summary>
+	/// Only creationTime is used; expiry is creation plus the global virality lifetime, e.g. 1000 +
+	/// 86400 = 87400.
+	/// </summary>
+	public void SetTimeToExpire(int creationTime, int serverTime, int viralityPeriod)
+	{
+		int num = creationTime + Controls.instance.viralityLifetime;
+		expireTime = num;
+	}
+
+	public void SetAvatar(string avatarUrl)
+	{
+		viewLandscape.SetUserAvatar(avatarUrl);
+		viewPortrait.SetUserAvatar(avatarUrl);
+	}
+
+	public void SetSystemAvatar(Texture systemTex)
+	{
+		viewLandscape.SetSystemAvatar(systemTex);
+		viewPortrait.SetSystemAvatar(systemTex);
+	}
+
+	public void SetSystemLabels(string message)
+	{
+		viewLandscape.SetSystemLabels(message);
+		viewPortrait.SetSystemLabels(message);
+	}
+
+	public void SetUserMessage()
+	{
+		viewLandscape.TurnOnUserMessage();
+		viewPortrait.TurnOnUserMessage();
+	}
+
+	public void SetupButtonForSystem(string iconName, string giftType)
+	{
+		// Gift type "0" means a boost with a named icon; any other value shows the life icon.
+		if (giftType == "0")
+		{
+			viewLandscape.SetIconForBoost(iconName);
+			viewPortrait.SetIconForBoost(iconName);
+		}
+		else
+		{
+			viewLandscape.SetIconForLife();
+			viewPortrait.SetIconForLife();
+		}
+	}
+
+	/// <summary>
+	/// An action other than "give" or "ask" leaves the description label untouched.
+	/// </summary>
+	public void SetDescription(string actionType, string giftType)
+	{
+		if (actionType == ACTION_GIVE && giftType == "0")
+		{
+			viewLandscape.SetLabelForGiveGift();
+			viewPortrait.SetLabelForGiveGift();
+		}
+		else if (actionType == ACTION_GIVE && giftType != "0")
+		{
+			viewLandscape.SetLabelForGiveLife();
+			viewPortrait.SetLabelForGiveLife();
+		}
+		else if (actionType == ACTION_ASK && giftType == "0")
+		{
+			viewLandscape.SetLabelForAskGift();
+			viewPortrait.SetLabelForAskGift();
+		}
+		else if (actionType == ACTION_ASK && giftType != "0")
+		{
+			viewLandscape.SetLabelForAskLife();
+			viewPortrait.SetLabelForAskLife();
+		}
+	}
+
+	public void SetFriendNameLabel(string firstName, string lastName)
+	{
+		viewLandscape.SetFriendNameLabel(firstName, lastName);
+		viewPortrait.SetFriendNameLabel(firstName, lastName);
+	}
+
+	private void FirstCheckOrientation()
+	{
+		switch (Screen.orientation)
+		{
+		// Unknown and AutoRotation fall back to the landscape layout.
+		case ScreenOrientation.Unknown:
+		case ScreenOrientation.LandscapeLeft:
+		case ScreenOrientation.LandscapeRight:
+		case ScreenOrientation.AutoRotation:
+			OnChangeOrientationToLandscape(this, EventArgs.Empty);
+			break;
+		default:
+			OnChangeOrientationToPortrait(this, EventArgs.Empty);
+			break;
+		}
+	}
+
+	private void OnChangeOrientationToLandscape(object sender, EventArgs e)
+	{
+		uiLandscape.SetActive(true);
+		uiPortrait.SetActive(false);
+	}
+
+	private void OnChangeOrientationToPortrait(object sender, EventArgs e)
+	{
+		uiLandscape.SetActive(false);
+		uiPortrait.SetActive(true);
+	}
+
+	/// <summary>
+	/// The parent controller may already be gone during teardown, hence the null check before
+	/// unsubscribing.
+	/// </summary>
+	private void OnDestroy()
+	{
+		OrientationController componentInParent = gameObject.GetComponentInParent<OrientationController>();
+		if (componentInParent != null)
+		{
+			componentInParent.ToLandscapeEvent -= OnChangeOrientationToLandscape;
+			componentInParent.ToPortraitEvent -= OnChangeOrientationToPortrait;
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityModule;
+
+public class WindowBankView : MonoBehaviour
+{
+    [SerializeField]
+    public GameObject closeBtn;
+
+    [SerializeField]
+    public GameObject freeBtn;
+
+    [SerializeField]
+    public GameObject authPanel;
+
+    [SerializeField]
+    public UISprite background;
+
+    [SerializeField]
+    UILabel moneyCount;
+
+    [SerializeField]
+    public UIGrid itemsGrid;
+
+    public GameObject AddItem(WindowBankItem item)
+    {
+        var prefabName = "Windows/WindowBank/WindowBankItem";
+        var parentObject = itemsGrid.gameObject;
+        var prefab = PrefabHelper.GetPrefab(prefabName);
+        var itemController = prefab.GetComponent<WindowBankItemController>();
+        itemController.Initialize(item);
+        return NGUITools.AddChild(parentObject, prefab);
+    }
+
+    public void SetMoneyCountLabelText(string text)
+    {
+        moneyCount.text = text;
+    }
+}
