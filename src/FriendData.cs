@@ -1,5 +1,4 @@
 using UnityEngine;
-using TALTETRA.Model;
 
 using Newtonsoft.Json.Linq;
 

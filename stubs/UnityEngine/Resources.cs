@@ -1,0 +1,155 @@
+// Stand-in for Unity's Resources (prefab descriptions read from src/Resources, blank textures in
+// place of art) and WWW/WWWForm (real HTTP to the address given).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	/// <summary>A blank picture: art is not shipped, the name says which one it stands for.</summary>
+	public class Texture : Object
+	{
+		public int width = 1, height = 1;
+	}
+
+	public static class Resources
+	{
+		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+		/// <summary>The Resources folder: the GAME_RESOURCES setting, or the one beside the program.</summary>
+		public static string Root
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("GAME_RESOURCES");
+				return string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "Resources") : dir;
+			}
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			if (typeof(T) == typeof(GameObject)) return LoadPrefab(path) as T;
+			if (typeof(T) == typeof(Texture)) return new Texture { name = Path.GetFileName(path) } as T;
+			return null;
+		}
+
+		/// <summary>
+		/// The prefab at Resources/&lt;path&gt;.prefab as an inactive template that Instantiate copies. Each line
+		/// of the description is "child/path: TypeA, TypeB" (an empty path is the root); a leading "-"
+		/// leaves the object inactive and " #Tag" after the path tags it. No description: a blank object.
+		/// </summary>
+		private static GameObject LoadPrefab(string path)
+		{
+			GameObject root;
+			if (prefabs.TryGetValue(path, out root)) return root;
+			root = new GameObject(Path.GetFileName(path), true);
+			prefabs[path] = root;
+			string file = Path.Combine(Root, path + ".prefab");
+			if (!File.Exists(file)) return root;
+			List<KeyValuePair<GameObject, string>> parts = new List<KeyValuePair<GameObject, string>>();
+			foreach (string raw in File.ReadAllLines(file))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("//")) continue;
+				int colon = line.IndexOf(':');
+				string left = colon < 0 ? line : line.Substring(0, colon).Trim();
+				bool inactive = left.StartsWith("-");
+				left = left.TrimStart('-').Trim();
+				string tag = null;
+				int hash = left.IndexOf('#');
+				if (hash >= 0)
+				{
+					tag = left.Substring(hash + 1).Trim();
+					left = left.Substring(0, hash).Trim();
+				}
+				GameObject go = left.Length == 0 ? root : Child(root, left);
+				if (inactive) go.SetActive(false);
+				if (tag != null) go.tag = tag;
+				if (colon >= 0) parts.Add(new KeyValuePair<GameObject, string>(go, line.Substring(colon + 1)));
+			}
+			foreach (KeyValuePair<GameObject, string> part in parts)
+			{
+				foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+				{
+					Type type = FindType(name);
+					if (part.Key.components.All(c => c.GetType() != type)) part.Key.AddComponent(type);
+				}
+			}
+			return root;
+		}
+
+		private static GameObject Child(GameObject root, string path)
+		{
+			Transform t = root.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = t.Find(name);
+				if (next == null)
+				{
+					next = new GameObject(name, true).transform;
+					next.parent = t;
+				}
+				t = next;
+			}
+			return t.gameObject;
+		}
+
+		private static Type FindType(string name)
+		{
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type type = a.GetType(name);
+				if (type != null && typeof(Component).IsAssignableFrom(type)) return type;
+			}
+			throw new ArgumentException("No component type " + name);
+		}
+	}
+
+	public sealed class WWWForm
+	{
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+	}
+
+	/// <summary>A GET, or a form POST, sent at once; a coroutine that yields it resumes when it is done.</summary>
+	public sealed class WWW : IDisposable
+	{
+		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+		private readonly Task task;
+
+		public string url { get; private set; }
+		public string text { get; private set; }
+		public string error { get; private set; }
+		public bool isDone { get { return task.IsCompleted; } }
+
+		public WWW(string url) : this(url, (WWWForm)null) { }
+
+		public WWW(string url, WWWForm form)
+		{
+			this.url = url;
+			task = Send(form == null ? null : new FormUrlEncodedContent(form.fields));
+		}
+
+		private async Task Send(HttpContent content)
+		{
+			try
+			{
+				HttpResponseMessage response = content == null ? await client.GetAsync(url) : await client.PostAsync(url, content);
+				text = await response.Content.ReadAsStringAsync();
+				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				text = "";
+				error = e.Message;
+			}
+		}
+
+		public void Dispose() { }
+	}
+}
