@@ -4,7 +4,7 @@ using Facebook;
 using Facebook.MiniJSON;
 using Newtonsoft.Json.Linq;
 using JacksonDunstan.Static;
-using DorbeVans;
+using PFExtensions;
 
 public class AdditionalMovesWindowController : WindowController 
 {

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 
 using System.IO;
 
-using DorbeVans;
+using PFExtensions;
 
 /// <summary>
 /// Static cache of friend lists, indexes and invite cooldowns, shared by every caller.
@@ -85,7 +85,7 @@ public class FriendsManager
 			int limitPoint = (int)System.TimeSpan.FromDays(daysLimit).TotalSeconds;
 			int endDate = startDate + limitPoint;
 
-			int currentDate = DorbeVan.GetTimestamp();
+			int currentDate = PFExtension.GetTimestamp();
 			if(currentDate > endDate)
 			{
 				friendsToDelete.Add(friend.Key);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DarkTonic.MasterAudio;
 using System.Collections.Generic;
 using UnityEngine;
 

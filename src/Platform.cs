@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using TALTETRA;
-using DorbeVans;
+using PFExtensions;
 
 using Newtonsoft.Json.Linq;
 
@@ -148,7 +148,7 @@ public abstract class PlatformBase : IPlatform
             JToken system = syncToken["system"];
             UserData.instance.serverTimestamp = (double)system["time"];
 
-            UserData.instance.deltaTime = UserData.instance.serverTimestamp - DorbeVan.GetTimestamp();
+            UserData.instance.deltaTime = UserData.instance.serverTimestamp - PFExtension.GetTimestamp();
 
             // load
             if(UserData.HasLocalCopy())

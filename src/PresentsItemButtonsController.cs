@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using TALTETRA;
-using DorbeVans;
+using PFExtensions;
 using Facebook.MiniJSON;
 
 public struct PresentsItemButtonsActions

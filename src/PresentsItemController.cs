@@ -1,6 +1,6 @@
 using System;
 using TALTETRA;
-using DorbeVans;
+using PFExtensions;
 using UnityEngine;
 
 /// <summary>
@@ -49,7 +49,7 @@ public class PresentsItemController : MonoBehaviour
 	private void Update()
 	{
 		// Seconds left until expiry; goes negative once the gift has lapsed.
-		int num = expireTime - DorbeVan.GetTimestamp();
+		int num = expireTime - PFExtension.GetTimestamp();
 		// Expiry is flagged once; on later frames the else branch runs again and shows the
 		// negative remainder.
 		if (num < 0 && !timeExpired)
@@ -58,8 +58,8 @@ public class PresentsItemController : MonoBehaviour
 		}
 		else
 		{
-			viewLandscape.SetLeftedGiftTime(DorbeVan.SecondsToTime(num, true, true, true));
-			viewPortrait.SetLeftedGiftTime(DorbeVan.SecondsToTime(num, true, true, true));
+			viewLandscape.SetLeftedGiftTime(PFExtension.SecondsToTime(num, true, true, true));
+			viewPortrait.SetLeftedGiftTime(PFExtension.SecondsToTime(num, true, true, true));
 		}
 	}
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Facebook;
-using DorbeVans;
+using PFExtensions;
 using Newtonsoft.Json.Linq;
 using TALTETRA;
 using UnityEngine;
@@ -363,7 +363,7 @@ public class PresentsUI : ScrollableUI
 			// that is still in the future.
 			int num2 = (int)jObject.GetValue("creation") - 5;
 			int num3 = num2 + Controls.instance.viralityLifetime;
-			int num4 = num3 - DorbeVan.GetTimestamp();
+			int num4 = num3 - PFExtension.GetTimestamp();
 			if (num4 > 0)
 			{
 				num++;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DorbeVans;
+using PFExtensions;
 
 public class ProgressPanelController : MonoBehaviour
 {

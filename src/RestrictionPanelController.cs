@@ -1,5 +1,5 @@
 using UnityEngine;
-using DorbeVans;
+using PFExtensions;
 
 public class RestrictionPanelController : MonoBehaviour
 {
@@ -51,7 +51,7 @@ public class RestrictionPanelController : MonoBehaviour
 	
 	public void UpdateTime () 
 	{
-		int time = DorbeVan.GetTimestamp();
+		int time = PFExtension.GetTimestamp();
 		int seconds = LevelScene.levelData.GetLeftTime(time);
 		
 		labelCount.text = seconds.ToString();

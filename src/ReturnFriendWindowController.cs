@@ -64,7 +64,7 @@ public class ReturnFriendWindowController : WindowController
                                       var rewardCurrency = CurrencyLibrary.instance.GetItem(2);
                                       UserData.instance.money.AddCount(rewardCurrency.name, rewardAmount);                                  
 
-                                      UserData.instance.secondaryPanel_lastRequest = DorbeVans.DorbeVan.TimestampToDateTime(UserData.instance.serverTimestamp);
+                                      UserData.instance.secondaryPanel_lastRequest = PFExtensions.PFExtension.TimestampToDateTime(UserData.instance.serverTimestamp);
                                       UserData.instance.secondaryPanel_requestCount++;
 
                                       UserData.instance.Save();

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DorbeVans;
+using PFExtensions;
 
 public class ScorePopup : MonoBehaviour {
 	[SerializeField]

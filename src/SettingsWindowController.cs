@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using TALTETRA;
-using DorbeVans;
+using PFExtensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -175,7 +175,7 @@ public class SettingsWindowController : WindowController
             // timestamps can be corrected. For example, server 1000 and local 990 give a deltaTime
             // of 10.
             UserData.instance.serverTimestamp = (double)system["time"];
-            UserData.instance.deltaTime = UserData.instance.serverTimestamp - DorbeVan.GetTimestamp();
+            UserData.instance.deltaTime = UserData.instance.serverTimestamp - PFExtension.GetTimestamp();
             
             // The server's user data replaces local data and is saved at once.
             UserData.instance.Load(resp["data"]["user"]);

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TALTETRA;
-using DorbeVans;
+using PFExtensions;
 
 using Newtonsoft.Json.Linq;
 

@@ -6,7 +6,7 @@ using TALTETRA;
 using UnityEngine;
 using System.Net;
 using System.Text;
-using DorbeVans;
+using PFExtensions;
 
 
 namespace TALTETRA
@@ -150,7 +150,7 @@ namespace TALTETRA
 		private IEnumerator RequestCoroutine(WebRequest webRequest, RequestState webRequestState)
 		{
 					
-			int timestamp = DorbeVans.DorbeVan.GetTimestamp();
+			int timestamp = PFExtensions.PFExtension.GetTimestamp();
 			bool done = false;
 			Request.ResponseStatus status = Request.ResponseStatus.ERROR;
 			string response = string.Empty;
@@ -168,7 +168,7 @@ namespace TALTETRA
 			
 			while (!done)
 		    {
-				int time = DorbeVans.DorbeVan.GetTimestamp() - timestamp;
+				int time = PFExtensions.PFExtension.GetTimestamp() - timestamp;
 				if (time > (responseTimeout/1000)) 
 				{
 					webRequest.Abort();

@@ -35,6 +35,9 @@ namespace UnityEngine
 		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		private static int wireDepth;
 
+		/// <summary>Field names the prefab being read leaves unset.</summary>
+		internal static readonly HashSet<string> unwired = new HashSet<string>();
+
 		private class Invocation
 		{
 			public MonoBehaviour owner;
@@ -310,7 +313,7 @@ namespace UnityEngine
 					{
 						Type ft = f.FieldType;
 						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null) continue;
+						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
 						GameObject child = FindDescendant(c.transform, f.Name);
 						if (child == null)
 						{

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Resources (prefab descriptions read from src/Resources, blank textures in
-// place of art) and WWW/WWWForm (real HTTP to the address given).
+// Stand-in for Unity's Resources (prefab descriptions read from src/Resources, blank textures and
+// sounds in place of art), AudioSource (keeps what it plays) and WWW/WWWForm (real HTTP to the
+// address given).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +14,30 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		public int width = 1, height = 1;
+	}
+
+	/// <summary>A silent clip: sounds are not shipped, the name says which one it stands for.</summary>
+	public class AudioClip : Object { }
+
+	/// <summary>Plays nothing aloud; the picture of the screen shows what it plays.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop;
+		public bool mute;
+
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+
+		public override string Describe() { return isPlaying && !mute ? clip.name + (loop ? " (loop)" : "") : null; }
+	}
+
+	/// <summary>A text file of the Resources folder (.json or .txt).</summary>
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
 	}
 
 	public static class Resources
@@ -33,13 +58,22 @@ namespace UnityEngine
 		{
 			if (typeof(T) == typeof(GameObject)) return LoadPrefab(path) as T;
 			if (typeof(T) == typeof(Texture)) return new Texture { name = Path.GetFileName(path) } as T;
+			if (typeof(T) == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) } as T;
+			if (typeof(T) == typeof(TextAsset))
+			{
+				foreach (string ext in new[] { ".json", ".txt" })
+					if (File.Exists(Path.Combine(Root, path + ext)))
+						return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(Path.Combine(Root, path + ext)) } as T;
+			}
 			return null;
 		}
 
 		/// <summary>
 		/// The prefab at Resources/&lt;path&gt;.prefab as an inactive template that Instantiate copies. Each line
 		/// of the description is "child/path: TypeA, TypeB" (an empty path is the root); a leading "-"
-		/// leaves the object inactive and " #Tag" after the path tags it. No description: a blank object.
+		/// leaves the object inactive and " #Tag" after the path tags it. "name: null" leaves the fields of
+		/// that name unset, as the editor leaves a reference the code fills itself. No description: a
+		/// blank object.
 		/// </summary>
 		private static GameObject LoadPrefab(string path)
 		{
@@ -56,6 +90,11 @@ namespace UnityEngine
 				if (line.Length == 0 || line.StartsWith("//")) continue;
 				int colon = line.IndexOf(':');
 				string left = colon < 0 ? line : line.Substring(0, colon).Trim();
+				if (line.Substring(colon + 1).Trim() == "null")
+				{
+					Engine.unwired.Add(left);
+					continue;
+				}
 				bool inactive = left.StartsWith("-");
 				left = left.TrimStart('-').Trim();
 				string tag = null;
@@ -70,6 +109,19 @@ namespace UnityEngine
 				if (tag != null) go.tag = tag;
 				if (colon >= 0) parts.Add(new KeyValuePair<GameObject, string>(go, line.Substring(colon + 1)));
 			}
+			try
+			{
+				AddComponents(parts);
+			}
+			finally
+			{
+				Engine.unwired.Clear();
+			}
+			return root;
+		}
+
+		private static void AddComponents(List<KeyValuePair<GameObject, string>> parts)
+		{
 			foreach (KeyValuePair<GameObject, string> part in parts)
 			{
 				foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
@@ -78,7 +130,6 @@ namespace UnityEngine
 					if (part.Key.components.All(c => c.GetType() != type)) part.Key.AddComponent(type);
 				}
 			}
-			return root;
 		}
 
 		private static GameObject Child(GameObject root, string path)
@@ -99,8 +150,12 @@ namespace UnityEngine
 
 		private static Type FindType(string name)
 		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			// The player loads all the program's assemblies, as Unity loads every script assembly.
+			foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
 			{
+				System.Reflection.Assembly a;
+				try { a = System.Reflection.Assembly.LoadFrom(dll); }
+				catch (BadImageFormatException) { continue; }
 				Type type = a.GetType(name);
 				if (type != null && typeof(Component).IsAssignableFrom(type)) return type;
 			}
@@ -126,6 +181,9 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
+
+		/// <summary>The downloaded picture: a blank one named by its address, as art is not shown.</summary>
+		public Texture texture { get { return new Texture { name = url }; } }
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 

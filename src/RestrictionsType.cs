@@ -1,0 +1,8 @@
+/// <summary>
+/// What limits a level: a number of turns or a number of seconds.
+/// </summary>
+public enum RestrictionsType
+{
+	TURNS,
+	TIME
+}

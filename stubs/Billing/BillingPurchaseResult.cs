@@ -1,0 +1,6 @@
+// Stand-in for the purchase states the phone's app store billing service answers with.
+public enum BillingPurchaseResult
+{
+	Paid,
+	Canceled
+}

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start (job 1) through the host's first scene, offline.</summary>
+public class StartTests : IDisposable
+{
+	private readonly string dataDir = Path.Combine(Path.GetTempPath(), "match3-test-" + Guid.NewGuid().ToString("N"));
+
+	public StartTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		Directory.Delete(dataDir, true);
+	}
+
+	/// <summary>Starts the game in the host and runs it until the start menu is up.</summary>
+	public static GameHost StartGame()
+	{
+		GameHost host = new GameHost();
+		host.Start();
+		host.Execute("wait 8");
+		Assert.Empty(Engine.exceptions);
+		return host;
+	}
+
+	[Fact]
+	public void FreshStartShowsTheStartMenuAndSavesThePlayer()
+	{
+		string screen = StartGame().Execute("screen");
+
+		StartScene scene = UnityEngine.Object.FindObjectOfType<StartScene>();
+		Assert.Equal("100%", scene.transform.Find("ui/loadUI/progress/progressCountLabel").GetComponent<UILabel>().text);
+		Assert.DoesNotContain("Splash", screen);
+		Assert.DoesNotContain("loadUI", screen);
+		Assert.Contains("startUI/playBtn/playBtnLabel (0, 0) [UILabel: Play]", screen);
+		Assert.Contains("startUI/socialBtn/socialBtnLabel (0, 0) [UILabel: Log in]", screen);
+		Assert.Contains("startUI/settingsBtn", screen);
+		Assert.Contains("[AudioSource: map_theme_1_1 (loop)]", screen);
+		Assert.Contains("local_0", File.ReadAllText(Path.Combine(dataDir, "prefs.json")));
+	}
+
+	[Fact]
+	public void SecondStartReadsTheSaveTheFirstWrote()
+	{
+		StartGame();
+		UserData.instance.money.AddCount("currency2", 40);
+		UserData.instance.Save();
+		UserData.instance.money.AddCount("currency2", 1000);
+
+		StartGame();
+		Assert.Equal(40, UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(2)));
+	}
+}
