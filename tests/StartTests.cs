@@ -1,35 +1,10 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The start (job 1) through the host's first scene, offline.</summary>
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-	private readonly string dataDir = Path.Combine(Path.GetTempPath(), "match3-test-" + Guid.NewGuid().ToString("N"));
-
-	public StartTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-	}
-
-	public void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Directory.Delete(dataDir, true);
-	}
-
-	/// <summary>Starts the game in the host and runs it until the start menu is up.</summary>
-	public static GameHost StartGame()
-	{
-		GameHost host = new GameHost();
-		host.Start();
-		host.Execute("wait 8");
-		Assert.Empty(Engine.exceptions);
-		return host;
-	}
-
 	[Fact]
 	public void FreshStartShowsTheStartMenuAndSavesThePlayer()
 	{

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A test in its own fresh data folder, offline unless it says otherwise, starting the game as
+/// the host does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "match3-test-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+	}
+
+	public virtual void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		if (Directory.Exists(dataDir))
+			Directory.Delete(dataDir, true);
+	}
+
+	/// <summary>Starts the game in the host and runs it until the start menu is up.</summary>
+	protected static GameHost StartGame()
+	{
+		GameHost host = new GameHost();
+		host.Start();
+		host.Execute("wait 8");
+		Assert.Empty(Engine.exceptions);
+		return host;
+	}
+}
