@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Opens the game's windows and keeps the list of the open ones.
+/// Opens the game's windows, each from its prefab under Resources/Windows, on the current scene's
+/// UI root; keeps the list of the open ones and the curtain that dims the screen behind them.
 /// </summary>
 public class WindowsManager : MonoBehaviour
 {
@@ -12,49 +14,135 @@ public class WindowsManager : MonoBehaviour
 		private set;
 	}
 
+	/// <summary>
+	/// How many windows keep the curtain down.
+	/// </summary>
+	public int curtainCounter
+	{
+		get;
+		private set;
+	}
+
+	private List<WindowController> openedWindows = new List<WindowController>();
+
+	private GameObject curtain;
+
+	private LoadingWindowController loading;
+
 	private void Awake()
 	{
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
 
+	public void AddOpenedWindow(WindowController window)
+	{
+		openedWindows.Add(window);
+	}
+
+	public void RemoveOpenedWindow(WindowController window)
+	{
+		openedWindows.Remove(window);
+	}
+
 	public int GetOpenWindowsCount()
 	{
-		throw new NotImplementedException();
+		return openedWindows.Count;
 	}
 
 	public bool HasNoOpenWindows()
 	{
-		throw new NotImplementedException();
+		return openedWindows.Count == 0;
 	}
 
-	public void ShowConfirm(string text, Action<bool> callback)
+	/// <summary>
+	/// Dims the screen behind a window opening under that parent; the map takes no touches meanwhile.
+	/// </summary>
+	public void CloseTheCurtain(GameObject parent)
 	{
-		throw new NotImplementedException();
+		curtainCounter++;
+		if (curtain == null)
+			curtain = PrefabHelper.InstantiatePrefab("Windows/Curtain", parent, true);
+		curtain.transform.parent = parent.transform;
+		curtain.SetActive(true);
+		TouchMove.touchAvailable = false;
+		TouchZoom.touchAvailable = false;
 	}
 
-	public void ShowAlert(string text, Action<bool> callback)
+	/// <summary>
+	/// A window behind the curtain has closed; the last one lifts it.
+	/// </summary>
+	public void OpenTheCurtain()
 	{
-		throw new NotImplementedException();
+		curtainCounter = Mathf.Max(0, curtainCounter - 1);
+		if (curtainCounter == 0 && curtain != null)
+			curtain.SetActive(false);
+	}
+
+	/// <summary>
+	/// A copy of the window's prefab on the current scene's UI root; its Start opens it.
+	/// </summary>
+	private T ShowWindow<T>(string name) where T : WindowController
+	{
+		GameObject uiRoot = GameObject.FindGameObjectWithTag("MainUI");
+		return PrefabHelper.InstantiatePrefab("Windows/" + name, uiRoot, true).GetComponent<T>();
 	}
 
 	public void ShowInfo(string title, string text, Action callback = null)
 	{
-		throw new NotImplementedException();
+		ShowWindow<InfoWindowController>("InfoWindow").Load(title, text, callback);
+	}
+
+	public void ShowConfirm(string text, Action<bool> callback)
+	{
+		ShowWindow<AlertWindowController>("ConfirmWindow").Load(string.Empty, text, callback);
+	}
+
+	public void ShowAlert(string text, Action<bool> callback)
+	{
+		ShowWindow<AlertWindowController>("AlertWindow").Load(string.Empty, text, callback);
 	}
 
 	public void ShowPopup(string text)
 	{
-		throw new NotImplementedException();
+		ShowWindow<WindowPopupController>("PopupWindow").Load(text);
+	}
+
+	public void ShowLoading()
+	{
+		if (loading == null)
+			loading = ShowWindow<LoadingWindowController>("LoadingWindow");
+	}
+
+	public void HideLoading()
+	{
+		if (loading != null)
+			loading.Close(true, false);
+		loading = null;
 	}
 
 	public void ShowSettings()
 	{
-		throw new NotImplementedException();
+		ShowWindow<SettingsWindowController>("SettingsWindow");
+	}
+
+	public void ShowNotifications()
+	{
+		ShowWindow<NotificationsWindowController>("NotificationsWindow");
+	}
+
+	public void ShowSubmit()
+	{
+		ShowWindow<SubmitController>("SubmitWindow");
 	}
 
 	public void ShowTutorialHelp(int scenarioID, Action callback)
 	{
-		throw new NotImplementedException();
+		ShowWindow<TutorialHelpWindowController>("TutorialHelpWindow").Load(scenarioID, callback);
+	}
+
+	public void ShowAuthorize()
+	{
+		ShowWindow<VKBannerWindowController>("VKBannerWindow");
 	}
 }

@@ -11,7 +11,7 @@ public class StartTests : GameTest
 		string screen = StartGame().Execute("screen");
 
 		StartScene scene = UnityEngine.Object.FindObjectOfType<StartScene>();
-		Assert.Equal("100%", scene.transform.Find("ui/loadUI/progress/progressCountLabel").GetComponent<UILabel>().text);
+		Assert.Equal("100%", scene.transform.Find("UI Root/ui/loadUI/progress/progressCountLabel").GetComponent<UILabel>().text);
 		Assert.DoesNotContain("Splash", screen);
 		Assert.DoesNotContain("loadUI", screen);
 		Assert.Contains("startUI/playBtn/playBtnLabel (0, 0) [UILabel: Play]", screen);
