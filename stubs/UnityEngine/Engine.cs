@@ -35,6 +35,9 @@ namespace UnityEngine
 		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		private static int wireDepth;
 
+		/// <summary>Set while a prefab's components are added; they are wired once all are there.</summary>
+		internal static bool deferWiring;
+
 		/// <summary>Field names the prefab being read leaves unset.</summary>
 		internal static readonly HashSet<string> unwired = new HashSet<string>();
 
@@ -313,6 +316,11 @@ namespace UnityEngine
 					{
 						Type ft = f.FieldType;
 						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+						if (IsObjectList(ft))
+						{
+							WireList(c, f);
+							continue;
+						}
 						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
 						GameObject child = FindDescendant(c.transform, f.Name);
 						if (child == null)
@@ -329,6 +337,46 @@ namespace UnityEngine
 			{
 				wireDepth--;
 			}
+		}
+
+		private static Type ElementType(Type listType)
+		{
+			return listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
+		}
+
+		private static bool IsObjectList(Type ft)
+		{
+			if (!ft.IsArray && !(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) return false;
+			Type e = ElementType(ft);
+			return e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e);
+		}
+
+		/// <summary>
+		/// A list or array of objects, null or empty, gets the children of the descendant of its name
+		/// (their components of the element type), or stays empty, as Unity never leaves one null.
+		/// </summary>
+		private static void WireList(Component c, FieldInfo f)
+		{
+			IList current = (IList)f.GetValue(c);
+			if (current != null && current.Count > 0) return;
+			Type e = ElementType(f.FieldType);
+			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(e));
+			GameObject holder = FindDescendant(c.transform, f.Name);
+			if (holder != null)
+			{
+				foreach (Transform child in holder.transform.children)
+				{
+					object item = e == typeof(GameObject) ? child.gameObject : (object)child.gameObject.GetComponent(e);
+					if (item != null) items.Add(item);
+				}
+			}
+			if (f.FieldType.IsArray)
+			{
+				Array array = Array.CreateInstance(e, items.Count);
+				items.CopyTo(array, 0);
+				f.SetValue(c, array);
+			}
+			else f.SetValue(c, items);
 		}
 
 		internal static GameObject FindDescendant(Transform root, string name)

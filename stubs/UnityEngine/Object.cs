@@ -116,7 +116,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
-			if (c is MonoBehaviour) Engine.Wire(c);
+			if (c is MonoBehaviour && !Engine.deferWiring) Engine.Wire(c);
 			Engine.Register(c);
 			Engine.Refresh(this, false);
 			return c;

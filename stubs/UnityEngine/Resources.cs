@@ -120,16 +120,28 @@ namespace UnityEngine
 			return root;
 		}
 
+		/// <summary>All the components first, then the wiring, as the editor wires objects that all exist.</summary>
 		private static void AddComponents(List<KeyValuePair<GameObject, string>> parts)
 		{
-			foreach (KeyValuePair<GameObject, string> part in parts)
+			List<Component> added = new List<Component>();
+			Engine.deferWiring = true;
+			try
 			{
-				foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+				foreach (KeyValuePair<GameObject, string> part in parts)
 				{
-					Type type = FindType(name);
-					if (part.Key.components.All(c => c.GetType() != type)) part.Key.AddComponent(type);
+					foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+					{
+						Type type = FindType(name);
+						if (part.Key.components.All(c => c.GetType() != type)) added.Add(part.Key.AddComponent(type));
+					}
 				}
 			}
+			finally
+			{
+				Engine.deferWiring = false;
+			}
+			foreach (Component c in added)
+				if (c is MonoBehaviour) Engine.Wire(c);
 		}
 
 		private static GameObject Child(GameObject root, string path)
