@@ -38,6 +38,9 @@ namespace UnityEngine
 		/// <summary>Set while a prefab's components are added; they are wired once all are there.</summary>
 		internal static bool deferWiring;
 
+		/// <summary>Field names the prefab being read points at other objects than their namesakes.</summary>
+		internal static readonly Dictionary<string, GameObject> aliases = new Dictionary<string, GameObject>();
+
 		/// <summary>Field names the prefab being read leaves unset.</summary>
 		internal static readonly HashSet<string> unwired = new HashSet<string>();
 
@@ -322,7 +325,8 @@ namespace UnityEngine
 							continue;
 						}
 						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
-						GameObject child = FindDescendant(c.transform, f.Name);
+						GameObject child;
+						if (!aliases.TryGetValue(f.Name, out child)) child = FindDescendant(c.transform, f.Name);
 						if (child == null)
 						{
 							child = new GameObject(f.Name, c.gameObject.template);

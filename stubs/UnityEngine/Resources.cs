@@ -72,8 +72,8 @@ namespace UnityEngine
 		/// The prefab at Resources/&lt;path&gt;.prefab as an inactive template that Instantiate copies. Each line
 		/// of the description is "child/path: TypeA, TypeB" (an empty path is the root); a leading "-"
 		/// leaves the object inactive and " #Tag" after the path tags it. "name: null" leaves the fields of
-		/// that name unset, as the editor leaves a reference the code fills itself. No description: a
-		/// blank object.
+		/// that name unset, as the editor leaves a reference the code fills itself; "name = child/path"
+		/// gives the fields of that name the object at that path. No description: a blank object.
 		/// </summary>
 		private static GameObject LoadPrefab(string path)
 		{
@@ -84,11 +84,18 @@ namespace UnityEngine
 			string file = Path.Combine(Root, path + ".prefab");
 			if (!File.Exists(file)) return root;
 			List<KeyValuePair<GameObject, string>> parts = new List<KeyValuePair<GameObject, string>>();
+			List<KeyValuePair<string, string>> aliases = new List<KeyValuePair<string, string>>();
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("//")) continue;
 				int colon = line.IndexOf(':');
+				int equals = line.IndexOf('=');
+				if (colon < 0 && equals > 0)
+				{
+					aliases.Add(new KeyValuePair<string, string>(line.Substring(0, equals).Trim(), line.Substring(equals + 1).Trim()));
+					continue;
+				}
 				string left = colon < 0 ? line : line.Substring(0, colon).Trim();
 				if (line.Substring(colon + 1).Trim() == "null")
 				{
@@ -109,6 +116,8 @@ namespace UnityEngine
 				if (tag != null) go.tag = tag;
 				if (colon >= 0) parts.Add(new KeyValuePair<GameObject, string>(go, line.Substring(colon + 1)));
 			}
+			foreach (KeyValuePair<string, string> alias in aliases)
+				Engine.aliases[alias.Key] = Child(root, alias.Value);
 			try
 			{
 				AddComponents(parts);
@@ -116,6 +125,7 @@ namespace UnityEngine
 			finally
 			{
 				Engine.unwired.Clear();
+				Engine.aliases.Clear();
 			}
 			return root;
 		}
