@@ -83,19 +83,22 @@ public class GlobalSceneManager : MonoBehaviour
 		LoadScene("StartScene");
 	}
 
-	public void ShowMap(int level = 0)
+	/// <summary>
+	/// The game has one map, whatever mapID asks.
+	/// </summary>
+	public void ShowMap(int mapID = 0)
 	{
-		throw new NotImplementedException();
+		LoadScene("MapScene");
 	}
 
 	public void ShowMarket()
 	{
-		throw new NotImplementedException();
+		LoadScene("MarketScene");
 	}
 
 	public void ShowPresents()
 	{
-		throw new NotImplementedException();
+		LoadScene("PresentsScene");
 	}
 
 	public bool IsLevelScene()

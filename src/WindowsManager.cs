@@ -145,4 +145,39 @@ public class WindowsManager : MonoBehaviour
 	{
 		ShowWindow<VKBannerWindowController>("VKBannerWindow");
 	}
+
+	public void ShowRateApp()
+	{
+		ShowWindow<RateAppController>("RateAppWindow");
+	}
+
+	public void ShowGameNotification()
+	{
+		ShowWindow<GameNotificationWindowController>("GameNotificationWindow");
+	}
+
+	public void ShowAdPopup(int integrationID, Action<bool> callback)
+	{
+		ShowWindow<AdPopupWindowController>("AdPopupWindow").Load(integrationID, callback);
+	}
+
+	public void ShowStartLevel(LevelLibItem level)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowNoLives()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowDailyBonus()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowBulbulyator()
+	{
+		throw new NotImplementedException();
+	}
 }

@@ -73,7 +73,8 @@ namespace UnityEngine
 		/// of the description is "child/path: TypeA, TypeB" (an empty path is the root); a leading "-"
 		/// leaves the object inactive and " #Tag" after the path tags it. "name: null" leaves the fields of
 		/// that name unset, as the editor leaves a reference the code fills itself; "name = child/path"
-		/// gives the fields of that name the object at that path. No description: a blank object.
+		/// gives the fields of that name the object at that path; "-Type" adds a component switched off. No
+		/// description: a blank object.
 		/// </summary>
 		private static GameObject LoadPrefab(string path)
 		{
@@ -141,8 +142,11 @@ namespace UnityEngine
 				{
 					foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
 					{
-						Type type = FindType(name);
-						if (part.Key.components.All(c => c.GetType() != type)) added.Add(part.Key.AddComponent(type));
+						Type type = FindType(name.TrimStart('-'));
+						if (part.Key.components.Any(c => c.GetType() == type)) continue;
+						Component c = part.Key.AddComponent(type);
+						if (name.StartsWith("-")) ((Behaviour)c).enabled = false;
+						added.Add(c);
 					}
 				}
 			}

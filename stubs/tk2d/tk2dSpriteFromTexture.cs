@@ -1,7 +1,10 @@
-// Stand-in for the 2D Toolkit sprite plug-in's sprite-from-texture component: named by the
-// game's code only as a type; it draws nothing.
+// Stand-in for the 2D Toolkit sprite plug-in's sprite-from-texture component: it keeps the texture
+// it was given and draws nothing.
 using UnityEngine;
 
 public class tk2dSpriteFromTexture : MonoBehaviour
 {
+	public Texture texture;
+
+	public override string Describe() { return texture != null ? texture.name : null; }
 }
