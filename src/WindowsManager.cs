@@ -146,6 +146,16 @@ public class WindowsManager : MonoBehaviour
 		ShowWindow<VKBannerWindowController>("VKBannerWindow");
 	}
 
+	public void ShowBank(Action onCloseCallback = null)
+	{
+		ShowWindow<WindowBankController>("WindowBank/WindowBank").Load(onCloseCallback);
+	}
+
+	public void ShowBoostBuy(LevelLibItem levelLib, int boostID, Action closeCallback)
+	{
+		ShowWindow<BuyBoostWindowController>("BuyBoostWindow").Load(levelLib, boostID, closeCallback);
+	}
+
 	public void ShowRateApp()
 	{
 		ShowWindow<RateAppController>("RateAppWindow");

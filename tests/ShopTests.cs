@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Spending the game currency, the bank and the daily bonus (jobs 10-12) through the host.</summary>
+public class ShopTests : GameTest
+{
+	static int Currency()
+	{
+		return UserData.instance.money.GetCount("currency2");
+	}
+
+	static int Boosts(int id)
+	{
+		return UserData.instance.boosts.ContainsKey(id) ? UserData.instance.boosts[id] : 0;
+	}
+
+	[Fact]
+	public void BoostBoughtWithEnoughCurrency()
+	{
+		GameHost host = StartGame();
+		UserData.instance.money.AddCount("currency2", 25);
+		int coins = Boosts(7);
+		bool closed = false;
+		WindowsManager.instance.ShowBoostBuy(LevelLibrary.instance.GetItem(1), 7, () => closed = true);
+		host.Execute("wait 1");
+		Assert.Contains("boostPrice (-50, 50) [UILabel: 10]", host.Execute("screen"));
+		host.Execute("click buyBtn");
+		host.Execute("wait 1");
+		Assert.Contains("[UILabel: Purchase complete!]", host.Execute("screen"));
+		Assert.Equal(15, Currency());
+		Assert.Equal(coins + 1, Boosts(7));
+		Assert.True(closed);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TooLittleCurrencyReachesTheBankWhichCreditsNothingUnpaid()
+	{
+		GameHost host = StartGame();
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		try
+		{
+			WindowsManager.instance.ShowBoostBuy(LevelLibrary.instance.GetItem(1), 7, null);
+			host.Execute("wait 1");
+			host.Execute("click buyBtn");
+			host.Execute("wait 1");
+			string screen = host.Execute("screen");
+			Assert.DoesNotContain("BuyBoostWindow", screen);
+			Assert.Contains("[UILabel: 800]", screen);
+			host.Execute("click freeBtn");
+			host.Execute("click WindowBankItem(Clone)");
+			host.Execute("wait 1");
+			Assert.DoesNotContain("WindowBank", host.Execute("screen"));
+			Assert.Equal(0, Currency());
+			Assert.Equal(0, Boosts(7));
+
+			// Only a test's own call makes the store answer paid.
+			WindowsManager.instance.ShowBank();
+			host.Execute("wait 1");
+			BillingService.PayNextPurchase();
+			host.Execute("click WindowBankItem(Clone)");
+			host.Execute("wait 1");
+			Assert.Equal(50, Currency());
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		}
+		Assert.Empty(Engine.exceptions);
+	}
+}
