@@ -121,8 +121,12 @@ public class GlobalSceneManager : MonoBehaviour
 	/// </summary>
 	private void LoadScene(string path)
 	{
+		// The old scene goes at once, as a scene load unloads it, and is destroyed at the frame's end.
 		if (currentScene != null)
+		{
+			currentScene.gameObject.SetActive(false);
 			Destroy(currentScene.gameObject);
+		}
 		currentScene = null;
 		Instantiate(Resources.Load<GameObject>(path));
 	}

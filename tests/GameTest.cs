@@ -27,6 +27,8 @@ public abstract class GameTest : IDisposable
 	/// <summary>Starts the game in the host and runs it until the start menu is up.</summary>
 	protected static GameHost StartGame()
 	{
+		// A new process would start with a new player.
+		UserData.instance.Init();
 		GameHost host = new GameHost();
 		host.Start();
 		host.Execute("wait 8");

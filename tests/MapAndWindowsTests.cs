@@ -1,0 +1,89 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The map, settings, the small windows and the app's lifecycle, through the host.</summary>
+public class MapAndWindowsTests : GameTest
+{
+	private static GameHost OpenMap()
+	{
+		GameHost host = StartGame();
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		return host;
+	}
+
+	[Fact]
+	public void PlayOpensTheMapWithTheFirstLevelOpenAndTheRestLocked()
+	{
+		string screen = OpenMap().Execute("screen");
+
+		Assert.True(GlobalSceneManager.instance.IsMapScene());
+		Assert.Contains("levelsGrid/level_1/stars (0, 0) [UISprite: stars_0]", screen);
+		Assert.Contains("levelsGrid/level_2/stars (200, 0) [UISprite: level_locked]", screen);
+		Assert.DoesNotContain("level_8", screen);
+		Assert.Contains("bulbulyatorCounterLabel (0, 0) [UILabel: 3]", screen);
+	}
+
+	[Fact]
+	public void TheEndOfLevelsAlertShowsOnceOnTheMap()
+	{
+		GameHost host = StartGame();
+		UserData.instance.mapAlert[0] = "To be continued";
+		UserData.instance.mapAlert[1] = "New levels soon";
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+
+		Assert.Contains("[UILabel: New levels soon]", host.Execute("screen"));
+		Assert.Null(UserData.instance.mapAlert[0]);
+	}
+
+	[Fact]
+	public void TheSoundSwitchTurnsTheSoundOffAcrossARestart()
+	{
+		GameHost host = StartGame();
+		host.Execute("click settingsBtn");
+		host.Execute("wait 1");
+		host.Execute("click soundBtn");
+		Assert.False(AudioManager.instance.GetSoundEnabled());
+
+		host = StartGame();
+		Assert.False(AudioManager.instance.GetSoundEnabled());
+		host.Execute("click settingsBtn");
+		host.Execute("wait 1");
+		Assert.Contains("SettingsWindow/soundBtn/disabled", host.Execute("screen"));
+	}
+
+	[Fact]
+	public void EscapeAsksBeforeQuittingAndCancelKeepsTheGameGoing()
+	{
+		GameHost host = OpenMap();
+		host.Execute("key Escape");
+		host.Execute("wait 1");
+		Assert.Contains("[UILabel: Quit the game?]", host.Execute("screen"));
+		host.Execute("click cancelBtn");
+		host.Execute("wait 1");
+		Assert.False(host.quit);
+		Assert.DoesNotContain("ConfirmWindow", host.Execute("screen"));
+
+		UserData.instance.money.AddCount("currency2", 9);
+		host.Execute("key Escape");
+		host.Execute("wait 1");
+		host.Execute("click okBtn");
+		host.Execute("wait 1");
+		Assert.True(host.quit);
+		UserData.instance.money.AddCount("currency2", 100);
+		UserData.instance.LoadFromSave();
+		Assert.Equal(9, UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(2)));
+	}
+
+	[Fact]
+	public void PausingSavesThePlayer()
+	{
+		GameHost host = OpenMap();
+		UserData.instance.AddBoost(BoostLibrary.ID_PAW, 4);
+		host.Execute("pause");
+		host.Execute("resume");
+		UserData.instance.LoadFromSave();
+		Assert.Equal(4, UserData.instance.boosts[BoostLibrary.ID_PAW]);
+	}
+}
