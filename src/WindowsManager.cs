@@ -181,9 +181,14 @@ public class WindowsManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The daily bonus, unless it was taken less than a day ago by the server's time.
+	/// </summary>
 	public void ShowDailyBonus()
 	{
-		throw new NotImplementedException();
+		if ((PFExtensions.PFExtension.TimestampToDateTime(UserData.instance.serverTimestamp) - UserData.instance.dailyBonusLastTaken).TotalDays < 1.0)
+			return;
+		ShowWindow<DailyBonusWindowController>("DailyBonusWindow");
 	}
 
 	public void ShowBulbulyator()

@@ -69,4 +69,34 @@ public class ShopTests : GameTest
 		}
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void DailyBonusIsPaidOnceADay()
+	{
+		GameHost host = StartGame();
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		Assert.Contains("day1/dayTitle (-50, 90) [UILabel: Today]", host.Execute("screen"));
+		host.Execute("click continueBtn");
+		host.Execute("wait 2");
+		Assert.Equal(5, Currency());
+
+		// The same day, a new start: the map does not offer it again.
+		host = StartGame();
+		Main.dailyBonusShown = false;
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		Assert.DoesNotContain("DailyBonusWindow", host.Execute("screen"));
+		Assert.Equal(5, Currency());
+
+		// A day later by the server's time: day 2's boost.
+		UserData.instance.serverTimestamp = 90000;
+		WindowsManager.instance.ShowDailyBonus();
+		host.Execute("wait 1");
+		host.Execute("click continueBtn");
+		host.Execute("wait 2");
+		Assert.Equal(2, UserData.instance.dailyBonusGrade);
+		Assert.Equal(1, Boosts(7));
+		Assert.Empty(Engine.exceptions);
+	}
 }
