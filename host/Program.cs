@@ -6,6 +6,9 @@ public static class Program
 {
 	public static void Main()
 	{
+		// GAME_SERVER=standin: the game's server is the stand-in, started here on loopback.
+		if (Environment.GetEnvironmentVariable(TALTETRA.ServerAddress.SETTING) == "standin")
+			Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, new GameServer().address);
 		GameHost host = new GameHost();
 		host.Start();
 		string line;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.IO;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 
@@ -42,9 +44,41 @@ public class LibraryManager
 			callback();
 	}
 
+	/// <summary>
+	/// Downloads the library at url into the persistent data path and loads it, then calls back. The
+	/// version in the url ("lib_<id>_") is kept, and the same version is not downloaded again; a failed
+	/// download keeps the library there is.
+	/// </summary>
 	public void UpdateLibrary(string url, Action callback)
 	{
-		throw new NotImplementedException();
+		string version = RequestSyncParser.GetLibraryId(url);
+		if (version != string.Empty && version == SettingsManager.GetSettingValue(SettingsManager.SETTINGS.libraryVersion) && FileManager.GetFileExists(downloadedLibraryPath))
+			callback();
+		else
+			Main.instance.StartCoroutine(DownloadLibrary(url, version, callback));
+	}
+
+	private IEnumerator DownloadLibrary(string url, string version, Action callback)
+	{
+		WWW www = new WWW(url);
+		yield return www;
+		if (www.error == null)
+		{
+			try
+			{
+				Load(JObject.Parse(www.text));
+				File.WriteAllText(downloadedLibraryPath, www.text);
+				SettingsManager.SetSettingValue(SettingsManager.SETTINGS.libraryVersion, version);
+			}
+			catch (Exception e)
+			{
+				Debug.Log("Library update error: " + e.Message);
+				CreateLibrary(null);
+			}
+		}
+		else
+			Debug.Log("Library download error: " + www.error);
+		callback();
 	}
 
 	/// <summary>

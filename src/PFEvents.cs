@@ -11,8 +11,8 @@ using Newtonsoft.Json.Linq;
 public class PFEvents
 	: MonoBehaviour
 {
-	private const string PF_API_ANDROID_URL = "http://game-api.example";
-	private const string PF_API_ANDROID_TRY_URL = "http://game-api.example";
+	private static string PF_API_ANDROID_URL { get { return TALTETRA.ServerAddress.Of("http://game-api.example"); } }
+	private static string PF_API_ANDROID_TRY_URL { get { return TALTETRA.ServerAddress.Of("http://game-api.example"); } }
 	private const int MAX_EVENTS = 30;
 	
 	private int PF_API_VERSION = 1;

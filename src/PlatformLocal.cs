@@ -1,5 +1,9 @@
-using System;
+using System.Collections.Generic;
 
+/// <summary>
+/// This device's own player, with no social account: no profile and no friends, and syncing does
+/// not make the player synchronized.
+/// </summary>
 public class PlatformLocal : PlatformBase
 {
 	private static PlatformLocal _instance;
@@ -16,26 +20,27 @@ public class PlatformLocal : PlatformBase
 
 	public override void GetMe()
 	{
-		throw new NotImplementedException();
+		GetFriends();
 	}
 
 	public override string GetName()
 	{
-		throw new NotImplementedException();
+		return "local";
 	}
 
 	public override string GetUserId()
 	{
-		throw new NotImplementedException();
+		return "0";
 	}
 
 	public override void GetFriends()
 	{
-		throw new NotImplementedException();
+		FriendsManager.appFriendsForSync = new List<string>();
+		Sync(onSyncSuccess, onSyncFail);
 	}
 
 	public override void ChangeProfile()
 	{
-		throw new NotImplementedException();
+		LogOut();
 	}
 }

@@ -1,5 +1,9 @@
-using System;
+using System.Collections.Generic;
 
+/// <summary>
+/// A VK account kept in the settings. The VK SDK is not in this game, so there is no profile or
+/// friend list to read: the account syncs with the server as it is.
+/// </summary>
 public class PlatformVK : PlatformBase
 {
 	private static PlatformVK _instance;
@@ -16,26 +20,26 @@ public class PlatformVK : PlatformBase
 
 	public override void GetMe()
 	{
-		throw new NotImplementedException();
+		TryGetFriends();
 	}
 
 	public override string GetName()
 	{
-		throw new NotImplementedException();
+		return "vk";
 	}
 
 	public override string GetUserId()
 	{
-		throw new NotImplementedException();
+		return SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id);
 	}
 
 	public override void GetFriends()
 	{
-		throw new NotImplementedException();
+		OnGetAppFriendsDone(new List<string>());
 	}
 
 	public override void ChangeProfile()
 	{
-		throw new NotImplementedException();
+		LogOut();
 	}
 }

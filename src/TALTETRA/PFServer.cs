@@ -73,7 +73,7 @@ namespace TALTETRA
 			else
 				throw new Exception("Unsupported server type");
 			
-			return serverAddress;
+			return ServerAddress.Of(serverAddress);
 		}
 		
 		public string SendRequest(string query)

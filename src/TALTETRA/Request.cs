@@ -21,6 +21,8 @@ public class Request
 	public enum ResponseStatus
 	{
 		READY,
+		JSON_OK = READY,
+		SUCCESS = READY,
 		ERROR
 	}
 	

@@ -310,7 +310,7 @@ public class RequestTPLog : Request
 		url = (Debug.isDebugBuild) ? "http://try-social-fb.gameserver.example" : "http://social-fb.gameserver.example";
 
 
-		new WWW(url + "/mobile_billing_offer.php", post );
+		new WWW(ServerAddress.Of(url) + "/mobile_billing_offer.php", post );
 	}
 }
 

@@ -70,11 +70,13 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Clear();
 			PlayerPrefs.Reload();
+			Network.Watch();
 		}
 
-		/// <summary>Runs one frame.</summary>
+		/// <summary>Runs one frame, once the HTTP requests in flight have been answered.</summary>
 		public static void Step()
 		{
+			Network.Settle();
 			Time.Advance(FrameStep);
 			Component[] snapshot = Live();
 			foreach (Component c in snapshot)

@@ -216,6 +216,7 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
+			Network.Started();
 			task = Send(form == null ? null : new FormUrlEncodedContent(form.fields));
 		}
 
@@ -232,6 +233,7 @@ namespace UnityEngine
 				text = "";
 				error = e.Message;
 			}
+			Network.Ended();
 		}
 
 		public void Dispose() { }
