@@ -305,8 +305,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Gives each null public or [SerializeField] field of a GameObject or Component type the
-		/// descendant of the same name (made when there is none) with that component: the wiring
-		/// that the Unity editor keeps in a scene or prefab.
+		/// descendant of the same name with that component, else the object or one above it that has
+		/// that component, else a new child of that name: the wiring that the Unity editor keeps in a
+		/// scene or prefab.
 		/// </summary>
 		internal static void Wire(Component c)
 		{
@@ -329,6 +330,13 @@ namespace UnityEngine
 						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
 						GameObject child;
 						if (!aliases.TryGetValue(f.Name, out child)) child = FindDescendant(c.transform, f.Name);
+						// No object of that name: a reference back to the object or one above it that has the component.
+						Component above = child == null && ft != typeof(GameObject) ? c.gameObject.GetComponentInParent(ft) : null;
+						if (above != null)
+						{
+							f.SetValue(c, above);
+							continue;
+						}
 						if (child == null)
 						{
 							child = new GameObject(f.Name, c.gameObject.template);

@@ -162,11 +162,13 @@ namespace UnityEngine
 				child.gameObject.Collect(list, includeInactive);
 		}
 
-		public T GetComponentInParent<T>() where T : class
+		public T GetComponentInParent<T>() where T : class { return GetComponentInParent(typeof(T)) as T; }
+
+		public Component GetComponentInParent(Type type)
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				T found = t.gameObject.GetComponent<T>();
+				Component found = t.gameObject.GetComponent(type);
 				if (found != null) return found;
 			}
 			return null;
