@@ -86,4 +86,40 @@ public class MapAndWindowsTests : GameTest
 		UserData.instance.LoadFromSave();
 		Assert.Equal(4, UserData.instance.boosts[BoostLibrary.ID_PAW]);
 	}
+
+	[Fact]
+	public void ANotificationSwitchIsKeptInTheSave()
+	{
+		GameHost host = StartGame();
+		host.Execute("click settingsBtn");
+		host.Execute("wait 1");
+		host.Execute("click notificationsBtn");
+		host.Execute("wait 1");
+		host.Execute("click noLifesSwitch");
+		Assert.False(UserData.instance.liveNotification);
+		UserData.instance.Save();
+
+		UserData.instance.liveNotification = true;
+		UserData.instance.LoadFromSave();
+		Assert.False(UserData.instance.liveNotification);
+		Assert.True(UserData.instance.mainNotification);
+	}
+
+	[Fact]
+	public void TheMapAsksForARatingPastItsLevelAndFiveStarsEndTheAsking()
+	{
+		GameHost host = StartGame();
+		Main.dailyBonusShown = true;
+		Controls.instance.rateTriggerEnabled = true;
+		Controls.instance.rateTriggerLevel = 1;
+		UserData.instance.levelStatistics.AddCompletionResult(LevelLibrary.instance.GetItem(1), 900);
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		Assert.Contains("RateAppWindow", host.Execute("screen"));
+
+		host.Execute("press 5");
+		host.Execute("press rateAppBtn");
+		Assert.True(UserData.instance.appRateDone);
+		Assert.False(UserData.instance.showRateApp);
+	}
 }
