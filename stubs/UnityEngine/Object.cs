@@ -294,12 +294,8 @@ namespace UnityEngine
 		/// <summary>Runs the routine at once up to its first yield; the frame loop resumes it.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
 		/// <summary>Calls the method of that name after the delay in seconds.</summary>
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
