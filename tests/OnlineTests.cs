@@ -25,10 +25,11 @@ public class OnlineTests : GameTest
 	}
 
 	/// <summary>The game's player and friends live as long as the process; a new start of the app has none yet.</summary>
-	private static void ForgetThePlayer()
+	internal static void ForgetThePlayer()
 	{
 		UserData.instance.Init();
 		UserData.instance.DataForLoad(null);
+		UserData.instance.serverTimestamp = 0;
 		if (FriendsManager.friendsList != null)
 			FriendsManager.Clear();
 		FB.Logout();

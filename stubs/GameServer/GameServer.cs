@@ -37,6 +37,8 @@ public sealed class GameServer : IDisposable
 
 	/// <summary>The library's virality of a life, which a given life becomes for its receiver.</summary>
 	const int LIFE_GIFT = 1;
+	/// <summary>The library's virality of a life asked for.</summary>
+	const int LIFE_REQUEST = 2;
 
 	public readonly string address;
 	/// <summary>When set, every game.php call answers this error.</summary>
@@ -159,8 +161,10 @@ public sealed class GameServer : IDisposable
 					gift.done = true;
 				return Reply(new JArray(ids));
 			case "mobile_virality/give_life":
+			case "mobile_virality/ask_life":
+				bool give = call.EndsWith("give_life");
 				foreach (Player friend in friends)
-					gifts.Add(new Gift { id = ++lastGift, virality = LIFE_GIFT, from = me.socialId, to = friend.socialId, action = "give", creation = Now() });
+					gifts.Add(new Gift { id = ++lastGift, virality = give ? LIFE_GIFT : LIFE_REQUEST, from = me.socialId, to = friend.socialId, action = give ? "give" : "ask", creation = Now() });
 				return Reply(new JArray(friends.Select(p => p.socialId)));
 			case "mobile_virality/set_filter":
 				filters[type].UnionWith(Get(q, "pids").Split(','));
@@ -184,7 +188,9 @@ public sealed class GameServer : IDisposable
 		p.mobile = true;
 		p.firstName = Get(q, "first_name", p.firstName);
 		p.lastName = Get(q, "last_name", p.lastName);
-		p.promptReferal = Get(q, "prompt_referal_level", p.promptReferal);
+		// The goal's prompt, once done ("1"), stays done: its reward is paid once.
+		if (created || p.promptReferal != "1")
+			p.promptReferal = Get(q, "prompt_referal_level", p.promptReferal);
 		JToken avatar = JToken.Parse(Get(q, "avatar_info", "[]")).FirstOrDefault();
 		if (avatar != null)
 			p.avatar = (string)avatar["link"];

@@ -1,6 +1,7 @@
-// Stand-in for the NGUI UI plug-in's input pieces (UIEventListener, UIButtonColor, UIButton,
-// UISlider, UIToggle). The host's clicks and presses arrive as Unity's OnClick/OnPress messages
-// sent to the object; an object whose collider is off gets none, as no touch would reach it.
+// Stand-in for the NGUI UI plug-in's input pieces (UIEventListener, UIButtonMessage,
+// UIButtonColor, UIButton, UISlider, UIToggle). The host's clicks and presses arrive as Unity's
+// OnClick/OnPress messages sent to the object; an object whose collider is off gets none, as no
+// touch would reach it.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -35,6 +36,18 @@ public class UIEventListener : MonoBehaviour
 	{
 		Collider c = go.GetComponent<Collider>();
 		return c != null && !c.enabled;
+	}
+}
+
+/// <summary>Sends functionName to target when clicked: a button wired to a method in the editor.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		if (!UIEventListener.Blocked(gameObject)) target.SendMessage(functionName, gameObject);
 	}
 }
 

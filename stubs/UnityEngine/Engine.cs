@@ -73,13 +73,9 @@ namespace UnityEngine
 			Network.Watch();
 		}
 
-		/// <summary>Runs one frame, once the HTTP requests in flight have been answered.</summary>
-		public static void Step()
+		private static void StartAll(Component[] components)
 		{
-			Network.Settle();
-			Time.Advance(FrameStep);
-			Component[] snapshot = Live();
-			foreach (Component c in snapshot)
+			foreach (Component c in components)
 			{
 				if (c.live && !c.started && c is MonoBehaviour)
 				{
@@ -87,6 +83,15 @@ namespace UnityEngine
 					Call(c, "Start");
 				}
 			}
+		}
+
+		/// <summary>Runs one frame, once the HTTP requests in flight have been answered.</summary>
+		public static void Step()
+		{
+			Network.Settle();
+			Time.Advance(FrameStep);
+			Component[] snapshot = Live();
+			StartAll(snapshot);
 			Broadcast(snapshot, "FixedUpdate");
 			Broadcast(snapshot, "Update");
 			foreach (Invocation inv in invocations.ToArray())
@@ -97,6 +102,8 @@ namespace UnityEngine
 			}
 			Resume(false);
 			Broadcast(snapshot, "LateUpdate");
+			// Objects made during the frame start before its end, as Unity starts them.
+			StartAll(Live());
 			Resume(true);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 			{
@@ -327,7 +334,10 @@ namespace UnityEngine
 							WireList(c, f);
 							continue;
 						}
-						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
+						// Unity never leaves a serialized array or list null.
+						if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+							f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+						if (!(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || (object)f.GetValue(c) != null || unwired.Contains(f.Name)) continue;
 						GameObject child;
 						if (!aliases.TryGetValue(f.Name, out child)) child = FindDescendant(c.transform, f.Name);
 						// No object of that name: a reference back to the object or one above it that has the component.
@@ -337,6 +347,8 @@ namespace UnityEngine
 							f.SetValue(c, above);
 							continue;
 						}
+						// A field of an abstract type takes a component of a type derived from it, never a new one.
+						if (ft.IsAbstract && (child == null || child.GetComponent(ft) == null)) continue;
 						if (child == null)
 						{
 							child = new GameObject(f.Name, c.gameObject.template);

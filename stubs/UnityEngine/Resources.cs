@@ -73,8 +73,8 @@ namespace UnityEngine
 		/// of the description is "child/path: TypeA, TypeB" (an empty path is the root); a leading "-"
 		/// leaves the object inactive and " #Tag" after the path tags it. "name: null" leaves the fields of
 		/// that name unset, as the editor leaves a reference the code fills itself; "name = child/path"
-		/// gives the fields of that name the object at that path; "-Type" adds a component switched off. No
-		/// description: a blank object.
+		/// gives the fields of that name the object at that path; "-Type" adds a component switched off;
+		/// "Type(field=value; ...)" sets that component's fields (SetValues). No description: a blank object.
 		/// </summary>
 		private static GameObject LoadPrefab(string path)
 		{
@@ -121,7 +121,7 @@ namespace UnityEngine
 				Engine.aliases[alias.Key] = Child(root, alias.Value);
 			try
 			{
-				AddComponents(parts);
+				AddComponents(parts, root);
 			}
 			finally
 			{
@@ -132,7 +132,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>All the components first, then the wiring, as the editor wires objects that all exist.</summary>
-		private static void AddComponents(List<KeyValuePair<GameObject, string>> parts)
+		private static void AddComponents(List<KeyValuePair<GameObject, string>> parts, GameObject root)
 		{
 			List<Component> added = new List<Component>();
 			Engine.deferWiring = true;
@@ -142,10 +142,12 @@ namespace UnityEngine
 				{
 					foreach (string name in part.Value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
 					{
-						Type type = FindType(name.TrimStart('-'));
+						string[] spec = name.TrimStart('-').TrimEnd(')').Split('(');
+						Type type = FindType(spec[0].Trim());
 						if (part.Key.components.Any(c => c.GetType() == type)) continue;
 						Component c = part.Key.AddComponent(type);
 						if (name.StartsWith("-")) ((Behaviour)c).enabled = false;
+						if (spec.Length > 1) SetValues(c, spec[1], root);
 						added.Add(c);
 					}
 				}
@@ -156,6 +158,22 @@ namespace UnityEngine
 			}
 			foreach (Component c in added)
 				if (c is MonoBehaviour) Engine.Wire(c);
+		}
+
+		/// <summary>
+		/// "field=value; ..." after a type: the numbers, flags, texts and objects (by path from the root)
+		/// that the editor keeps in a component, e.g. a button wired to a method by name.
+		/// </summary>
+		private static void SetValues(Component c, string values, GameObject root)
+		{
+			foreach (string pair in values.Split(';'))
+			{
+				string name = pair.Substring(0, pair.IndexOf('=')).Trim(), value = pair.Substring(pair.IndexOf('=') + 1).Trim();
+				System.Reflection.FieldInfo f = null;
+				for (Type t = c.GetType(); f == null; t = t.BaseType)
+					f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? Child(root, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 
 		private static GameObject Child(GameObject root, string path)
