@@ -68,7 +68,7 @@ public class ReturnFriendWindowController : WindowController
                                       UserData.instance.secondaryPanel_requestCount++;
 
                                       UserData.instance.Save();
-                                      TALTETRA.RequestVirality.SetFilter(TALTETRA.FilterType.RETANTION, friendId);
+                                      TALTETRA.RequestVirality.SetFilter(TALTETRA.FilterType.RETANTION, friendId, null);
 
                                       Close();
                                   }

@@ -193,6 +193,14 @@ public class WindowsManager : MonoBehaviour
 
 	public void ShowBulbulyator()
 	{
-		throw new NotImplementedException();
+		ShowWindow<BulbulyatorWindowController>("BulbulyatorWindow");
+	}
+
+	/// <summary>
+	/// The friends to send lives to, ask them of and invite; the caller's flag asks nothing more here.
+	/// </summary>
+	public void ShowAllFriends(bool forced)
+	{
+		ShowWindow<AllFriendsWindowController>("AllFriendsWindow");
 	}
 }

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Friends, presents, the friends' top and the bulbulyator (jobs 7, 14-16) online, on the server
+/// stand-in and a Facebook stand-in file of the player and two friends with the game.
+/// </summary>
+public class SocialTests : GameTest
+{
+	const string ME = "100000000000001", BORIS = "100000000000002", VERA = "100000000000003";
+
+	readonly GameServer server;
+
+	public SocialTests()
+	{
+		Directory.CreateDirectory(dataDir);
+		string file = Path.Combine(dataDir, "facebook.json");
+		File.WriteAllText(file, "{'me':{'id':'" + ME + "','first_name':'Anna','last_name':'T'},'friends':["
+			+ "{'id':'" + BORIS + "','first_name':'Boris','last_name':'P','installed':true,'devices':[{}],'levels':[[1,300]]},"
+			+ "{'id':'" + VERA + "','first_name':'Vera','last_name':'O','installed':true,'devices':[{}],'levels':[[1,500]]}]}");
+		Environment.SetEnvironmentVariable("FACEBOOK_STANDIN", file);
+		server = new GameServer(file);
+		Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, server.address);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		OnlineTests.ForgetThePlayer();
+	}
+
+	public override void Dispose()
+	{
+		server.Dispose();
+		Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, null);
+		Environment.SetEnvironmentVariable("FACEBOOK_STANDIN", null);
+		OnlineTests.ForgetThePlayer();
+		base.Dispose();
+	}
+
+	/// <summary>Starts, logs in with the start menu's social button and reaches the map.</summary>
+	GameHost LogIn()
+	{
+		GameHost host = StartGame();
+		host.Execute("click socialBtn");
+		host.Execute("wait 3");
+		Assert.True(GlobalSceneManager.instance.IsMapScene());
+		return host;
+	}
+
+	[Fact]
+	public void GiftAcceptedAddsItsDropAndIsReportedAccepted()
+	{
+		GameHost host = LogIn();
+		int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		server.gifts.Add(new GameServer.Gift { id = 7, virality = 1, from = BORIS, to = ME, action = "give", creation = now });
+		server.gifts.Add(new GameServer.Gift { id = 8, virality = 1, from = VERA, to = ME, action = "give", creation = now });
+		UserData.instance.life.ChangeCount(-1);
+		int lives = UserData.instance.life.count;
+
+		host.Execute("click presentsBtn");
+		host.Execute("wait 1");
+		string screen = host.Execute("screen");
+		Assert.Contains("[UILabel: Boris P]", screen);
+		Assert.Contains("uiPortrait/timeLabel (0, 0) [UILabel: 23:59:", screen);
+		host.Execute("click acceptButton");
+		host.Execute("wait 1");
+		Assert.Equal(lives + 1, UserData.instance.life.count);
+		host.Execute("click cancelButton");
+		host.Execute("wait 1");
+		Assert.Equal(lives + 1, UserData.instance.life.count);
+		Assert.False(server.gifts[0].done);
+
+		host.Execute("click backButton");
+		host.Execute("wait 1");
+		Assert.True(GlobalSceneManager.instance.IsMapScene());
+		Assert.True(server.gifts.Take(2).All(g => g.done));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void LifeSentAndAskedReachTheServer()
+	{
+		GameHost host = LogIn();
+		WindowsManager.instance.ShowAllFriends(false);
+		host.Execute("wait 1");
+		host.Execute("click sendBtn");
+		host.Execute("click askBtn");
+		host.Execute("wait 1");
+		Assert.Equal(new[] { "give", "ask" }, server.gifts.Select(g => g.action));
+		Assert.All(server.gifts, g => Assert.Equal(ME + ">" + BORIS, g.from + ">" + g.to));
+		Assert.Equal(2, UserData.instance.sendRequestCount);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void BulbulyatorRewardIsPaidOnce()
+	{
+		GameHost host = LogIn();
+		UserData.instance.shareFriendsDone = true;
+		host.Execute("click bulbulyatorBtn");
+		host.Execute("wait 1");
+		host.Execute("click rateBtn");
+		host.Execute("wait 1");
+		Assert.True(UserData.instance.appRateDone);
+		Assert.Contains("bulbulyatorCounterLabel (0, 0) [UILabel: 0]", host.Execute("screen"));
+		int money = UserData.instance.money.GetCount("currency2");
+
+		host.Execute("click bulbulyatorBtn");
+		host.Execute("wait 1");
+		host.Execute("click rewardBtn");
+		host.Execute("wait 1");
+		Assert.Equal(money + 10, UserData.instance.money.GetCount("currency2"));
+		Assert.DoesNotContain("bulbulyatorBtn", host.Execute("screen"));
+
+		// A new start reads the goal as done and the reward as kept.
+		StartGame();
+		Assert.False(UserData.instance.bulbulyatorActive);
+		Assert.Equal(money + 10, UserData.instance.money.GetCount("currency2"));
+		Assert.Empty(Engine.exceptions);
+	}
+}
