@@ -57,8 +57,11 @@ public class SocialTests : GameTest
 		UserData.instance.life.ChangeCount(-1);
 		int lives = UserData.instance.life.count;
 
-		host.Execute("click presentsBtn");
+		// Back in the app the map counts the gifts, and more than before opens the presents.
+		host.Execute("pause");
+		host.Execute("resume");
 		host.Execute("wait 1");
+		Assert.Equal(2, UserData.instance.viralityCount);
 		string screen = host.Execute("screen");
 		Assert.Contains("[UILabel: Boris P]", screen);
 		Assert.Contains("uiPortrait/timeLabel (0, 0) [UILabel: 23:59:", screen);
@@ -72,7 +75,7 @@ public class SocialTests : GameTest
 
 		host.Execute("click backButton");
 		host.Execute("wait 1");
-		Assert.True(GlobalSceneManager.instance.IsMapScene());
+		Assert.Contains("presentsCountLabel (0, 0) [UILabel: 0]", host.Execute("screen"));
 		Assert.True(server.gifts.Take(2).All(g => g.done));
 		Assert.Empty(Engine.exceptions);
 	}
