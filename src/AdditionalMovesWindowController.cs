@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
 using Newtonsoft.Json.Linq;
-using JacksonDunstan.Static;
 using PFExtensions;
 
 public class AdditionalMovesWindowController : WindowController 

@@ -26,12 +26,12 @@ public class GemFallProcessor {
     float dy;
 
     System.Action callback;
-    int startTimeStamp;
+    float startTimeStamp;
 
     LevelScene scene;
 
     public GemFallProcessor( GemData gem, GemView view, int targetX, int targetY, float delay, Action callback, LevelScene scene ) {
-        this.startTimeStamp = PFExtensions.PFExtension.GetTimestamp() + (int)( delay * 1000 );
+        this.startTimeStamp = Time.time + delay;
 
         this.gem = gem;
         this.view = view;
@@ -65,7 +65,7 @@ public class GemFallProcessor {
     /// </summary>
     public bool Update() {
         if( startTimeStamp > 0 ) {
-            if( PFExtensions.PFExtension.GetTimestamp() >= startTimeStamp ) {
+            if( Time.time >= startTimeStamp ) {
                 startTimeStamp = 0;
             }
             else {

@@ -91,6 +91,16 @@ public class GlobalSceneManager : MonoBehaviour
 		LoadScene("MapScene");
 	}
 
+	/// <summary>
+	/// Loads the level scene for that level, played with those start boosts.
+	/// </summary>
+	public void ShowLevel(LevelLibItem level, System.Collections.Generic.List<int> startBoosts)
+	{
+		LevelScene.levelLib = level;
+		LevelScene.startBoosts = startBoosts;
+		LoadScene("LevelScene");
+	}
+
 	public void ShowMarket()
 	{
 		LoadScene("MarketScene");

@@ -21,7 +21,7 @@ public class PrestartLevelWindowController : WindowController
     {
         base.Start();
         UIEventListener.Get(gameObject).onPress += OnCloseClick;
-        this.Invoke(2.0f, Close);
+        this.Invoke(2.0f, () => Close());
 
     }
 

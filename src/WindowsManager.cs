@@ -114,10 +114,10 @@ public class WindowsManager : MonoBehaviour
 			loading = ShowWindow<LoadingWindowController>("LoadingWindow");
 	}
 
-	public void HideLoading()
+	public void HideLoading(bool forced = true)
 	{
 		if (loading != null)
-			loading.Close(true, false);
+			loading.Close(forced, false);
 		loading = null;
 	}
 
@@ -173,7 +173,31 @@ public class WindowsManager : MonoBehaviour
 
 	public void ShowStartLevel(LevelLibItem level)
 	{
-		throw new NotImplementedException();
+		ShowWindow<StartLevelWindowController>("StartLevelWindow").Load(level);
+	}
+
+	public void ShowPrestartLevel(LevelData level, Action callback = null)
+	{
+		ShowWindow<PrestartLevelWindowController>("PrestartLevelWindow").Load(level, callback);
+	}
+
+	public void ShowLevelWin(LevelData level, LevelLibItem nextLevel)
+	{
+		ShowWindow<LevelWinWindowController>("LevelWinWindow").Load(level, nextLevel);
+	}
+
+	/// <summary>
+	/// The level is lost once this window opens; it takes the life.
+	/// </summary>
+	public void ShowLevelFail(LevelData level)
+	{
+		LevelScene.playDone = true;
+		ShowWindow<LevelFailWindowController>("LevelFailWindow").Load(level);
+	}
+
+	public void ShowAdditionalMoves(LevelData level, BoostLibItem boostLoosing, Action onBuyBoost = null)
+	{
+		ShowWindow<AdditionalMovesWindowController>("AdditionalMovesWindow").Load(level, boostLoosing, onBuyBoost);
 	}
 
 	public void ShowNoLives()

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Starting a level from the map, playing it by swaps read off the board, winning and losing it.</summary>
+public class PlayTests : GameTest
+{
+	private GameHost host;
+
+	/// <summary>Levels 1-7 passed, level 8 opened from the map and played from its start window.</summary>
+	private LevelData StartLevel8()
+	{
+		host = StartGame();
+		for (int id = 1; id <= 7; id++)
+			UserData.instance.levelStatistics.AddCompletionResult(LevelLibrary.instance.GetItem(id), 1000);
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		host.Execute("click level_8");
+		host.Execute("wait 2");
+		string screen = host.Execute("screen");
+		Assert.EndsWith("[UISprite: digit_8]", Line(screen, "StartLevelWindow/levelId/levelId/digit0"));
+		Assert.Contains("[UILabel: 1500]", screen);
+		Assert.Contains("[UILabel: 25]", screen);
+		host.Execute("click MapScene(Clone)/UI Root/StartLevelWindow/mainPartButtonsController/playBtn");
+		host.Execute("wait 4");
+		Assert.True(GlobalSceneManager.instance.IsLevelScene());
+		return LevelScene.levelData;
+	}
+
+	/// <summary>Drags one gem onto the other, or touches one and then the other, and waits until the board is still.</summary>
+	private void Swap(CellData cell, CellData other, bool drag = true)
+	{
+		if (drag)
+			host.Execute("drag " + Point(cell) + " " + Point(other));
+		else
+		{
+			host.Execute("touch " + Point(cell));
+			host.Execute("touch " + Point(other));
+		}
+		for (string before = null, now = Board(); now != before; before = now, now = Board())
+			host.Execute("wait 0.5");
+		Assert.Empty(Engine.exceptions);
+	}
+
+	private static string Line(string screen, string path)
+	{
+		return screen.Split('\n').First(line => line.Contains(path + " ")).TrimEnd();
+	}
+
+	private static string Point(CellData cell)
+	{
+		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
+		float ratio = GlobalSceneManager.instance.ratio;
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
+	}
+
+	private static string Board()
+	{
+		return string.Join(" ", PlayPanel.gemViews.Select(g => g.Key.cell.row + "," + g.Key.cell.col + ":" + g.Value.transform.localPosition).OrderBy(s => s));
+	}
+
+	/// <summary>Each swap of neighbours with the gems it lines up, the wanted colours counting ten each; most first.</summary>
+	private static List<KeyValuePair<int, CellData[]>> Swaps(LevelData level, params int[] wanted)
+	{
+		List<KeyValuePair<int, CellData[]>> swaps = new List<KeyValuePair<int, CellData[]>>();
+		foreach (CellData cell in level.cells.list)
+		{
+			foreach (CellData other in new[] { cell.rightCell, cell.bottomCell })
+			{
+				if (other == null || !cell.TestAllowsSwapOutGem() || !other.TestAllowsSwapOutGem())
+					continue;
+				level.gems.Swap(cell.gem, other.gem);
+				int value = Lined(cell, wanted) + Lined(other, wanted);
+				level.gems.Swap(cell.gem, other.gem);
+				swaps.Add(new KeyValuePair<int, CellData[]>(value, new[] { cell, other }));
+			}
+		}
+		return swaps.OrderByDescending(s => s.Key).ToList();
+	}
+
+	private static int Lined(CellData cell, int[] wanted)
+	{
+		if (cell.gem.color == null || !cell.gem.libItem.isColored)
+			return 0;
+		int hor = 1 + Run(cell, 0, -1) + Run(cell, 0, 1);
+		int ver = 1 + Run(cell, -1, 0) + Run(cell, 1, 0);
+		int count = (hor >= 3 ? hor : 0) + (ver >= 3 ? ver : 0);
+		return wanted.Contains(cell.gem.color.id) ? count * 10 : count;
+	}
+
+	private static int Run(CellData cell, int rowDelta, int colDelta)
+	{
+		int count = 0;
+		for (CellData next = cell.GetAdjacentCell(rowDelta, colDelta); next != null && next.gem != null && next.gem.color == cell.gem.color && next.gem.libItem.isColored; next = next.GetAdjacentCell(rowDelta, colDelta))
+			count++;
+		return count;
+	}
+
+	[Fact]
+	public void Level8IsWonBySwapsAndUnlocksTheNextLevel()
+	{
+		LevelData level = StartLevel8();
+		while (!LevelScene.playDone)
+		{
+			int turns = level.turnLeftCount;
+			Assert.True(turns > 0, "out of turns at score " + level.score);
+			CellData[] swap = Swaps(level, 1, 4)[0].Value;
+			Swap(swap[0], swap[1]);
+			Assert.Equal(turns - 1, level.turnLeftCount);
+		}
+		host.Execute("wait 2");
+		string screen = host.Execute("screen");
+		Assert.EndsWith("[UISprite: digit_8]", Line(screen, "LevelWinWindow/levelId/levelId/digit0"));
+		Assert.True(level.TestColorConditionComplete() && level.score >= 1500);
+		Assert.True(LevelScene.IsItFirstWinForCurrentLevel);
+		Assert.Equal(9, UserData.instance.levelStatistics.currentLevel);
+		Assert.Equal(level.levelLib.GetCompleteStarsCount(level.score), UserData.instance.levelStatistics.GetStatistics(8).bestStarCount);
+
+		host.Execute("click LevelScene(Clone)/UI Root/LevelWinWindow/mainPartButtonsController/nextLevelBtn");
+		host.Execute("wait 2");
+		Assert.EndsWith("[UISprite: digit_9]", Line(host.Execute("screen"), "StartLevelWindow/levelId/levelId/digit0"));
+	}
+
+	[Fact]
+	public void ASwapThatMakesNoLineIsUndoneAndCostsNoTurn()
+	{
+		LevelData level = StartLevel8();
+		CellData[] swap = Swaps(level).Last(s => s.Key == 0).Value;
+		GemData gem = swap[0].gem, other = swap[1].gem;
+		Swap(swap[0], swap[1]);
+
+		Assert.Same(gem, swap[0].gem);
+		Assert.Same(other, swap[1].gem);
+		Assert.Equal(new Vector3(swap[0].col * 64, -swap[0].row * 64), PlayPanel.gemViews[gem].transform.localPosition);
+		Assert.Equal(25, level.turnLeftCount);
+		Assert.Equal(0, level.score);
+	}
+
+	[Fact]
+	public void OutOfTurnsTheExtraMovesOfferThenTheFailWindowTakesALifeAndReplayRestarts()
+	{
+		LevelData level = StartLevel8();
+		level.DecrementTurnCount(level.turnLeftCount - 1);
+		int lives = UserData.instance.life.count;
+		CellData[] swap = Swaps(level)[0].Value;
+		Swap(swap[0], swap[1]);
+		Assert.Contains("AdditionalMovesWindow/uiNormal/viewNormal/buyBtn", host.Execute("screen"));
+
+		host.Execute("click closeBtn");
+		host.Execute("wait 2");
+		string screen = host.Execute("screen");
+		Assert.EndsWith("[UISprite: digit_8]", Line(screen, "LevelFailWindow/levelIdTitle/digit0"));
+		Assert.DoesNotContain("AdditionalMovesWindow", screen);
+		Assert.True(LevelScene.playDone);
+		Assert.Equal(lives - 1, UserData.instance.life.count);
+
+		host.Execute("click replayBtn");
+		host.Execute("wait 4");
+		Assert.NotSame(level, LevelScene.levelData);
+		Assert.Equal(8, LevelScene.levelData.levelLib.id);
+		Assert.Equal(25, LevelScene.levelData.turnLeftCount);
+		Assert.False(LevelScene.playDone);
+		Assert.DoesNotContain("LevelFailWindow", host.Execute("screen"));
+	}
+
+	/// <summary>
+	/// A 4x4 board laid out by the level data: a generator on the top left, a hole below the second
+	/// gem of the top row. Swapping (2,2) and (3,2) lines up row 2 in red.
+	/// </summary>
+	[Fact]
+	public void ALineGoesForItsScoreAndGemsFallThroughHolesAndComeFromGenerators()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(new LevelLibItem(JToken.Parse(@"{id: 99, dotID: 99,
+			restriction: {type: 'TURNS', count: 10}, gradingPoints: [100, 200, 300], colors: [1, 2, 3, 4, 5],
+			conditions: [[1, 0, [[1, 5]]]], field: [[[1], [], [], []], [[], null, [], []], [[], [], [], []], [[], [], [], []]],
+			customFillColors: [[0, 0, 2], [0, 1, 3], [0, 2, 4], [0, 3, 1], [1, 0, 3], [1, 2, 5], [1, 3, 1],
+				[2, 0, 1], [2, 1, 1], [2, 2, 2], [2, 3, 4], [3, 0, 4], [3, 1, 5], [3, 2, 1], [3, 3, 1]]}")), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		CellData[][] m = level.cells.matrix;
+		GemData overTheHole = m[0][1].gem;
+		Swap(m[2][2], m[3][2], false);
+
+		Assert.Equal(60, level.score);
+		Assert.Equal(9, level.turnLeftCount);
+		Assert.Equal(2, level.GetColorCountToCollect(ColorLibrary.instance.GetItem(1)));
+		Assert.Same(overTheHole, m[2][1].gem);
+		Func<int, int, int> color = (row, col) => m[row][col].gem.color.id;
+		Assert.Equal(new[] { 2, 4, 1, 3, 3, 5, 4, 4, 5, 2, 1 }, new[] { color(1, 0), color(1, 2), color(1, 3), color(2, 0), color(2, 1), color(2, 2), color(2, 3), color(3, 0), color(3, 1), color(3, 2), color(3, 3) });
+		Assert.NotNull(m[0][0].gem);
+		Assert.True(PlayPanel.gemViews.ContainsKey(m[0][0].gem));
+		Assert.Null(m[0][1].gem);
+		Assert.Null(m[0][2].gem);
+		Assert.Equal(1, m[0][3].gem.color.id);
+	}
+}
