@@ -202,7 +202,7 @@ public class WindowsManager : MonoBehaviour
 
 	public void ShowNoLives()
 	{
-		throw new NotImplementedException();
+		ShowWindow<NoLivesWindowController>("NoLivesWindow");
 	}
 
 	/// <summary>

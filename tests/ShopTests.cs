@@ -99,4 +99,25 @@ public class ShopTests : GameTest
 		Assert.Equal(1, Boosts(7));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void NoLivesWindowRefillsForCurrency()
+	{
+		GameHost host = StartGame();
+		UserData.instance.life.ChangeCount(-UserData.instance.life.count);
+		UserData.instance.money.AddCount("currency2", 35);
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		host.Execute("click continueBtn");
+		host.Execute("wait 2");
+		host.Execute("click level_1");
+		host.Execute("wait 1");
+		Assert.Contains("buyLabel (-50, 50) [UILabel: Buy 5 lives]", host.Execute("screen"));
+		host.Execute("click buyBtn");
+		host.Execute("wait 1");
+		Assert.DoesNotContain("NoLivesWindow", host.Execute("screen"));
+		Assert.Equal(10, Currency());
+		Assert.Equal(5, UserData.instance.life.count);
+		Assert.Empty(Engine.exceptions);
+	}
 }
