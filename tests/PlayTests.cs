@@ -167,6 +167,26 @@ public class PlayTests : GameTest
 		Assert.DoesNotContain("LevelFailWindow", host.Execute("screen"));
 	}
 
+	[Fact]
+	public void OutOfTurnsBoughtMovesPlayOn()
+	{
+		LevelData level = StartLevel8();
+		UserData.instance.money.AddCount("currency2", 20);
+		level.DecrementTurnCount(level.turnLeftCount - 1);
+		CellData[] swap = Swaps(level)[0].Value;
+		Swap(swap[0], swap[1]);
+		Assert.Contains("viewNormal/buyCountLabel (-50, 202) [UILabel: 9]", host.Execute("screen"));
+		host.Execute("click LevelScene(Clone)/UI Root/AdditionalMovesWindow/uiNormal/viewNormal/buyBtn");
+		host.Execute("wait 2");
+		Assert.DoesNotContain("AdditionalMovesWindow", host.Execute("screen"));
+		Assert.Equal(11, UserData.instance.money.GetCount("currency2"));
+		Assert.Equal(5, level.turnLeftCount);
+		Assert.Equal(5, Controls.instance.restrictionFailedBoostPriceDelta);
+		swap = Swaps(level)[0].Value;
+		Swap(swap[0], swap[1]);
+		Assert.Equal(4, level.turnLeftCount);
+	}
+
 	/// <summary>
 	/// A 4x4 board laid out by the level data: a generator on the top left, a hole below the second
 	/// gem of the top row. Swapping (2,2) and (3,2) lines up row 2 in red.
