@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -119,6 +120,44 @@ public class SocialTests : GameTest
 		StartGame();
 		Assert.False(UserData.instance.bulbulyatorActive);
 		Assert.Equal(money + 10, UserData.instance.money.GetCount("currency2"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	/// <summary>The friends' top as shown, first place first: "name points".</summary>
+	static string[] Top(string screen)
+	{
+		string[] lines = screen.Split('\n').Where(l => l.Contains("topPanel/itemsList/")).ToArray();
+		Func<string, IEnumerable<string>> labels = part => lines.Where(l => l.Contains(part + " (")).Select(l => l.Substring(l.IndexOf("[UILabel: ") + 10).TrimEnd(']'));
+		return labels("/userName").Zip(labels("/points"), (name, points) => name + " " + points).ToArray();
+	}
+
+	[Fact]
+	public void TopShowsBothFriendsInScoreOrderAndTheWinOutrunsOne()
+	{
+		GameHost host = LogIn();
+		host.Execute("click level_1");
+		host.Execute("wait 2");
+		Assert.Equal(new[] { "Vera 500", "Boris 300" }, Top(host.Execute("screen")));
+
+		// Level 1 won with 400: Boris is outrun by score and the player is second in the top.
+		host.Execute("click MapScene(Clone)/UI Root/StartLevelWindow/mainPartButtonsController/playBtn");
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		level.AddScore(400 - level.score, true);
+		UserData.instance.levelStatistics.AddCompletionResult(level.levelLib, 400);
+		WindowsManager.instance.ShowLevelWin(level, LevelLibrary.instance.GetItem(2));
+		host.Execute("wait 3");
+		string screen = host.Execute("screen");
+		Assert.Equal(new[] { "Vera 500", "Anna 400", "Boris 300" }, Top(screen));
+		Assert.Matches(@"uiFriendsScoreOutrun/Looser/Name \(.*\) \[UILabel: Boris\]", screen);
+
+		// Shared: a story on Boris's feed, then the overtake story.
+		TextWriter console = Console.Out, log = new StringWriter();
+		Console.SetOut(log);
+		host.Execute("click LevelScene(Clone)/UI Root/LevelWinWindow/mainPartButtonsController/shareBtn");
+		Console.SetOut(console);
+		Assert.Contains("feed story to " + BORIS, log.ToString());
+		Assert.Contains("Posting overtake!", log.ToString());
 		Assert.Empty(Engine.exceptions);
 	}
 }
