@@ -83,9 +83,6 @@ public class DailyBonusWindowController : PanelWindowController
 			if (UserData.instance.dailyBonusGrade < 5)
 			{
 				UserData.instance.dailyBonusGrade++;
-				// DateTime.Add returns a new value, so this line leaves dailyBonusLastInc
-				// unchanged; the assignment below sets it anyway.
-				UserData.instance.dailyBonusLastInc.Add(new TimeSpan(24, 0, 0));
 			}
 			else
 			{
