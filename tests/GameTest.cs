@@ -15,11 +15,14 @@ public abstract class GameTest : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		// The game asks its server even offline; here that is a closed port on this machine.
+		Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, "http://127.0.0.1:9");
 	}
 
 	public virtual void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, null);
 		if (Directory.Exists(dataDir))
 			Directory.Delete(dataDir, true);
 	}

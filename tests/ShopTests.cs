@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Spending the game currency, the bank and the daily bonus (jobs 10-12) through the host.</summary>
+/// <summary>Spending the game currency, the bank and the daily bonus (jobs 9-12) through the host.</summary>
 public class ShopTests : GameTest
 {
 	static int Currency()
@@ -15,34 +15,44 @@ public class ShopTests : GameTest
 		return UserData.instance.boosts.ContainsKey(id) ? UserData.instance.boosts[id] : 0;
 	}
 
+	/// <summary>Levels 1-7 passed, level 8's start window from the map, its coins boost's add button.</summary>
+	static GameHost OpenBoostBuy(int currency)
+	{
+		GameHost host = StartGame();
+		for (int id = 1; id <= 7; id++)
+			UserData.instance.levelStatistics.AddCompletionResult(LevelLibrary.instance.GetItem(id), 1000);
+		UserData.instance.money.AddCount("currency2", currency);
+		host.Execute("click playBtn");
+		host.Execute("wait 3");
+		host.Execute("click level_8");
+		host.Execute("wait 2");
+		host.Execute("click addBtn");
+		host.Execute("wait 1");
+		return host;
+	}
+
 	[Fact]
 	public void BoostBoughtWithEnoughCurrency()
 	{
-		GameHost host = StartGame();
-		UserData.instance.money.AddCount("currency2", 25);
-		int coins = Boosts(7);
-		bool closed = false;
-		WindowsManager.instance.ShowBoostBuy(LevelLibrary.instance.GetItem(1), 7, () => closed = true);
-		host.Execute("wait 1");
+		GameHost host = OpenBoostBuy(25);
 		Assert.Contains("boostPrice (-50, 50) [UILabel: 10]", host.Execute("screen"));
 		host.Execute("click buyBtn");
 		host.Execute("wait 1");
-		Assert.Contains("[UILabel: Purchase complete!]", host.Execute("screen"));
+		string screen = host.Execute("screen");
+		Assert.Contains("[UILabel: Purchase complete!]", screen);
+		Assert.Contains("boostItem(Clone)/toggle/Label (-300, 50) [UILabel: 1]", screen);
 		Assert.Equal(15, Currency());
-		Assert.Equal(coins + 1, Boosts(7));
-		Assert.True(closed);
+		Assert.Equal(1, Boosts(7));
 		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
 	public void TooLittleCurrencyReachesTheBankWhichCreditsNothingUnpaid()
 	{
-		GameHost host = StartGame();
+		GameHost host = OpenBoostBuy(5);
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
 		try
 		{
-			WindowsManager.instance.ShowBoostBuy(LevelLibrary.instance.GetItem(1), 7, null);
-			host.Execute("wait 1");
 			host.Execute("click buyBtn");
 			host.Execute("wait 1");
 			string screen = host.Execute("screen");
@@ -52,7 +62,7 @@ public class ShopTests : GameTest
 			host.Execute("click WindowBankItem(Clone)");
 			host.Execute("wait 1");
 			Assert.DoesNotContain("WindowBank", host.Execute("screen"));
-			Assert.Equal(0, Currency());
+			Assert.Equal(5, Currency());
 			Assert.Equal(0, Boosts(7));
 
 			// Only a test's own call makes the store answer paid.
@@ -61,7 +71,7 @@ public class ShopTests : GameTest
 			BillingService.PayNextPurchase();
 			host.Execute("click WindowBankItem(Clone)");
 			host.Execute("wait 1");
-			Assert.Equal(50, Currency());
+			Assert.Equal(55, Currency());
 		}
 		finally
 		{
