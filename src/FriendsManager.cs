@@ -108,6 +108,7 @@ public class FriendsManager
 	{
 		if(dictionary.Count > 0)
 		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			// OpenWrite does not truncate the file, so a shorter write can leave old bytes after
 			// the new data.
 			using (FileStream fs = File.OpenWrite(path))
