@@ -19,6 +19,16 @@ namespace UnityEngine
 			WebRequest.RegisterPrefix("http://", new CountedWebRequest.Creator());
 		}
 
+		/// <summary>The phone's network, off with the GAME_OFFLINE setting: nothing is sent then.</summary>
+		internal static bool Off
+		{
+			get
+			{
+				string offline = Environment.GetEnvironmentVariable("GAME_OFFLINE");
+				return offline == "1" || offline == "true";
+			}
+		}
+
 		internal static void Started() { Interlocked.Increment(ref requestsInFlight); }
 		internal static void Ended() { Interlocked.Decrement(ref requestsInFlight); }
 
@@ -33,7 +43,12 @@ namespace UnityEngine
 		{
 			internal sealed class Creator : IWebRequestCreate
 			{
-				public WebRequest Create(Uri uri) { Started(); return new CountedWebRequest(WebRequest.CreateHttp(uri)); }
+				public WebRequest Create(Uri uri)
+				{
+					if (Off) throw new WebException("No connection: the network is off", WebExceptionStatus.ConnectFailure);
+					Started();
+					return new CountedWebRequest(WebRequest.CreateHttp(uri));
+				}
 			}
 
 			private readonly WebRequest inner;

@@ -215,7 +215,10 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
-	/// <summary>A GET, or a form POST, sent at once; a coroutine that yields it resumes when it is done.</summary>
+	/// <summary>
+	/// A GET, or a form POST, sent at once (with the network off it fails at once); a coroutine that
+	/// yields it resumes when it is done.
+	/// </summary>
 	public sealed class WWW : IDisposable
 	{
 		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
@@ -242,6 +245,7 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (Network.Off) throw new HttpRequestException("No connection: the network is off");
 				HttpResponseMessage response = content == null ? await client.GetAsync(url) : await client.PostAsync(url, content);
 				text = await response.Content.ReadAsStringAsync();
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
