@@ -579,8 +579,12 @@ public class LevelData
 
         foreach (var bomb in timerBombs)
         {
-            // No clamp is applied: counters may go below zero, and the expiry checks use <= 0.
-            bomb.turnsTillExplosion -= delta;
+            // No clamp is applied: counters may go below zero, and the expiry checks use <= 0. A bomb
+            // dropped in this turn starts counting on the next.
+            if (bomb.skipNextturnsTillExplosionUpdate)
+                bomb.skipNextturnsTillExplosionUpdate = false;
+            else
+                bomb.turnsTillExplosion -= delta;
         }
     }
 

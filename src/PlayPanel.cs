@@ -74,6 +74,8 @@ public class PlayPanel : MonoBehaviour
 	[SerializeField] private GameObject cellPrefab;
 	[SerializeField] private GameObject gemPrefab;
 	[SerializeField] private GameObject scorePopupPrefab;
+	[SerializeField] private GameObject whipBtn;
+	[SerializeField] private GameObject freezeBtn;
 
 	public LevelData level { get; private set; }
 
@@ -86,6 +88,15 @@ public class PlayPanel : MonoBehaviour
 	private float lastMoveTime;
 	private int moving;
 	private LevelDataSaver levelSave;
+	private Dictionary<CellData, CellView> cellViews = new Dictionary<CellData, CellView>();
+	/// <summary>
+	/// The two gems of the swap in play: a line of four or five makes its special of one of them.
+	/// </summary>
+	private List<GemData> swapped = new List<GemData>();
+	/// <summary>
+	/// Set by the whip button: the next touched cell is hit.
+	/// </summary>
+	private bool whipMode;
 
 	void Awake()
 	{
@@ -105,7 +116,9 @@ public class PlayPanel : MonoBehaviour
 		BuildBoard();
 		levelTimeStart = Time.realtimeSinceStartup;
 		lastMoveTime = Time.time;
-		WindowsManager.instance.ShowPrestartLevel(level);
+		UIEventListener.Get(whipBtn).onClick += OnWhipClick;
+		UIEventListener.Get(freezeBtn).onClick += OnFreezeClick;
+		WindowsManager.instance.ShowPrestartLevel(level, () => TutorialController.instance.CheckNeedTutorial(level.levelLib.dotID));
 	}
 
 	void Update()
@@ -177,7 +190,8 @@ public class PlayPanel : MonoBehaviour
 				continue;
 			GameObject cellObject = (GameObject)Instantiate(cellPrefab);
 			cellObject.name = "cell_" + cell.row + "_" + cell.col;
-			cellObject.GetComponent<CellView>().Load(cell, backLayer, frontLayer, highFrontLayer);
+			cellViews[cell] = cellObject.GetComponent<CellView>();
+			cellViews[cell].Load(cell, backLayer, frontLayer, highFrontLayer);
 			cellObject.transform.localPosition = CellPosition(cell);
 		}
 		foreach (GemData gem in level.gems.list)
@@ -221,7 +235,11 @@ public class PlayPanel : MonoBehaviour
 		CellData cell = CellAt(touch.position);
 		if (cell == null)
 			return;
-		if (touch.phase == TouchPhase.Began)
+		if (touch.phase == TouchPhase.Began && whipMode)
+		{
+			StartCoroutine(PlayWhip(cell));
+		}
+		else if (touch.phase == TouchPhase.Began)
 		{
 			if (selected != null && IsNeighbour(selected, cell))
 				TrySwap(selected, cell);
@@ -265,15 +283,16 @@ public class PlayPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A swap that makes no line is swapped back and costs nothing; one that does costs a turn and
-	/// plays until the board is still.
+	/// A swap that makes no line, and is no combo of specials, is swapped back and costs nothing; one
+	/// that does costs a turn and plays until the board is still. Timer bombs then count down.
 	/// </summary>
 	private IEnumerator PlaySwap(GemData gem, GemData other)
 	{
 		busy = true;
 		level.gems.Swap(gem, other);
 		yield return MoveViews(new List<GemData>() { gem, other });
-		if (FindMatches().Count == 0)
+		bool combo = GemLibrary.instance.TestItemsCanMakeComboSwap(gem.libItem, other.libItem);
+		if (!combo && FindMatches().Count == 0)
 		{
 			level.gems.Swap(gem, other);
 			yield return MoveViews(new List<GemData>() { gem, other });
@@ -284,12 +303,83 @@ public class PlayPanel : MonoBehaviour
 		if (level.levelLib.restriction.isTurnType)
 			level.DecrementTurnCount();
 		level.IncrementAppearInterval();
+		swapped = new List<GemData>() { gem, other };
+		if (combo)
+			yield return BlowAndFall(FireCombo(gem, other), null);
+		yield return ResolveBoard();
+		swapped.Clear();
+		level.DecrementTimerBombsTurns();
+		ShowTimerBombs();
+		busy = false;
+		lastMoveTime = Time.time;
+		if (onHitCell != null)
+			onHitCell();
+		CheckEnd();
+	}
+
+	/// <summary>
+	/// Two specials swapped fire together; a colour bomb takes the colour of the gem it is swapped
+	/// with (two colour bombs clear every colour).
+	/// </summary>
+	private HashSet<GemData> FireCombo(GemData gem, GemData other)
+	{
+		HashSet<GemData> blown = new HashSet<GemData>();
+		if (gem.libItem == GemLibrary.instance.colorBombItem && other.libItem == gem.libItem)
+			level.gems.list.FindAll(each => each.libItem.isColored).ForEach(each => Hit(each, blown));
+		Hit(gem, blown, other.color);
+		Hit(other, blown, gem.color);
+		return blown;
+	}
+
+	/// <summary>
+	/// The whip button: with one in stock, the next touched cell is hit; it costs the whip, no turn.
+	/// </summary>
+	private void OnWhipClick(GameObject button)
+	{
+		int count;
+		if (paused || busy || whipMode || !UserData.instance.boosts.TryGetValue(BoostLibrary.ID_WHIP, out count) || count <= 0)
+			return;
+		whipMode = true;
+		if (onWhipChooseCell != null)
+			onWhipChooseCell();
+	}
+
+	private IEnumerator PlayWhip(CellData cell)
+	{
+		List<Vector2> availableCells = TutorialController.instance.availableCells;
+		if (cell.gem == null || (availableCells.Count > 0 && !availableCells.Contains(new Vector2(cell.row, cell.col))))
+			yield break;
+		busy = true;
+		whipMode = false;
+		UserData.instance.DecrementBoost(BoostLibrary.ID_WHIP);
+		HashSet<GemData> blown = new HashSet<GemData>();
+		Hit(cell.gem, blown);
+		yield return BlowAndFall(blown, null);
 		yield return ResolveBoard();
 		busy = false;
 		lastMoveTime = Time.time;
 		if (onHitCell != null)
 			onHitCell();
 		CheckEnd();
+	}
+
+	/// <summary>
+	/// The freeze button on a time level: the clock stops for the boost's seconds.
+	/// </summary>
+	private void OnFreezeClick(GameObject button)
+	{
+		int count;
+		if (paused || isFreezeTime || level.levelLib.restriction.isTurnType || !UserData.instance.boosts.TryGetValue(BoostLibrary.ID_FREEZE_TIME, out count) || count <= 0)
+			return;
+		UserData.instance.DecrementBoost(BoostLibrary.ID_FREEZE_TIME);
+		level.StopTimer();
+		isFreezeTime = true;
+		this.Invoke(BoostLibrary.instance.GetItem(BoostLibrary.ID_FREEZE_TIME).effectCounter, delegate
+		{
+			isFreezeTime = false;
+			if (!paused)
+				level.StartTimer();
+		});
 	}
 
 	/// <summary>
@@ -318,12 +408,11 @@ public class PlayPanel : MonoBehaviour
 		while (true)
 		{
 			List<List<GemData>> matches;
-			while ((matches = FindMatches()).Count > 0)
+			while ((matches = FindMatches()).Count > 0 || FindSecondaryBombs().Count > 0 || TakeRunes())
 			{
-				RemoveMatches(matches, self);
+				HashSet<GemData> blown = matches.Count > 0 ? RemoveMatches(matches, self) : FindSecondaryBombs();
 				self = null;
-				yield return new WaitForSeconds(BLOW_TIME);
-				yield return Fall();
+				yield return BlowAndFall(blown, matches);
 			}
 			if (level.gems.CheckHasMoves())
 				break;
@@ -396,11 +485,16 @@ public class PlayPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each group scores its gem count times GEM_SCORE times the coefficient of its largest match;
-	/// its gems count towards the colour goal and are blown off the board.
+	/// Each group scores its gem count times GEM_SCORE times the coefficient of its largest match,
+	/// and its gems are hit. A group with a line of four makes a line (vertical when the four stand
+	/// up), one with lines across and down a bomb, a line of five a colour bomb: MatchType decides,
+	/// and the swapped gem of the group, else one where the largest match crosses, becomes it.
 	/// </summary>
-	private void RemoveMatches(List<List<GemData>> matches, Match3 self)
+	private HashSet<GemData> RemoveMatches(List<List<GemData>> matches, Match3 self)
 	{
+		GemLibrary lib = GemLibrary.instance;
+		HashSet<GemData> blown = new HashSet<GemData>();
+		List<KeyValuePair<GemData, MatchType>> made = new List<KeyValuePair<GemData, MatchType>>();
 		foreach (List<GemData> group in matches)
 		{
 			MatchType type = null;
@@ -415,24 +509,203 @@ public class PlayPanel : MonoBehaviour
 			int score = (int)(group.Count * GEM_SCORE * type.scoreCoef);
 			level.AddScore(score);
 			ShowScore(score, center);
-			match3All.match3++;
-			if (self != null)
-				self.match3++;
+			GemData special = type.size < 4 ? null : group.Find(gem => swapped.Contains(gem) && gem.libItem == lib.simpleItem) ?? group.Find(gem => gem.libItem == lib.simpleItem && GetMatchType(gem) == type);
+			if (special != null)
+				made.Add(new KeyValuePair<GemData, MatchType>(special, type));
+			foreach (Match3 match3 in new Match3[] { match3All, self })
+			{
+				if (match3 == null)
+					continue;
+				match3.match3++;
+				if (special != null && type.size == 4)
+					match3.matchLine++;
+				else if (type == MatchType.FIGURE_OF_FIVE)
+					match3.matchBomb++;
+				else if (type == MatchType.LINE_OF_FIVE)
+					match3.matchColor++;
+			}
 			foreach (GemData gem in group)
-				RemoveGem(gem);
+			{
+				if (gem != special)
+					Hit(gem, blown);
+			}
+		}
+		foreach (KeyValuePair<GemData, MatchType> pair in made)
+		{
+			GemLibItem item = pair.Value == MatchType.LINE_OF_FIVE ? lib.colorBombItem : pair.Value == MatchType.FIGURE_OF_FIVE ? lib.bombItem : lib.lineItem;
+			blown.Remove(pair.Key);
+			level.gems.TransformGem(pair.Key, item, pair.Value == MatchType.LINE_OF_FOUR_VER);
+			gemViews[pair.Key].ShowTransformation();
+		}
+		return blown;
+	}
+
+	/// <summary>
+	/// Adds the gem to those blown, with what it sets off: a line its row or column, a bomb the cells
+	/// within its blowRadius, a colour bomb every gem of the colour (that of a gem on the board when
+	/// none is given).
+	/// </summary>
+	private void Hit(GemData gem, HashSet<GemData> blown, ColorLibItem color = null)
+	{
+		if (gem == null || gem.libItem == null || !blown.Add(gem))
+			return;
+		GemLibrary lib = GemLibrary.instance;
+		CellData cell = gem.cell;
+		if (cell.hasFetter)
+			return;
+		if (gem.libItem == lib.lineItem)
+		{
+			foreach (CellData other in level.cells.list)
+			{
+				if (gem.isVertical ? other.col == cell.col : other.row == cell.row)
+					Hit(other.gem, blown);
+			}
+		}
+		else if (gem.libItem == lib.bombItem)
+		{
+			foreach (CellData other in level.cells.list)
+			{
+				if (Math.Abs(other.row - cell.row) <= gem.blowRadius && Math.Abs(other.col - cell.col) <= gem.blowRadius)
+					Hit(other.gem, blown);
+			}
+		}
+		else if (gem.libItem == lib.colorBombItem)
+		{
+			if (color == null)
+				color = level.gems.list.FindAll(other => other.color != null).GetRandomElement().color;
+			foreach (GemData other in level.gems.list.ToArray())
+			{
+				if (other.libItem.isColored && other.color == color)
+					Hit(other, blown);
+			}
 		}
 	}
 
+	/// <summary>
+	/// Bombs left after their first trigger, to go off again once the board has fallen.
+	/// </summary>
+	private HashSet<GemData> FindSecondaryBombs()
+	{
+		HashSet<GemData> blown = new HashSet<GemData>();
+		foreach (KeyValuePair<GemData, GemView> pair in gemViews)
+		{
+			if (pair.Value.State is SecondaryBombGemViewState)
+				Hit(pair.Key, blown);
+		}
+		return blown;
+	}
+
+	/// <summary>
+	/// Runes that have come down onto a rune receiver are taken for the guide goal.
+	/// </summary>
+	private bool TakeRunes()
+	{
+		bool taken = false;
+		foreach (GemData gem in level.gems.list.ToArray())
+		{
+			if (!gem.libItem.isGuidable || !gem.cell.hasRuneReceiver)
+				continue;
+			level.RemoveRuneGem(gem);
+			RemoveView(gem);
+			taken = true;
+		}
+		return taken;
+	}
+
+	/// <summary>
+	/// The blown gems go: a fettered one loses its fetter and stays, a bomb's first trigger leaves
+	/// it in its second state; a gem off a shell hits the shell (a colour shell only by its
+	/// colour), and blocks beside it are hit. Gems blown by specials score GEM_SCORE each.
+	/// Then the board falls.
+	/// </summary>
+	private IEnumerator BlowAndFall(HashSet<GemData> blown, List<List<GemData>> matches)
+	{
+		GemLibrary lib = GemLibrary.instance;
+		HashSet<CellData> hitBlocks = new HashSet<CellData>();
+		foreach (GemData gem in blown)
+		{
+			CellData cell = gem.cell;
+			if (cell.hasFetter)
+			{
+				cell.RemoveFetter();
+				cellViews[cell].BlowFetter(ShowParts);
+				continue;
+			}
+			if (matches == null || !matches.Exists(group => group.Contains(gem)))
+				level.AddScore(GEM_SCORE);
+			if (gem.libItem == lib.bombItem && !(gemViews[gem].State is SecondaryBombGemViewState))
+			{
+				gemViews[gem].ShowTransformation();
+				continue;
+			}
+			if (cell.shell != null && (cell.shellColor == null || cell.shellColor == gem.color))
+			{
+				cell.TransformShell();
+				cellViews[cell].TransformShell(ShowParts);
+			}
+			foreach (CellData next in new CellData[] { cell.topCell, cell.bottomCell, cell.leftCell, cell.rightCell })
+			{
+				if (next != null && next.block != null && hitBlocks.Add(next))
+				{
+					next.TransformBlock();
+					cellViews[next].TransformBlock(ShowParts);
+				}
+			}
+			RemoveGem(gem);
+		}
+		yield return new WaitForSeconds(BLOW_TIME);
+		yield return Fall();
+	}
+
+	/// <summary>
+	/// Plays a piece's parts clip once and gives it back.
+	/// </summary>
+	private static void ShowParts(MovieClip parts, MovieClip back, Action callback)
+	{
+		parts.Play(callback);
+	}
+
+	/// <summary>
+	/// A bird goes to the bird goal, a timer bomb to the bomb goal, a coloured gem to the colour goal.
+	/// </summary>
 	private void RemoveGem(GemData gem)
 	{
-		level.IncrementColorCollection(gem.color);
+		GemLibrary lib = GemLibrary.instance;
+		if (gem.color != null)
+			level.IncrementColorCollection(gem.color);
+		if (gem.libItem == lib.birdItem)
+			level.RemoveBirdGem(gem);
+		else
+		{
+			if (gem.libItem == lib.timerBombItem)
+				level.onTimerBombTransformedOut(gem);
+			level.gems.RemoveGem(gem);
+		}
+		RemoveView(gem);
+	}
+
+	private void RemoveView(GemData gem)
+	{
 		GemView view = gemViews[gem];
 		gemViews.Remove(gem);
 		view.BlowAndSelfRemove(null);
 		Destroy(view.gameObject);
 		gem.cell.gem = null;
-		level.gems.RemoveGem(gem);
 		gem.Cleanup();
+	}
+
+	/// <summary>
+	/// Each timer bomb's label shows its turns left.
+	/// </summary>
+	private void ShowTimerBombs()
+	{
+		if (level.TimerBombs == null)
+			return;
+		foreach (GemData bomb in level.TimerBombs)
+		{
+			if (gemViews.ContainsKey(bomb) && gemViews[bomb].TimerBomb != null)
+				gemViews[bomb].TimerBomb.GetComponent<UILabel>().text = bomb.turnsTillExplosion.ToString();
+		}
 	}
 
 	private void ShowScore(int score, Vector3 position)
@@ -538,8 +811,27 @@ public class PlayPanel : MonoBehaviour
 		int stamp = PFExtension.GetTimestamp();
 		if (level.TestVictory(stamp))
 			Win();
+		else if (level.hasExpiredTimerBombs())
+			OnBomb();
 		else if (level.CheckOutOfMoves(stamp))
 			OutOfMoves();
+	}
+
+	/// <summary>
+	/// A timer bomb ran out: the level is lost, unless the level offers the bomb reload, which
+	/// winds the bombs back.
+	/// </summary>
+	private void OnBomb()
+	{
+		Pause();
+		if (level.levelLib.boostAfterLosing.Contains(BoostLibrary.ID_RELOAD_TIME_ON_BOMB))
+			WindowsManager.instance.ShowAdditionalMoves(level, BoostLibrary.instance.GetItem(BoostLibrary.ID_RELOAD_TIME_ON_BOMB), delegate
+			{
+				level.restoreTimerBombs();
+				ShowTimerBombs();
+			});
+		else
+			WindowsManager.instance.ShowLevelFail(level);
 	}
 
 	/// <summary>

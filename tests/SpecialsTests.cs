@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Specials made by lines of four and five and fired, on boards laid out by the level data with no generator.</summary>
+public class SpecialsTests : GameTest
+{
+	private GameHost host;
+
+	/// <summary>A level of the rows given, one colour digit a cell, with a colour goal it will not reach.</summary>
+	private LevelData Start(params string[] rows)
+	{
+		host = StartGame();
+		string fill = string.Join(",", rows.SelectMany((row, r) => row.Select((c, col) => "[" + r + "," + col + "," + c + "]")));
+		string field = string.Join(",", rows.Select(row => "[" + string.Join(",", row.Select(c => "[]")) + "]"));
+		GlobalSceneManager.instance.ShowLevel(new LevelLibItem(JToken.Parse("{id: 99, dotID: 99, restriction: {type: 'TURNS', count: 10}, gradingPoints: [100, 200, 300], colors: [1, 2, 3, 4, 5], conditions: [[1, 0, [[1, 50]]]], field: [" + field + "], customFillColors: [" + fill + "]}")), new List<int>());
+		host.Execute("wait 4");
+		return LevelScene.levelData;
+	}
+
+	private void Swap(CellData cell, CellData other)
+	{
+		host.Execute("drag " + Point(cell) + " " + Point(other));
+		Settle();
+	}
+
+	/// <summary>The whip on a cell: the button, then a touch.</summary>
+	private void Whip(CellData cell)
+	{
+		UserData.instance.AddBoost(BoostLibrary.ID_WHIP, 1);
+		host.Execute("click whipBtn");
+		host.Execute("touch " + Point(cell));
+		Settle();
+	}
+
+	private void Settle()
+	{
+		for (int i = 0; i < 12; i++)
+			host.Execute("wait 0.5");
+		Assert.Empty(Engine.exceptions);
+	}
+
+	private static string Point(CellData cell)
+	{
+		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
+		float ratio = GlobalSceneManager.instance.ratio;
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
+	}
+
+	private static string Colors(LevelData level)
+	{
+		return string.Join("/", level.cells.matrix.Select(row => string.Concat(row.Select(c => c.gem == null ? "." : c.gem.libItem == GemLibrary.instance.simpleItem ? c.gem.color.id.ToString() : "*"))));
+	}
+
+	[Fact]
+	public void FourInARowMakeALineThatClearsItsRow()
+	{
+		LevelData level = Start("23145", "11213", "34524", "45352", "55251");
+		CellData[][] m = level.cells.matrix;
+		GemData moved = m[0][2].gem;
+		Swap(m[0][2], m[1][2]);
+		Assert.Same(moved, m[1][2].gem);
+		Assert.Same(GemLibrary.instance.lineItem, moved.libItem);
+		Assert.False(moved.isVertical);
+		Assert.IsType<LineGemViewState>(PlayPanel.gemViews[moved].State);
+		Assert.Equal(120, level.score);
+		Assert.Equal("..2.5/23*43/34524/45352/55251", Colors(level));
+
+		Whip(m[1][2]);
+		Assert.Equal("...../..2.5/34524/45352/55251", Colors(level));
+		Assert.Equal(0, UserData.instance.boosts[BoostLibrary.ID_WHIP]);
+		Assert.Equal(9, level.turnLeftCount);
+	}
+
+	[Fact]
+	public void LinesAcrossAndDownMakeABombThatGoesOffTwice()
+	{
+		LevelData level = Start("23245", "34135", "11233", "45142", "23152");
+		CellData[][] m = level.cells.matrix;
+		GemData moved = m[1][2].gem;
+		Swap(m[1][2], m[2][2]);
+		Assert.Same(GemLibrary.instance.bombItem, moved.libItem);
+		Assert.Equal(1, moved.blowRadius);
+		Assert.NotNull(moved.cell);
+		int count = level.gems.list.Count;
+
+		// The first trigger blows the cells round it and leaves it in its second state; once the
+		// board has fallen it goes off again and is gone.
+		Whip(moved.cell);
+		Assert.Null(moved.cell);
+		Assert.True(count - level.gems.list.Count >= 9, Colors(level));
+	}
+
+	[Fact]
+	public void FiveInARowMakeAColourBombThatClearsTheColourItIsSwappedWith()
+	{
+		LevelData level = Start("23145", "11211", "34524", "45352", "52251");
+		CellData[][] m = level.cells.matrix;
+		GemData moved = m[0][2].gem;
+		Swap(m[0][2], m[1][2]);
+		Assert.Same(GemLibrary.instance.colorBombItem, moved.libItem);
+		Assert.Null(moved.color);
+		Assert.Equal("..2../23*45/34524/45352/52251", Colors(level));
+
+		Swap(m[1][2], m[2][2]);
+		Assert.Null(moved.cell);
+		Assert.DoesNotContain(level.gems.list, gem => gem.color != null && gem.color.id == 5);
+		Assert.Equal(8, level.turnLeftCount);
+	}
+}
