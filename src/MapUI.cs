@@ -44,6 +44,8 @@ public class MapUI : BaseUI
 			AudioManager.instance.AddMusic("map", entity);
 		}
 		GlobalSceneManager.instance.HideSplash();
+		// The start screen turned the orientation checks off as it went; the map turns with the phone.
+		OrientationController.SetNeedToCheckOrientation(true);
 		TouchMove.touchAvailable = true;
 		TouchZoom.touchAvailable = true;
 

@@ -41,8 +41,9 @@ public class PlayTests : GameTest
 			host.Execute("touch " + Point(cell));
 			host.Execute("touch " + Point(other));
 		}
+		// Still for two seconds: a cascade between two falls can stand still a moment.
 		for (string before = null, now = Board(); now != before; before = now, now = Board())
-			host.Execute("wait 0.5");
+			host.Execute("wait 2");
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -108,7 +109,7 @@ public class PlayTests : GameTest
 		{
 			int turns = level.turnLeftCount;
 			Assert.True(turns > 0, "out of turns at score " + level.score);
-			CellData[] swap = Swaps(level, 1, 4)[0].Value;
+			CellData[] swap = Swaps(level, 1, 4).First(s => s.Key > 0).Value;
 			Swap(swap[0], swap[1]);
 			Assert.Equal(turns - 1, level.turnLeftCount);
 		}

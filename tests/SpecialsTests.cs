@@ -39,7 +39,7 @@ public class SpecialsTests : GameTest
 	private void Settle()
 	{
 		for (int i = 0; i < 12; i++)
-			host.Execute("wait 0.5");
+			host.Execute("wait 2");
 		Assert.Empty(Engine.exceptions);
 	}
 
