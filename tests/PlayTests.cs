@@ -41,9 +41,9 @@ public class PlayTests : GameTest
 			host.Execute("touch " + Point(cell));
 			host.Execute("touch " + Point(other));
 		}
-		// Still for two seconds: a cascade between two falls can stand still a moment.
-		for (string before = null, now = Board(); now != before; before = now, now = Board())
-			host.Execute("wait 2");
+		// Still: the same gems, each on its cell, half a second apart.
+		for (string before = null, now = Board(); now == null || now != before; before = now, now = Board())
+			host.Execute("wait 0.5");
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -59,9 +59,17 @@ public class PlayTests : GameTest
 		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
 	}
 
+	/// <summary>The gems by cell, or null while a gem is not on its cell.</summary>
 	private static string Board()
 	{
-		return string.Join(" ", PlayPanel.gemViews.Select(g => g.Key.cell.row + "," + g.Key.cell.col + ":" + g.Value.transform.localPosition).OrderBy(s => s));
+		List<string> board = new List<string>();
+		foreach (CellData cell in LevelScene.levelData.cells.list.Where(c => c.enabled))
+		{
+			if (cell.gem != null && PlayPanel.gemViews[cell.gem].transform.localPosition != new Vector3(cell.col * 64, -cell.row * 64))
+				return null;
+			board.Add(cell.gem == null ? "_" : cell.gem.GetHashCode().ToString());
+		}
+		return string.Join(" ", board);
 	}
 
 	/// <summary>Each swap of neighbours with the gems it lines up, the wanted colours counting ten each; most first.</summary>
