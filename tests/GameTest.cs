@@ -30,8 +30,9 @@ public abstract class GameTest : IDisposable
 	/// <summary>Starts the game in the host and runs it until the start menu is up.</summary>
 	protected static GameHost StartGame()
 	{
-		// A new process would start with a new player.
+		// A new process would start with a new player; the same numbers each run make it repeatable.
 		UserData.instance.Init();
+		UnityEngine.Random.InitState(7);
 		GameHost host = new GameHost();
 		host.Start();
 		host.Execute("wait 8");

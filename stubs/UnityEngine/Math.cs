@@ -153,6 +153,9 @@ namespace UnityEngine
 	{
 		private static System.Random random = new System.Random();
 
+		/// <summary>Starts the numbers anew from the seed, so a run can be repeated.</summary>
+		public static void InitState(int seed) { random = new System.Random(seed); }
+
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 		public static float value { get { return (float)random.NextDouble(); } }
