@@ -811,12 +811,11 @@ public class LevelData
             birdCountToCollect--;
         }
 
+        gems.RemoveGem(gem);
         if (onBirdCollectedCountChange != null)
         {
             onBirdCollectedCountChange();
         }
-
-        gems.RemoveGem(gem);
     }
 
 

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A level of each goal type won through play by swaps read off the board.</summary>
+/// <summary>A level of each goal type won through play by swaps read off the board, its goal counted in the HUD.</summary>
 public class GoalsTests : GameTest
 {
 	private GameHost host;
@@ -56,6 +56,7 @@ public class GoalsTests : GameTest
 		host.Execute("wait 4");
 		LevelData level = LevelScene.levelData;
 		Assert.False(level.TestVictory(0));
+		Assert.Matches("hud/conditionsPanel/conditionItem.*/completeSprite .*ico_cross", host.Execute("screen"));
 		HashSet<CellData> undone = new HashSet<CellData>();
 		while (!LevelScene.playDone)
 		{
@@ -73,7 +74,10 @@ public class GoalsTests : GameTest
 			undone.Clear();
 		}
 		host.Execute("wait 2");
-		Assert.Contains("LevelWinWindow", host.Execute("screen"));
+		string screen = host.Execute("screen");
+		Assert.Contains("LevelWinWindow", screen);
 		Assert.True(level.TestVictory(0));
+		// The HUD's goal was counted up to done as play went.
+		Assert.Matches("hud/conditionsPanel/conditionItem.*/completeSprite .*ico_check", screen);
 	}
 }
