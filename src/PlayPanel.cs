@@ -97,6 +97,10 @@ public class PlayPanel : MonoBehaviour
 	/// Set by the whip button: the next touched cell is hit.
 	/// </summary>
 	private bool whipMode;
+	/// <summary>
+	/// Set when quicksand was cleared in the turn in play.
+	/// </summary>
+	private bool quicksandCleared;
 
 	void Awake()
 	{
@@ -304,10 +308,12 @@ public class PlayPanel : MonoBehaviour
 			level.DecrementTurnCount();
 		level.IncrementAppearInterval();
 		swapped = new List<GemData>() { gem, other };
+		quicksandCleared = false;
 		if (combo)
 			yield return BlowAndFall(FireCombo(gem, other), null);
 		yield return ResolveBoard();
 		swapped.Clear();
+		GrowQuicksand();
 		level.DecrementTimerBombsTurns();
 		ShowTimerBombs();
 		busy = false;
@@ -615,7 +621,7 @@ public class PlayPanel : MonoBehaviour
 	/// <summary>
 	/// The blown gems go: a fettered one loses its fetter and stays, a bomb's first trigger leaves
 	/// it in its second state; a gem off a shell hits the shell (a colour shell only by its
-	/// colour), and blocks beside it are hit. Gems blown by specials score GEM_SCORE each.
+	/// colour), blocks beside it are hit and quicksand beside it is cleared. Gems blown by specials score GEM_SCORE each.
 	/// Then the board falls.
 	/// </summary>
 	private IEnumerator BlowAndFall(HashSet<GemData> blown, List<List<GemData>> matches)
@@ -650,11 +656,37 @@ public class PlayPanel : MonoBehaviour
 					next.TransformBlock();
 					cellViews[next].TransformBlock(ShowParts);
 				}
+				if (next != null && next.hasQuicksand)
+				{
+					next.RemoveQuicksand();
+					cellViews[next].DeleteQuicksand();
+					quicksandCleared = true;
+				}
 			}
 			RemoveGem(gem);
 		}
 		yield return new WaitForSeconds(BLOW_TIME);
 		yield return Fall();
+	}
+
+	/// <summary>
+	/// A turn that cleared no quicksand lets the quicksand grow over a gem beside it
+	/// (CellListData.GetQuicksandGrowth).
+	/// </summary>
+	private void GrowQuicksand()
+	{
+		CellListData cells = level.cells;
+		if (!cells.quicksandModeLevel || quicksandCleared)
+			return;
+		cells.needCreateNewQuicksand = true;
+		CellData cell = cells.GetQuicksandGrowth();
+		if (cell == null)
+			return;
+		cells.needCreateNewQuicksand = false;
+		level.gems.RemoveGem(cell.gem);
+		RemoveView(cell.gem);
+		cell.AddQuicksand();
+		cellViews[cell].ShowQuicksand(null);
 	}
 
 	/// <summary>
@@ -718,8 +750,9 @@ public class PlayPanel : MonoBehaviour
 
 	/// <summary>
 	/// Gems drop straight down into the empty cells below them, through cells that are off the
-	/// board; an empty generator cell takes a new gem from LevelData.GenerateNewGem, which comes in
-	/// from above. Each gem then falls once to where it ends up.
+	/// board and from an input portal out of its output portal; an empty generator cell takes a new
+	/// gem from LevelData.GenerateNewGem, which comes in from above. A cell nothing can fall into
+	/// from above takes a gem diagonally from above. Each gem then falls once to where it ends up.
 	/// </summary>
 	private IEnumerator Fall()
 	{
@@ -736,12 +769,15 @@ public class PlayPanel : MonoBehaviour
 				{
 					if (!cell.enabled || cell.gem != null || !cell.IsAllowsVerticalFallIn())
 						continue;
-					CellData source = FindFallSource(cell);
+					CellData portal;
+					CellData source = FindFallSource(cell, out portal);
 					GemData gem;
 					if (source != null)
 					{
 						gem = source.gem;
 						source.gem = null;
+						if (portal != null)
+							gemViews[gem].transform.localPosition = CellPosition(portal) + new Vector3(0, CELL_HEIGHT);
 					}
 					else if (cell.hasGenerator)
 					{
@@ -752,13 +788,12 @@ public class PlayPanel : MonoBehaviour
 					}
 					else
 						continue;
-					gem.cell = cell;
-					cell.gem = gem;
-					if (!fallen.Contains(gem))
-						fallen.Add(gem);
+					Place(gem, cell, fallen);
 					changed = true;
 				}
 			}
+			if (!changed)
+				changed = FallDiagonal(fallen);
 		}
 		foreach (GemData gem in fallen)
 		{
@@ -776,13 +811,53 @@ public class PlayPanel : MonoBehaviour
 			yield return null;
 	}
 
-	/// <summary>
-	/// The nearest cell above whose gem can drop into this one, or null when something holds it.
-	/// </summary>
-	private static CellData FindFallSource(CellData cell)
+	private static void Place(GemData gem, CellData cell, List<GemData> fallen)
 	{
-		for (CellData above = cell.topCell; above != null; above = above.topCell)
+		gem.cell = cell;
+		cell.gem = gem;
+		if (!fallen.Contains(gem))
+			fallen.Add(gem);
+	}
+
+	/// <summary>
+	/// Moves one gem down to the lowest empty cell that nothing falls into from above
+	/// (CellListData.IsAllowsFallInDiagonal), from the cell above on its left or right.
+	/// </summary>
+	private bool FallDiagonal(List<GemData> fallen)
+	{
+		CellListData cells = level.cells;
+		for (int row = cells.rowCount - 1; row >= 0; row--)
 		{
+			foreach (CellData cell in cells.matrix[row])
+			{
+				if (!cell.enabled || cell.gem != null || !cell.IsAllowsVerticalFallIn() || !cells.IsAllowsFallInDiagonal(cell))
+					continue;
+				foreach (CellData source in new CellData[] { cell.topLeftCell, cell.topRightCell })
+				{
+					if (source == null || !source.enabled || source.gem == null || !source.IsAllowsDiagonalFallOut())
+						continue;
+					GemData gem = source.gem;
+					source.gem = null;
+					Place(gem, cell, fallen);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The nearest cell above whose gem can drop into this one, or null when something holds it. An
+	/// output portal's cell above is its input portal's cell; the gem comes out at the output
+	/// portal, given back as portal.
+	/// </summary>
+	private static CellData FindFallSource(CellData cell, out CellData portal)
+	{
+		portal = null;
+		for (CellData below = cell, above = Above(cell); above != null; below = above, above = Above(above))
+		{
+			if (below.hasPortal && !below.hasPortalInput)
+				portal = below;
 			if (!above.enabled)
 				continue;
 			if (above.gem != null)
@@ -791,6 +866,16 @@ public class PlayPanel : MonoBehaviour
 				return null;
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// The cell a gem falls into this one from: an input portal feeds only its output portal.
+	/// </summary>
+	private static CellData Above(CellData cell)
+	{
+		if (cell.hasPortal && !cell.hasPortalInput)
+			return cell.topPortalCell;
+		return cell.topCell != null && cell.topCell.hasPortalInput ? null : cell.topCell;
 	}
 
 	private void ShowHint()

@@ -32,7 +32,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void BoostBoughtWithEnoughCurrency()
+	public void BoostBoughtWithEnoughCurrencyIsSpentOnTheLevelItStartsWith()
 	{
 		GameHost host = OpenBoostBuy(25);
 		Assert.Contains("boostPrice (-50, 50) [UILabel: 10]", host.Execute("screen"));
@@ -43,6 +43,14 @@ public class ShopTests : GameTest
 		Assert.Contains("boostItem(Clone)/toggle/Label (-300, 50) [UILabel: 1]", screen);
 		Assert.Equal(15, Currency());
 		Assert.Equal(1, Boosts(7));
+
+		// Chosen and played, the boost is spent and LevelData.Load drops its coin on the board.
+		host.Execute("click MapScene(Clone)/UI Root/StartLevelWindow/boostContent/boosts/boostsContent/boostItem(Clone)/toggle");
+		host.Execute("click MapScene(Clone)/UI Root/StartLevelWindow/mainPartButtonsController/playBtn");
+		host.Execute("wait 4");
+		Assert.True(LevelScene.levelData.hasCoinStartBoost);
+		Assert.Equal(1, LevelScene.levelData.gems.coinCount);
+		Assert.Equal(0, Boosts(7));
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Specials made by lines of four and five and fired, on boards laid out by the level data with no generator.</summary>
+/// <summary>Specials made by lines of four and five and fired, and the board's pieces, on boards laid out by the level data with no generator.</summary>
 public class SpecialsTests : GameTest
 {
 	private GameHost host;
@@ -13,9 +13,15 @@ public class SpecialsTests : GameTest
 	/// <summary>A level of the rows given, one colour digit a cell, with a colour goal it will not reach.</summary>
 	private LevelData Start(params string[] rows)
 	{
+		return Start(rows.Select(row => string.Join(",", row.Select(c => "[]"))).ToArray(), rows);
+	}
+
+	/// <summary>The same with the cells of each row of the field given, a '.' for a cell without a gem.</summary>
+	private LevelData Start(string[] cells, string[] rows)
+	{
 		host = StartGame();
-		string fill = string.Join(",", rows.SelectMany((row, r) => row.Select((c, col) => "[" + r + "," + col + "," + c + "]")));
-		string field = string.Join(",", rows.Select(row => "[" + string.Join(",", row.Select(c => "[]")) + "]"));
+		string fill = string.Join(",", rows.SelectMany((row, r) => row.Select((c, col) => c == '.' ? null : "[" + r + "," + col + "," + c + "]")).Where(c => c != null));
+		string field = string.Join(",", cells.Select(row => "[" + row + "]"));
 		GlobalSceneManager.instance.ShowLevel(new LevelLibItem(JToken.Parse("{id: 99, dotID: 99, restriction: {type: 'TURNS', count: 10}, gradingPoints: [100, 200, 300], colors: [1, 2, 3, 4, 5], conditions: [[1, 0, [[1, 50]]]], field: [" + field + "], customFillColors: [" + fill + "]}")), new List<int>());
 		host.Execute("wait 4");
 		return LevelScene.levelData;
@@ -109,5 +115,47 @@ public class SpecialsTests : GameTest
 		Assert.Null(moved.cell);
 		Assert.DoesNotContain(level.gems.list, gem => gem.color != null && gem.color.id == 5);
 		Assert.Equal(8, level.turnLeftCount);
+	}
+
+	/// <summary>
+	/// A gem comes out of the output portal from above its input portal; under a block a cell is fed
+	/// from the cell above on its left, and that one from the right.
+	/// </summary>
+	[Fact]
+	public void GemsFallThroughPortalsAndDiagonallyPastBlocks()
+	{
+		LevelData level = Start(new[] { "[],[],[],[],[]", "{portal: {id: 1, isInput: true}},[14],[],[],[]", "[],[],[],{portal: {id: 1}},[]", "[],[],[],[],[]" },
+			new[] { "12341", "2.451", "34512", "45121" });
+		CellData[][] m = level.cells.matrix;
+		GemData inPortal = m[1][0].gem, corner = m[0][0].gem, topRight = m[0][1].gem;
+		Whip(m[2][3]);
+		Assert.Same(inPortal, m[2][3].gem);
+		Assert.Same(corner, m[1][0].gem);
+		Assert.Null(m[0][0].gem);
+
+		Whip(m[2][1]);
+		Assert.NotNull(m[1][1].block);
+		Assert.Same(corner, m[2][1].gem);
+		Assert.Same(topRight, m[1][0].gem);
+		Assert.Null(m[0][1].gem);
+	}
+
+	/// <summary>A turn that clears no quicksand lets it grow over a gem beside it; a gem blown beside quicksand clears it.</summary>
+	[Fact]
+	public void QuicksandGrowsOnATurnThatClearsNoneAndAGemBlownBesideItClearsIt()
+	{
+		LevelData level = Start(new[] { "[],[],[],[]", "[],[],[],[]", "[],[],[],[]", "[],[],[],[4]" }, new[] { "1234", "2345", "3112", "154." });
+		CellData[][] m = level.cells.matrix;
+		Swap(m[3][0], m[2][0]);
+		Assert.Equal(9, level.turnLeftCount);
+		CellData grown = level.cells.list.Single(c => c.hasQuicksand && c != m[3][3]);
+		Assert.Contains(grown, new[] { m[2][3], m[3][2] });
+		Assert.Null(grown.gem);
+		Assert.DoesNotContain(level.gems.list, gem => gem.cell == grown);
+
+		Whip(m[2][2]);
+		Assert.False(grown.hasQuicksand);
+		Assert.NotNull(grown.gem);
+		Assert.True(m[3][3].hasQuicksand);
 	}
 }
