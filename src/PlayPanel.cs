@@ -313,7 +313,7 @@ public class PlayPanel : MonoBehaviour
 			yield return BlowAndFall(FireCombo(gem, other), null);
 		yield return ResolveBoard();
 		swapped.Clear();
-		GrowQuicksand();
+		yield return GrowQuicksand();
 		level.DecrementTimerBombsTurns();
 		ShowTimerBombs();
 		busy = false;
@@ -671,22 +671,23 @@ public class PlayPanel : MonoBehaviour
 
 	/// <summary>
 	/// A turn that cleared no quicksand lets the quicksand grow over a gem beside it
-	/// (CellListData.GetQuicksandGrowth).
+	/// (CellListData.GetQuicksandGrowth); a board it leaves with no move is shuffled.
 	/// </summary>
-	private void GrowQuicksand()
+	private IEnumerator GrowQuicksand()
 	{
 		CellListData cells = level.cells;
 		if (!cells.quicksandModeLevel || quicksandCleared)
-			return;
+			yield break;
 		cells.needCreateNewQuicksand = true;
 		CellData cell = cells.GetQuicksandGrowth();
 		if (cell == null)
-			return;
+			yield break;
 		cells.needCreateNewQuicksand = false;
 		level.gems.RemoveGem(cell.gem);
 		RemoveView(cell.gem);
 		cell.AddQuicksand();
 		cellViews[cell].ShowQuicksand(null);
+		yield return ResolveBoard();
 	}
 
 	/// <summary>
