@@ -621,8 +621,8 @@ public class PlayPanel : MonoBehaviour
 	/// <summary>
 	/// The blown gems go: a fettered one loses its fetter and stays, a bomb's first trigger leaves
 	/// it in its second state; a gem off a shell hits the shell (a colour shell only by its
-	/// colour), blocks beside it are hit and quicksand beside it is cleared. Gems blown by specials score GEM_SCORE each.
-	/// Then the board falls.
+	/// colour), blocks beside it are hit and quicksand beside it is cleared. Gems blown by specials
+	/// score GEM_SCORE each. Then the board falls.
 	/// </summary>
 	private IEnumerator BlowAndFall(HashSet<GemData> blown, List<List<GemData>> matches)
 	{
