@@ -89,6 +89,9 @@ public class SocialTests : GameTest
 		host.Execute("wait 1");
 		host.Execute("click sendBtn");
 		host.Execute("click askBtn");
+		// Switched off once used, the buttons take no second click.
+		host.Execute("click sendBtn");
+		host.Execute("click askBtn");
 		host.Execute("wait 1");
 		Assert.Equal(new[] { "give", "ask" }, server.gifts.Select(g => g.action));
 		Assert.All(server.gifts, g => Assert.Equal(ME + ">" + BORIS, g.from + ">" + g.to));

@@ -71,10 +71,14 @@ public class UIButton : UIButtonColor
 		get { return state != State.Disabled; }
 		set
 		{
-			Collider c = GetComponent<Collider>();
-			if (c != null) c.enabled = value;
+			collider.enabled = value;
 			SetState(value ? State.Normal : State.Disabled, true);
 		}
+	}
+
+	public override string Describe()
+	{
+		return isEnabled ? null : "disabled";
 	}
 }
 
