@@ -351,6 +351,8 @@ public class UserData
 		} else {
 			sendRequestCount = (int)data.GetValue ("sendRequestCount");
 		}
+		// The requests of a day: the count starts again once a day has passed.
+		CheckLocalTimestamp (24 * 60);
 
 		if (data.GetValue ("secondaryPanel_reqCount") == null) {
 			secondaryPanel_requestCount = 0;
@@ -877,13 +879,10 @@ public class UserData
             instance.initTimestamp = PFExtensions.PFExtension.GetTimestamp();
 		}
 
-        string initTime = PFExtensions.PFExtension.SecondsToTime(instance.initTimestamp, true, true, true);
-		// Both times go through the same SecondsToTime formatting and parse, so they are compared
-		// on equal terms.
-		DateTime initTimestamp = DateTime.Parse (initTime);
+		DateTime initTimestamp = PFExtensions.PFExtension.TimestampToDateTime (instance.initTimestamp);
 		DateTime nextSendTimestamp = initTimestamp.AddMinutes (interval);
 		
-		DateTime now = DateTime.Parse ( PFExtensions.PFExtension.SecondsToTime ( PFExtensions.PFExtension.GetTimestamp(), true, true, true) );
+		DateTime now = PFExtensions.PFExtension.TimestampToDateTime (PFExtensions.PFExtension.GetTimestamp ());
 
 		if (now > nextSendTimestamp) {
             instance.initTimestamp = PFExtensions.PFExtension.GetTimestamp();
