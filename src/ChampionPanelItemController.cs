@@ -8,12 +8,18 @@ public class ChampionPanelItemController : MonoBehaviour
     [SerializeField] private UISprite cup;
     [SerializeField] private UISprite border;
     [SerializeField] private UIWidget userTexture;
+    [SerializeField] private GameObject sendBtn;
 
 	/// <summary>
 	/// "self" marks the local player's entry. It is skipped for life sending and gets a different
 	/// name-symbol check.
 	/// </summary>
 	[SerializeField] private string user_id = string.Empty;
+
+	void Start()
+	{
+		UIEventListener.Get(sendBtn).onPress += OnSendLife;
+	}
 
 	private void OnSendLife(GameObject btn, bool isPressed)
 	{
