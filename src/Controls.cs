@@ -73,6 +73,12 @@ public class Controls
 	public float extraTimeGenerationChance = 0f;
 
 	/// <summary>
+	/// Seconds a gem carrying extra time adds to the clock when it is removed.
+	/// </summary>
+	[SerializeField]
+	public int extraTimeCount = 0;
+
+	/// <summary>
 	/// How much more than their market price extra turns, time or a bomb reload after a lost level
 	/// cost. It starts at 0 and grows by the deltas below with each purchase.
 	/// </summary>

@@ -699,13 +699,16 @@ public class PlayPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A bird goes to the bird goal, a timer bomb to the bomb goal, a coloured gem to the colour goal.
+	/// A bird goes to the bird goal, a timer bomb to the bomb goal, a coloured gem to the colour goal;
+	/// a gem carrying extra time adds its seconds to the clock.
 	/// </summary>
 	private void RemoveGem(GemData gem)
 	{
 		GemLibrary lib = GemLibrary.instance;
 		if (gem.color != null)
 			level.IncrementColorCollection(gem.color);
+		if (gem.containsExtraTime)
+			level.ForcedAddTime(Controls.instance.extraTimeCount);
 		if (gem.libItem == lib.birdItem)
 			level.RemoveBirdGem(gem);
 		else

@@ -227,4 +227,34 @@ public class PlayTests : GameTest
 		Assert.Null(m[0][2].gem);
 		Assert.Equal(1, m[0][3].gem.color.id);
 	}
+
+	/// <summary>
+	/// Level 10, a time level: gems falling in after a line may carry extra time (here, in the first
+	/// turn, all of them); one of them lined up adds its five seconds to the clock.
+	/// </summary>
+	[Fact]
+	public void AGemCarryingExtraTimeAddsItsSecondsToTheClockWhenRemoved()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(10), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		Controls.instance.extraTimeGenerationChance = 1;
+		CellData[] swap = Swaps(level)[0].Value;
+		Swap(swap[0], swap[1]);
+		Controls.instance.extraTimeGenerationChance = 0;
+		List<GemData> marked = level.gems.list.FindAll(gem => gem.containsExtraTime);
+		Assert.NotEmpty(marked);
+
+		// The time left is read for one moment, before and after, so the seconds the turns take do not count.
+		int stamp = PFExtensions.PFExtension.GetTimestamp(), left = level.GetLeftTime(stamp), removed = 0;
+		while (removed == 0)
+		{
+			Assert.False(LevelScene.playDone);
+			swap = Swaps(level)[0].Value;
+			Swap(swap[0], swap[1]);
+			removed = marked.RemoveAll(gem => !level.gems.list.Contains(gem));
+		}
+		Assert.Equal(left + 5 * removed, level.GetLeftTime(stamp));
+	}
 }
