@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -38,5 +39,13 @@ public abstract class GameTest : IDisposable
 		host.Execute("wait 8");
 		Assert.Empty(Engine.exceptions);
 		return host;
+	}
+
+	/// <summary>The screen point of a cell of the board in play.</summary>
+	protected static string Point(CellData cell)
+	{
+		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
+		float ratio = GlobalSceneManager.instance.ratio;
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
 	}
 }

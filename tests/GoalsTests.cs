@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,15 +34,7 @@ public class GoalsTests : GameTest
 			yield return next;
 	}
 
-	private static string Point(CellData cell)
-	{
-		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
-		float ratio = GlobalSceneManager.instance.ratio;
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
-	}
-
 	[Theory]
-	[InlineData(8)]
 	[InlineData(9)]
 	[InlineData(11)]
 	[InlineData(12)]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -50,13 +49,6 @@ public class PlayTests : GameTest
 	private static string Line(string screen, string path)
 	{
 		return screen.Split('\n').First(line => line.Contains(path + " ")).TrimEnd();
-	}
-
-	private static string Point(CellData cell)
-	{
-		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
-		float ratio = GlobalSceneManager.instance.ratio;
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
 	}
 
 	/// <summary>The gems by cell, or null while a gem is not on its cell.</summary>
@@ -140,7 +132,12 @@ public class PlayTests : GameTest
 		LevelData level = StartLevel8();
 		CellData[] swap = Swaps(level).Last(s => s.Key == 0).Value;
 		GemData gem = swap[0].gem, other = swap[1].gem;
-		Swap(swap[0], swap[1]);
+		host.Execute("touch " + Point(swap[0]));
+		host.Execute("touch " + Point(swap[1]));
+		host.Execute("wait 0.1");
+		// The swap is played: the gem is on its way to the other cell before it goes back.
+		Assert.NotEqual(new Vector3(swap[0].col * 64, -swap[0].row * 64), PlayPanel.gemViews[gem].transform.localPosition);
+		host.Execute("wait 1");
 
 		Assert.Same(gem, swap[0].gem);
 		Assert.Same(other, swap[1].gem);

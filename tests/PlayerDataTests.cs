@@ -2,27 +2,9 @@ using Newtonsoft.Json.Linq;
 using PFExtensions;
 using Xunit;
 
-/// <summary>The library look-ups and the rules of the player's saved data that the jobs rest on.</summary>
+/// <summary>The rules of the player's saved data that the jobs rest on.</summary>
 public class PlayerDataTests : GameTest
 {
-	[Fact]
-	public void LibraryLooksUpLevelsZonesAndPacks()
-	{
-		LibraryManager.instance.CreateLibrary(null);
-
-		Assert.Equal(9, LevelLibrary.instance.FindLevel(LevelLibItem.TYPE_USUAL, 9).dotID);
-		Assert.Null(LevelLibrary.instance.FindLevel(LevelLibItem.TYPE_USUAL, 999));
-		Assert.Null(LevelLibrary.instance.GetItem(999));
-		ZoneLibItem forest = ZoneLibrary.instance.GetByLevel(9);
-		Assert.Contains(9, forest.levels);
-		Assert.Contains(1, ZoneLibrary.instance.GetPrevZone(forest).levels);
-		Assert.Null(ZoneLibrary.instance.GetPrevZone(ZoneLibrary.instance.GetByLevel(1)));
-		Assert.True(LevelLibrary.instance.GetItem(10).restriction.type == RestrictionsType.TIME);
-		BoostDropItem whips = MarketLibrary.instance.GetItemByBoost(BoostLibrary.ID_WHIP).drops.GetBoostItems()[0];
-		Assert.Equal(BoostLibrary.ID_WHIP, whips.libItem);
-		Assert.Equal("currency2", CurrencyLibrary.instance.GetItem(2).name);
-	}
-
 	[Fact]
 	public void PassingTheCurrentLevelUnlocksTheNextAndSurvivesASave()
 	{

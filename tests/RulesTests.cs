@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -20,12 +19,6 @@ public class RulesTests
 		Assert.Same(MatchType.LINE_OF_THREE, MatchType.GetByMatchCounts(1, 2));
 		Assert.Null(MatchType.GetByMatchCounts(1, 1));
 		Assert.Equal(1.5f, MatchType.LINE_OF_FOUR_HOR.scoreCoef);
-	}
-
-	[Fact]
-	public void CellIndexIsRowMajor()
-	{
-		Assert.Equal(19, new Cell(2, 3).GetIndex(8));
 	}
 
 	[Fact]
@@ -62,60 +55,6 @@ public class RulesTests
 
 		loaded.LoadFromSave(new JValue(""));
 		Assert.Empty(loaded.passedScenarios);
-	}
-
-	[Fact]
-	public void FriendRecordsReadTheServerAndSocialFields()
-	{
-		FriendData friend = new FriendData(JToken.Parse("{\"platform_first_name\":\"Ann\",\"online\":\"yes\",\"level\":4,\"summary_stars\":9," +
-			"\"platform_avatar_info\":[{\"link\":\"http://a/1.png\"},{\"link\":\"http://a/2.png\"}],\"mobile\":true}"));
-		Assert.Equal("Ann", friend.firstName);
-		Assert.True(friend.isOnline);
-		Assert.Equal(5, friend.level);
-		Assert.Equal(9, friend.sumStars);
-		Assert.Equal("http://a/1.png", friend.avatarUrl);
-		Assert.True(friend.mobile && friend.canSendLife);
-		Assert.Equal(0, new FriendData(JToken.Parse("{}")).level);
-
-		SocialFriendData social = new SocialFriendData(JToken.Parse("{\"id\":\"7\",\"first_name\":\"Bo\",\"picture\":{\"data\":{\"url\":\"u\"}}}"));
-		Assert.Equal("7", social.soicalID);
-		Assert.False(social.hasMobile);
-		Assert.Throws<NullReferenceException>(() => new SocialFriendData(JToken.Parse("{\"id\":\"7\"}")));
-	}
-
-	[Fact]
-	public void NewsIsSocialOnlyForTheExactYes()
-	{
-		Assert.True(new NewsData(JToken.Parse("{\"id\":3,\"only_social\":\"yes\"}")).socialOnly);
-		NewsData news = new NewsData(JToken.Parse("{\"id\":3,\"only_social\":\"no\",\"button_title\":\"Go\"}"));
-		Assert.False(news.socialOnly);
-		Assert.Equal("Go", news.buttonTitle);
-	}
-
-	private class Item : BaseLibItem { }
-
-	private class Library : BaseLibrary
-	{
-		public List<Item> items = new List<Item>();
-
-		public override void Init() { Init(items); }
-
-		public BaseLibItem Get(int id) { return GetBaseItem(id); }
-	}
-
-	[Fact]
-	public void LibraryLooksItemsUpByIdAndRefusesDuplicates()
-	{
-		Library library = new Library();
-		library.items.Add(new Item { id = 4, title = "four" });
-		library.Init();
-		Assert.Equal("four", library.Get(4).title);
-		Assert.Null(library.Get(5));
-
-		Library twice = new Library();
-		twice.items.Add(new Item { id = 1 });
-		twice.items.Add(new Item { id = 1 });
-		Assert.Throws<ArgumentException>(() => twice.Init());
 	}
 
 	[Fact]

@@ -131,6 +131,31 @@ public class SocialTests : GameTest
 		return labels("/userName").Zip(labels("/points"), (name, points) => name + " " + points).ToArray();
 	}
 
+	/// <summary>The first swap of neighbours that lines up three of a colour.</summary>
+	static CellData[] LiningSwap(LevelData level)
+	{
+		Func<CellData, int, int, int> run = null;
+		run = (c, rowDelta, colDelta) =>
+		{
+			CellData next = c.GetAdjacentCell(rowDelta, colDelta);
+			return next != null && next.gem != null && next.gem.color == c.gem.color ? 1 + run(next, rowDelta, colDelta) : 0;
+		};
+		foreach (CellData cell in level.cells.list)
+		{
+			foreach (CellData other in new[] { cell.rightCell, cell.bottomCell })
+			{
+				if (other == null || !cell.TestAllowsSwapOutGem() || !other.TestAllowsSwapOutGem())
+					continue;
+				level.gems.Swap(cell.gem, other.gem);
+				bool lined = new[] { cell, other }.Any(c => run(c, 0, -1) + run(c, 0, 1) >= 2 || run(c, -1, 0) + run(c, 1, 0) >= 2);
+				level.gems.Swap(cell.gem, other.gem);
+				if (lined)
+					return new[] { cell, other };
+			}
+		}
+		return null;
+	}
+
 	[Fact]
 	public void TopShowsBothFriendsInScoreOrderAndTheWinOutrunsOne()
 	{
@@ -139,16 +164,24 @@ public class SocialTests : GameTest
 		host.Execute("wait 2");
 		Assert.Equal(new[] { "Vera 500", "Boris 300" }, Top(host.Execute("screen")));
 
-		// Level 1 won with 400: Boris is outrun by score and the player is second in the top.
+		// Level 1 won by play, past its tutorial, in its last six turns: a line (60 points) or more
+		// each passes Boris; on this board they stay under Vera, so the player is second in the top.
+		UserData.instance.tutorial.PassScenario(1);
 		host.Execute("click MapScene(Clone)/UI Root/StartLevelWindow/mainPartButtonsController/playBtn");
 		host.Execute("wait 4");
 		LevelData level = LevelScene.levelData;
-		level.AddScore(400 - level.score, true);
-		UserData.instance.levelStatistics.AddCompletionResult(level.levelLib, 400);
-		WindowsManager.instance.ShowLevelWin(level, LevelLibrary.instance.GetItem(2));
+		level.DecrementTurnCount(level.turnLeftCount - 6);
+		while (!LevelScene.playDone)
+		{
+			int turns = level.turnLeftCount;
+			CellData[] swap = LiningSwap(level);
+			host.Execute("drag " + Point(swap[0]) + " " + Point(swap[1]));
+			host.Execute("wait 6");
+			Assert.Equal(turns - 1, level.turnLeftCount);
+		}
 		host.Execute("wait 3");
 		string screen = host.Execute("screen");
-		Assert.Equal(new[] { "Vera 500", "Anna 400", "Boris 300" }, Top(screen));
+		Assert.Equal(new[] { "Vera 500", "Anna " + level.score, "Boris 300" }, Top(screen));
 		Assert.Matches(@"uiFriendsScoreOutrun/Looser/Name \(.*\) \[UILabel: Boris\]", screen);
 
 		// Shared: a story on Boris's feed, then the overtake story.

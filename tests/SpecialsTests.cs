@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -47,13 +46,6 @@ public class SpecialsTests : GameTest
 		for (int i = 0; i < 12; i++)
 			host.Execute("wait 2");
 		Assert.Empty(Engine.exceptions);
-	}
-
-	private static string Point(CellData cell)
-	{
-		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
-		float ratio = GlobalSceneManager.instance.ratio;
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
 	}
 
 	private static string Colors(LevelData level)

@@ -1,18 +1,10 @@
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The tutorial scenarios of the first levels, run through play.</summary>
 public class TutorialTests : GameTest
 {
-	private static string Point(int row, int col)
-	{
-		Vector3 p = PlayPanel.instance.transform.position + new Vector3(col * PlayPanel.CELL_WIDTH, -row * PlayPanel.CELL_HEIGHT);
-		float ratio = GlobalSceneManager.instance.ratio;
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
-	}
-
 	/// <summary>After the prestart window the help window opens; closed, only the scenario's two cells swap, and the swap ends it.</summary>
 	[Fact]
 	public void Level1PlaysTheMatch3ScenarioToItsEnd()
@@ -25,10 +17,11 @@ public class TutorialTests : GameTest
 		host.Execute("wait 2");
 		Assert.Equal(new List<Vector2> { new Vector2(0, 1), new Vector2(0, 2) }, TutorialController.instance.availableCells);
 		LevelData level = LevelScene.levelData;
-		host.Execute("drag " + Point(1, 1) + " " + Point(1, 2));
+		CellData[][] m = level.cells.matrix;
+		host.Execute("drag " + Point(m[1][1]) + " " + Point(m[1][2]));
 		host.Execute("wait 2");
 		Assert.Equal(15, level.turnLeftCount);
-		host.Execute("drag " + Point(0, 1) + " " + Point(0, 2));
+		host.Execute("drag " + Point(m[0][1]) + " " + Point(m[0][2]));
 		host.Execute("wait 5");
 		Assert.Empty(Engine.exceptions);
 		Assert.Equal(14, level.turnLeftCount);
@@ -52,10 +45,11 @@ public class TutorialTests : GameTest
 		host.Execute("click LevelScene(Clone)/UI Root/TutorialHelpWindow/closeBtn");
 		host.Execute("wait 2");
 		int turns = LevelScene.levelData.turnLeftCount;
+		CellData[][] m = LevelScene.levelData.cells.matrix;
 		foreach (string step in steps)
 		{
 			int[] n = System.Array.ConvertAll(step.Split(' '), s => s == "whip" ? 0 : int.Parse(s));
-			host.Execute(step == "whip" ? "click whipBtn" : n.Length == 2 ? "touch " + Point(n[0], n[1]) : "drag " + Point(n[0], n[1]) + " " + Point(n[2], n[3]));
+			host.Execute(step == "whip" ? "click whipBtn" : n.Length == 2 ? "touch " + Point(m[n[0]][n[1]]) : "drag " + Point(m[n[0]][n[1]]) + " " + Point(m[n[2]][n[3]]));
 			host.Execute("wait 5");
 			Assert.Empty(Engine.exceptions);
 		}
