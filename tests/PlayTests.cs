@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -50,13 +49,6 @@ public class PlayTests : GameTest
 	private static string Line(string screen, string path)
 	{
 		return screen.Split('\n').First(line => line.Contains(path + " ")).TrimEnd();
-	}
-
-	private static string Point(CellData cell)
-	{
-		Vector3 p = PlayPanel.instance.transform.position + new Vector3(cell.col * PlayPanel.CELL_WIDTH, -cell.row * PlayPanel.CELL_HEIGHT);
-		float ratio = GlobalSceneManager.instance.ratio;
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x / ratio + Screen.width / 2f, p.y / ratio + Screen.height / 2f);
 	}
 
 	/// <summary>The gems by cell, or null while a gem is not on its cell.</summary>
@@ -140,7 +132,12 @@ public class PlayTests : GameTest
 		LevelData level = StartLevel8();
 		CellData[] swap = Swaps(level).Last(s => s.Key == 0).Value;
 		GemData gem = swap[0].gem, other = swap[1].gem;
-		Swap(swap[0], swap[1]);
+		host.Execute("touch " + Point(swap[0]));
+		host.Execute("touch " + Point(swap[1]));
+		host.Execute("wait 0.1");
+		// The swap is played: the gem is on its way to the other cell before it goes back.
+		Assert.NotEqual(new Vector3(swap[0].col * 64, -swap[0].row * 64), PlayPanel.gemViews[gem].transform.localPosition);
+		host.Execute("wait 1");
 
 		Assert.Same(gem, swap[0].gem);
 		Assert.Same(other, swap[1].gem);
@@ -226,5 +223,35 @@ public class PlayTests : GameTest
 		Assert.Null(m[0][1].gem);
 		Assert.Null(m[0][2].gem);
 		Assert.Equal(1, m[0][3].gem.color.id);
+	}
+
+	/// <summary>
+	/// Level 10, a time level: gems falling in after a line may carry extra time (here, in the first
+	/// turn, all of them); one of them lined up adds its five seconds to the clock.
+	/// </summary>
+	[Fact]
+	public void AGemCarryingExtraTimeAddsItsSecondsToTheClockWhenRemoved()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(10), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		Controls.instance.extraTimeGenerationChance = 1;
+		CellData[] swap = Swaps(level)[0].Value;
+		Swap(swap[0], swap[1]);
+		Controls.instance.extraTimeGenerationChance = 0;
+		List<GemData> marked = level.gems.list.FindAll(gem => gem.containsExtraTime);
+		Assert.NotEmpty(marked);
+
+		// The time left is read for one moment, before and after, so the seconds the turns take do not count.
+		int stamp = PFExtensions.PFExtension.GetTimestamp(), left = level.GetLeftTime(stamp), removed = 0;
+		while (removed == 0)
+		{
+			Assert.False(LevelScene.playDone);
+			swap = Swaps(level)[0].Value;
+			Swap(swap[0], swap[1]);
+			removed = marked.RemoveAll(gem => !level.gems.list.Contains(gem));
+		}
+		Assert.Equal(left + 5 * removed, level.GetLeftTime(stamp));
 	}
 }
