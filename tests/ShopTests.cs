@@ -138,4 +138,41 @@ public class ShopTests : GameTest
 		Assert.Equal(5, UserData.instance.life.count);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void TheFailWindowsMarketSellsForCurrencySendsTheShortToTheBankAndEscapeGoesToTheMap()
+	{
+		GameHost host = StartGame();
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		UserData.instance.money.AddCount("currency2", 60);
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
+		host.Execute("wait 4");
+		WindowsManager.instance.ShowLevelFail(LevelScene.levelData);
+		host.Execute("wait 2");
+		host.Execute("click askBtn");
+		host.Execute("wait 2");
+		Assert.Contains("MarketScene(Clone)/UI Root/itemsGrid/item_30/price (2000, 0) [UILabel: 50]", host.Execute("screen"));
+
+		host.Execute("click item_30");
+		host.Execute("wait 1");
+		Assert.Contains("boostsGrid/boostItem/label (-50, 50) [UILabel: 2]", host.Execute("screen"));
+		host.Execute("click buyBtn");
+		host.Execute("wait 1");
+		Assert.Equal(10, Currency());
+		Assert.Equal(2, Boosts(1));
+
+		host.Execute("click item_1");
+		host.Execute("wait 1");
+		host.Execute("click buyBtn");
+		host.Execute("wait 1");
+		string screen = host.Execute("screen");
+		Assert.DoesNotContain("BuyBoostWindow", screen);
+		Assert.Contains("WindowBank", screen);
+		Assert.Equal(10, Currency());
+
+		host.Execute("key Escape");
+		host.Execute("wait 2");
+		Assert.True(GlobalSceneManager.instance.IsMapScene());
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// The market: the items of the market library with their prices; a tap on one opens the buy window
+/// with it; back to the map.
+/// </summary>
+public class MarketUI : BaseUI
+{
+	[SerializeField]
+	private UIGrid itemsGrid;
+	[SerializeField]
+	private GameObject itemPrototype;
+	[SerializeField]
+	private GameObject backBtn;
+
+	protected override void Start()
+	{
+		base.Start();
+		GlobalSceneManager.instance.HideSplash();
+		UIEventListener.Get(backBtn).onClick += OnBackClick;
+		ShowItems();
+	}
+
+	/// <summary>
+	/// A button for each item the market lists: its icon, title and price.
+	/// </summary>
+	private void ShowItems()
+	{
+		itemPrototype.SetActive(false);
+		foreach (MarketLibItem item in MarketLibrary.instance.GetForMarket())
+		{
+			GameObject button = NGUITools.AddChild(itemsGrid.gameObject, itemPrototype);
+			button.name = "item_" + item.id;
+			button.SetActive(true);
+			button.transform.FindChild("icon").GetComponent<UISprite>().spriteName = item.GetSpriteName();
+			button.transform.FindChild("title").GetComponent<UILabel>().text = LocaleManager.instance.GetItem(item.title);
+			button.transform.FindChild("price").GetComponent<UILabel>().text = item.price.count.ToString();
+			UIEventListener.Get(button).onClick += OnItemClick;
+		}
+		itemsGrid.Reposition();
+	}
+
+	private void OnItemClick(GameObject btn)
+	{
+		int id = System.Convert.ToInt32(btn.name.Substring("item_".Length));
+		MarketLibItem item = MarketLibrary.instance.items.Find(market => market.id == id);
+		PrefabHelper.InstantiatePrefab("Windows/BuyBoostWindow", gameObject, true).GetComponent<BuyBoostWindowController>().Load(item, null);
+	}
+
+	/// <summary>
+	/// As Escape in the market: saved, then the map.
+	/// </summary>
+	private void OnBackClick(GameObject btn)
+	{
+		UserData.instance.Save();
+		GlobalSceneManager.instance.ShowMap();
+	}
+}
