@@ -44,7 +44,7 @@ public class MarketUI : BaseUI
 	{
 		int id = System.Convert.ToInt32(btn.name.Substring("item_".Length));
 		MarketLibItem item = MarketLibrary.instance.items.Find(market => market.id == id);
-		PrefabHelper.InstantiatePrefab("Windows/BuyBoostWindow", gameObject, true).GetComponent<BuyBoostWindowController>().Load(item, null);
+		WindowsManager.instance.ShowBoostBuy(item, null);
 	}
 
 	/// <summary>

@@ -156,6 +156,11 @@ public class WindowsManager : MonoBehaviour
 		ShowWindow<BuyBoostWindowController>("BuyBoostWindow").Load(levelLib, boostID, closeCallback);
 	}
 
+	public void ShowBoostBuy(MarketLibItem item, Action closeCallback)
+	{
+		ShowWindow<BuyBoostWindowController>("BuyBoostWindow").Load(item, closeCallback);
+	}
+
 	public void ShowRateApp()
 	{
 		ShowWindow<RateAppController>("RateAppWindow");
