@@ -6,9 +6,11 @@ public static class Program
 {
 	public static void Main()
 	{
-		// GAME_SERVER=standin: the game's server is the stand-in, started here on loopback.
+		// GAME_SERVER=standin: the game's server is the stand-in, started here on loopback; it keeps
+		// what it holds in the data folder's server.json.
 		if (Environment.GetEnvironmentVariable(TALTETRA.ServerAddress.SETTING) == "standin")
-			Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, new GameServer().address);
+			Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING,
+				new GameServer(null, System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "server.json")).address);
 		GameHost host = new GameHost();
 		host.Start();
 		string line;

@@ -1,11 +1,13 @@
 // Stand-in for the game's server: game.php of the mobile and social servers (sync, contacts and
-// tops, gifts between players, the event log) and the billing and offer posts, as src/TALTETRA and
-// PFEvents send them. A plain HTTP server on loopback, not the real server's code: it keeps what the
-// requests tell it (players, their level statistics, gifts) in memory and answers each method and
-// action with the JSON fields the client reads, as {"response": ...}; an error answer holds an
-// "error" key. The friends in the Facebook stand-in's file (FACEBOOK_STANDIN) are players too, with
-// the scores listed under their "levels" ([[level, score], ...]). It serves the game's library at
-// the library_url it hands out.
+// tops, gifts between players, the partner offers, the event log), as src/TALTETRA and PFEvents send
+// them. A plain HTTP server on loopback, not the real server's code: it keeps what the requests tell
+// it (players, their level statistics, gifts, offers taken), in memory or, given a file, in that file
+// across runs, and answers each method and action with the JSON fields the client reads, as
+// {"response": ...}; an error answer holds an "error" key. The friends in the Facebook stand-in's file
+// (FACEBOOK_STANDIN) are players too, with the scores listed under their "levels" ([[level, score],
+// ...]) and the gifts waiting for the file's player under their "gifts" ("give" a life sent, "ask" a
+// life asked), taken in once, when the stand-in first meets the friend. It serves the game's library
+// at the library_url it hands out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +28,8 @@ public sealed class GameServer : IDisposable
 		public bool mobile;
 		/// <summary>Level id to its best score and the time it was made.</summary>
 		public SortedDictionary<int, int[]> levels = new SortedDictionary<int, int[]>();
+		/// <summary>The library's integrations (partner offers) the player has taken.</summary>
+		public HashSet<int> integrations = new HashSet<int>();
 	}
 
 	public class Gift
@@ -49,26 +53,53 @@ public sealed class GameServer : IDisposable
 	public readonly JArray log = new JArray();
 	readonly Dictionary<string, HashSet<string>> filters = new Dictionary<string, HashSet<string>>();
 	readonly Dictionary<int, int[]> gradingPoints = new Dictionary<int, int[]>();
+	readonly List<int> integrations = new List<int>();
 	readonly byte[] library;
 	readonly HttpListener listener = new HttpListener();
+	/// <summary>The file it keeps what it holds in, or null to keep it in memory.</summary>
+	readonly string file;
 	int lastUid = 1000, lastGift;
 
-	/// <summary>Starts listening on a free loopback port; address says where.</summary>
-	public GameServer(string facebookFile = null)
+	/// <summary>Starts listening on a free loopback port; address says where. Given a file, it starts
+	/// from what the file holds and writes there what it holds after each call.</summary>
+	public GameServer(string facebookFile = null, string file = null)
 	{
 		library = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "library.json"));
-		foreach (JToken level in JObject.Parse(Encoding.UTF8.GetString(library))["levels"])
+		JObject libraryData = JObject.Parse(Encoding.UTF8.GetString(library));
+		foreach (JToken level in libraryData["levels"])
 			gradingPoints[(int)level["id"]] = level["gradingPoints"].ToObject<int[]>();
+		integrations.AddRange(libraryData["integrations"].Select(i => (int)i["id"]));
+		this.file = file;
+		if (File.Exists(file))
+		{
+			JObject saved = JObject.Parse(File.ReadAllText(file));
+			foreach (KeyValuePair<string, Player> p in saved["players"].ToObject<Dictionary<string, Player>>())
+				players.Add(p.Key, p.Value);
+			gifts.AddRange(saved["gifts"].ToObject<List<Gift>>());
+			log.Merge(saved["log"]);
+			foreach (KeyValuePair<string, HashSet<string>> filter in saved["filters"].ToObject<Dictionary<string, HashSet<string>>>())
+				filters.Add(filter.Key, filter.Value);
+			lastUid = (int)saved["lastUid"];
+			lastGift = (int)saved["lastGift"];
+		}
 		facebookFile = facebookFile ?? Environment.GetEnvironmentVariable("FACEBOOK_STANDIN");
 		if (File.Exists(facebookFile))
-			foreach (JToken friend in JObject.Parse(File.ReadAllText(facebookFile))["friends"] ?? new JArray())
+		{
+			JObject facebook = JObject.Parse(File.ReadAllText(facebookFile));
+			foreach (JToken friend in facebook["friends"] ?? new JArray())
 			{
+				if (players.ContainsKey((string)friend["id"]))
+					continue;
 				Player p = players[(string)friend["id"]] = new Player { uid = (++lastUid).ToString(), socialId = (string)friend["id"],
 					firstName = (string)friend["first_name"] ?? "", lastName = (string)friend["last_name"] ?? "",
 					avatar = (string)friend["picture"] ?? "", mobile = friend["devices"] != null };
 				foreach (JToken level in friend["levels"] ?? new JArray())
 					p.levels[(int)level[0]] = new[] { (int)level[1], 0 };
+				foreach (string action in friend["gifts"] ?? new JArray())
+					gifts.Add(new Gift { id = ++lastGift, virality = action == "give" ? LIFE_GIFT : LIFE_REQUEST, from = p.socialId,
+						to = (string)facebook["me"]["id"], action = action, creation = Now() });
 			}
+		}
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -92,13 +123,25 @@ public sealed class GameServer : IDisposable
 			catch (Exception) { return; }
 			byte[] answer;
 			lock (players)
+			{
 				answer = Answer(context.Request);
+				if (file != null)
+					Save();
+			}
 			if (answer == null)
 				context.Response.StatusCode = 404;
 			else
 				context.Response.OutputStream.Write(answer, 0, answer.Length);
 			context.Response.Close();
 		}
+	}
+
+	/// <summary>Writes a new file and then puts it in place, so a run that ends meanwhile leaves the last one whole.</summary>
+	void Save()
+	{
+		File.WriteAllText(file + ".new", new JObject { { "players", JObject.FromObject(players) }, { "gifts", JArray.FromObject(gifts) },
+			{ "log", log.DeepClone() }, { "filters", JObject.FromObject(filters) }, { "lastUid", lastUid }, { "lastGift", lastGift } }.ToString());
+		File.Move(file + ".new", file, true);
 	}
 
 	byte[] Answer(HttpListenerRequest request)
@@ -110,8 +153,7 @@ public sealed class GameServer : IDisposable
 		foreach (string pair in new StreamReader(request.InputStream).ReadToEnd().Split('&'))
 			if (pair.IndexOf('=') > 0)
 				form[WebUtility.UrlDecode(pair.Substring(0, pair.IndexOf('=')))] = WebUtility.UrlDecode(pair.Substring(pair.IndexOf('=') + 1));
-		string text = path == "/game.php" ? Call(form) : path == "/billing.php" ? "OK" : path == "/mobile_billing_offer.php" ? Reply(true) : null;
-		return text == null ? null : Encoding.UTF8.GetBytes(text);
+		return path == "/game.php" ? Encoding.UTF8.GetBytes(Call(form)) : null;
 	}
 
 	string Call(Dictionary<string, string> q)
@@ -121,6 +163,15 @@ public sealed class GameServer : IDisposable
 		string call = Get(q, "method") + "/" + Get(q, "action");
 		if (call == "sync/default")
 			return Sync(q);
+		if (call == "advertising/drop")
+		{
+			// The offer is taken: later syncs no longer list it.
+			Player taker = players.GetValueOrDefault(Key(q));
+			if (taker == null || !integrations.Contains(int.Parse(Get(q, "integration_id", "0"))))
+				return Error("unknown player or integration");
+			taker.integrations.Add(int.Parse(Get(q, "integration_id")));
+			return Reply(true);
+		}
 		if (call == "log/send")
 		{
 			foreach (JToken entry in JArray.Parse(Get(q, "data", "[]")))
@@ -178,11 +229,11 @@ public sealed class GameServer : IDisposable
 	/// <summary>sync/default: makes or finds the player, keeps their profile and best scores, and answers them.</summary>
 	string Sync(Dictionary<string, string> q)
 	{
-		string social = Get(q, "social_id", "0"), key = social != "0" && social != "" ? social : "device:" + Get(q, "platform_id");
+		string social = Get(q, "social_id", "0");
 		Player p;
-		bool created = !players.TryGetValue(key, out p);
+		bool created = !players.TryGetValue(Key(q), out p);
 		if (created)
-			p = players[key] = new Player { uid = (++lastUid).ToString(), socialId = social == "" ? "0" : social };
+			p = players[Key(q)] = new Player { uid = (++lastUid).ToString(), socialId = social == "" ? "0" : social };
 		p.sessions++;
 		p.lastSeen = Now();
 		p.mobile = true;
@@ -202,10 +253,18 @@ public sealed class GameServer : IDisposable
 		}
 		JObject user = new JObject {
 			{ "uid", p.uid }, { "social_uid", p.socialId }, { "name", (p.firstName + " " + p.lastName).Trim() }, { "just_registered", created },
-			{ "settings", new JObject { { "prompt_referal_level", p.promptReferal } } }, { "session_count", p.sessions }, { "integrations", new JArray() },
+			{ "settings", new JObject { { "prompt_referal_level", p.promptReferal } } }, { "session_count", p.sessions },
+			{ "integrations", new JArray(integrations.Where(i => !p.integrations.Contains(i))) },
 			{ "level_statistics", new JArray(p.levels.Select(l => new JArray(l.Key, l.Value[0], 1, l.Value[1]))) } };
 		string libraryUrl = address + "/lib_1_en.json";
 		return Reply(new JObject { { "library_url", libraryUrl }, { "try_library_url", libraryUrl }, { "user", user } });
+	}
+
+	/// <summary>The player a sync or an offer is for: by social id, or by device with none.</summary>
+	static string Key(Dictionary<string, string> q)
+	{
+		string social = Get(q, "social_id", "0");
+		return social != "0" ? social : "device:" + Get(q, "platform_id");
 	}
 
 	JObject Contact(Player p)
