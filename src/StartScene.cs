@@ -104,6 +104,9 @@ public class StartScene : BaseScene
 		}
 		else
 		{
+			// The sync tells the server the saved goals (a reward taken offline among them).
+			if (UserData.HasLocalCopy())
+				UserData.instance.LoadFromSave();
 			// Success and failure both continue the chain, so a failed sync does not stall
 			// startup.
 			PlatformCurrent.Sync(delegate

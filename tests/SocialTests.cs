@@ -123,6 +123,30 @@ public class SocialTests : GameTest
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void BulbulyatorRewardTakenOfflineIsNotPaidAgainOnline()
+	{
+		LogIn();
+		UserData.instance.shareFriendsDone = UserData.instance.appRateDone = true;
+		UserData.instance.Save();
+		int money = UserData.instance.money.GetCount("currency2");
+
+		// Restarted offline, the reward is taken; restarted online, the goal stays done.
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		OnlineTests.ForgetThePlayer();
+		GameHost host = StartGame();
+		host.Execute("click bulbulyatorBtn");
+		host.Execute("wait 1");
+		host.Execute("click rewardBtn");
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		OnlineTests.ForgetThePlayer();
+		host = StartGame();
+		Assert.False(UserData.instance.bulbulyatorActive);
+		Assert.Equal(money + 10, UserData.instance.money.GetCount("currency2"));
+		Assert.DoesNotContain("bulbulyatorBtn", host.Execute("screen"));
+		Assert.Empty(Engine.exceptions);
+	}
+
 	/// <summary>The friends' top as shown, first place first: "name points".</summary>
 	static string[] Top(string screen)
 	{
