@@ -159,6 +159,8 @@ public abstract class PlatformBase : IPlatform
             UserData.instance.DataForLoad(userData);
 
             UserData.instance.Load(userData);
+            // Load cleared the presents count: the server is asked it again.
+            PresentsUI.GetPresentsCount();
 
             UserData.instance.Save();
 

@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Friends, presents, the friends' top and the bulbulyator (jobs 7, 14-16) online, on the server
-/// stand-in and a Facebook stand-in file of the player and two friends with the game.
+/// stand-in and a Facebook stand-in file of the player and two friends with the game, who left the
+/// player a life sent and a life asked.
 /// </summary>
 public class SocialTests : GameTest
 {
@@ -20,8 +21,8 @@ public class SocialTests : GameTest
 		Directory.CreateDirectory(dataDir);
 		string file = Path.Combine(dataDir, "facebook.json");
 		File.WriteAllText(file, "{'me':{'id':'" + ME + "','first_name':'Anna','last_name':'T'},'friends':["
-			+ "{'id':'" + BORIS + "','first_name':'Boris','last_name':'P','installed':true,'devices':[{}],'levels':[[1,300]]},"
-			+ "{'id':'" + VERA + "','first_name':'Vera','last_name':'O','installed':true,'devices':[{}],'levels':[[1,500]]}]}");
+			+ "{'id':'" + BORIS + "','first_name':'Boris','last_name':'P','installed':true,'devices':[{}],'levels':[[1,300]],'gifts':['give']},"
+			+ "{'id':'" + VERA + "','first_name':'Vera','last_name':'O','installed':true,'devices':[{}],'levels':[[1,500]],'gifts':['ask']}]}");
 		Environment.SetEnvironmentVariable("FACEBOOK_STANDIN", file);
 		server = new GameServer(file);
 		Environment.SetEnvironmentVariable(TALTETRA.ServerAddress.SETTING, server.address);
@@ -49,22 +50,18 @@ public class SocialTests : GameTest
 	}
 
 	[Fact]
-	public void GiftAcceptedAddsItsDropAndIsReportedAccepted()
+	public void GiftsLeftByFriendsAreCountedListedAndAnswered()
 	{
 		GameHost host = LogIn();
-		int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		server.gifts.Add(new GameServer.Gift { id = 7, virality = 1, from = BORIS, to = ME, action = "give", creation = now });
-		server.gifts.Add(new GameServer.Gift { id = 8, virality = 1, from = VERA, to = ME, action = "give", creation = now });
+		Assert.Contains("presentsCountLabel (0, 0) [UILabel: 2]", host.Execute("screen"));
 		UserData.instance.life.ChangeCount(-1);
 		int lives = UserData.instance.life.count;
 
-		// Back in the app the map counts the gifts, and more than before opens the presents.
-		host.Execute("pause");
-		host.Execute("resume");
+		host.Execute("click presentsBtn");
 		host.Execute("wait 1");
-		Assert.Equal(2, UserData.instance.viralityCount);
 		string screen = host.Execute("screen");
 		Assert.Contains("[UILabel: Boris P]", screen);
+		Assert.Contains("[UILabel: asks you for a life]", screen);
 		Assert.Contains("uiPortrait/timeLabel (0, 0) [UILabel: 23:59:", screen);
 		host.Execute("click acceptButton");
 		host.Execute("wait 1");
@@ -90,8 +87,9 @@ public class SocialTests : GameTest
 		host.Execute("click sendBtn");
 		host.Execute("click askBtn");
 		host.Execute("wait 1");
-		Assert.Equal(new[] { "give", "ask" }, server.gifts.Select(g => g.action));
-		Assert.All(server.gifts, g => Assert.Equal(ME + ">" + BORIS, g.from + ">" + g.to));
+		IEnumerable<GameServer.Gift> sent = server.gifts.Where(g => g.from == ME);
+		Assert.Equal(new[] { "give", "ask" }, sent.Select(g => g.action));
+		Assert.All(sent, g => Assert.Equal(BORIS, g.to));
 		Assert.Equal(2, UserData.instance.sendRequestCount);
 		Assert.Empty(Engine.exceptions);
 	}
