@@ -143,7 +143,7 @@ public class MapUI : BaseUI
 	}
 
 	/// <summary>
-	/// Taking the offer pays its drops once; the integration is then done.
+	/// Taking the offer pays its drops once; the integration is then done, and the server is told.
 	/// </summary>
 	private void OnAdPopupClosed(bool isDone)
 	{
@@ -152,6 +152,7 @@ public class MapUI : BaseUI
 		UserData.instance.ApplyDrops(IntegrationLibrary.instance.GetItem(IntegrationLibrary.BELVEMEX_ID).drops);
 		UserData.instance.RemoveIntegration(IntegrationLibrary.BELVEMEX_ID);
 		UserData.instance.Save();
+		TALTETRA.RequestAdvertising.GetDrop(IntegrationLibrary.BELVEMEX_ID, null);
 	}
 
 	private void OnLevelClick(GameObject btn)

@@ -183,8 +183,8 @@ public class UserData
 
         if(source["integrations"] != null)
         {
-            // Integration ids are appended and never cleared first, so loading twice repeats them
-            // in the list.
+            // The server's list replaces the one an earlier sync gave.
+            integrations.Clear();
             foreach (JToken action in source["integrations"])
             {
                 integrations.Add((int)action);
