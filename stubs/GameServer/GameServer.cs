@@ -167,9 +167,10 @@ public sealed class GameServer : IDisposable
 		{
 			// The offer is taken: later syncs no longer list it.
 			Player taker = players.GetValueOrDefault(Key(q));
-			if (taker == null || !integrations.Contains(int.Parse(Get(q, "integration_id", "0"))))
-				return Error("unknown player or integration");
-			taker.integrations.Add(int.Parse(Get(q, "integration_id")));
+			int offer = int.Parse(Get(q, "integration_id", "0"));
+			if (taker == null || !integrations.Contains(offer))
+				return Error("unknown player or integration " + offer);
+			taker.integrations.Add(offer);
 			return Reply(true);
 		}
 		if (call == "log/send")
