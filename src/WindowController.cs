@@ -143,8 +143,14 @@ public class WindowController : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// A window destroyed with its scene, without Close, is no longer counted as open nor keeps the curtain down.
+    /// </summary>
     protected virtual void OnDestroy()
     {
+        WindowsManager.instance.RemoveOpenedWindow(this);
+        if (isOpened && showHider)
+            WindowsManager.instance.OpenTheCurtain();
     }
 
     /// <summary>

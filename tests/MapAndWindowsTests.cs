@@ -122,4 +122,25 @@ public class MapAndWindowsTests : GameTest
 		Assert.True(UserData.instance.appRateDone);
 		Assert.False(UserData.instance.showRateApp);
 	}
+
+	[Fact]
+	public void AWindowLeftOpenOnTheMapGoesWithItAndTheLevelPlaysOnAfterAPause()
+	{
+		GameHost host = OpenMap();
+		Assert.Contains("MapScene(Clone)/UI Root/DailyBonusWindow", host.Execute("screen"));
+		host.Execute("click level_1");
+		host.Execute("wait 2");
+		host.Execute("click playBtn");
+		host.Execute("wait 4");
+		host.Execute("click closeBtn");
+		host.Execute("wait 3");
+		host.Execute("pause");
+		host.Execute("resume");
+		host.Execute("drag 106.7 725.3 192 725.3");
+		host.Execute("wait 3");
+
+		string screen = host.Execute("screen");
+		Assert.Contains("restrictionPanel/labelCount (0, 0) [UILabel: 14]", screen);
+		Assert.DoesNotContain("Curtain", screen);
+	}
 }
