@@ -124,6 +124,9 @@ public class PlayTests : GameTest
 		host.Execute("wait 2");
 		string screen = host.Execute("screen");
 		Assert.EndsWith("[UISprite: digit_8]", Line(screen, "LevelWinWindow/levelId/levelId/digit0"));
+		// Only the earned stars show, one here, and the fading part's buttons not at all.
+		Assert.Equal(new[] { 1, 1 }, new[] { level.levelLib.GetCompleteStarsCount(level.score), screen.Split("[UISprite: ico_star_full_182x182-04]").Length - 1 });
+		Assert.DoesNotContain("fadingPartButtonsController/", screen);
 		Assert.True(level.TestColorConditionComplete() && level.score >= 1500);
 		Assert.True(LevelScene.IsItFirstWinForCurrentLevel);
 		Assert.Equal(9, UserData.instance.levelStatistics.currentLevel);
