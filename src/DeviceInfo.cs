@@ -5,7 +5,7 @@ using System.Globalization;
 /// </summary>
 public class DeviceInfo
 {
-	public const string bundleVersion = "1.0.0";
+	public const string bundleVersion = "1.0.22";
 
 	/// <summary>
 	/// The device locale as language_REGION, for example "en_US".

@@ -72,7 +72,7 @@ public class Request
 		fullQuery.Add("no_response", "0");
 		fullQuery.Add("language", "en");
 		fullQuery.Add("device_os", "AndroidOS4.2.2/API-17(JDQ39/A850_S118_www.sjrom.cn)");
-		fullQuery.Add("app_version", "1.0.22");
+		fullQuery.Add("app_version", DeviceInfo.bundleVersion);
 		fullQuery.Add("device_name", "LENOVOLenovoA850");
 		fullQuery.Add("device_type", "Handheld");
 		fullQuery.Add("currency", "0");
