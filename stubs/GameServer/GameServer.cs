@@ -265,7 +265,7 @@ public sealed class GameServer : IDisposable
 	static string Key(Dictionary<string, string> q)
 	{
 		string social = Get(q, "social_id", "0");
-		return social != "0" ? social : "device:" + Get(q, "platform_id");
+		return social != "0" && social != "" ? social : "device:" + Get(q, "platform_id");
 	}
 
 	JObject Contact(Player p)
