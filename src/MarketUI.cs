@@ -22,13 +22,15 @@ public class MarketUI : BaseUI
 	}
 
 	/// <summary>
-	/// A button for each item the market lists: its icon, title and price.
+	/// A button for each item the market lists, but for a buff the player holds: its icon, title and price.
 	/// </summary>
 	private void ShowItems()
 	{
 		itemPrototype.SetActive(false);
 		foreach (MarketLibItem item in MarketLibrary.instance.GetForMarket())
 		{
+			if (IsHeldBuff(item))
+				continue;
 			GameObject button = NGUITools.AddChild(itemsGrid.gameObject, itemPrototype);
 			button.name = "item_" + item.id;
 			button.SetActive(true);
@@ -44,7 +46,22 @@ public class MarketUI : BaseUI
 	{
 		int id = System.Convert.ToInt32(btn.name.Substring("item_".Length));
 		MarketLibItem item = MarketLibrary.instance.items.Find(market => market.id == id);
-		WindowsManager.instance.ShowBoostBuy(item, null);
+		WindowsManager.instance.ShowBoostBuy(item, delegate
+		{
+			if (IsHeldBuff(item))
+			{
+				btn.SetActive(false);
+				itemsGrid.Reposition();
+			}
+		});
+	}
+
+	/// <summary>
+	/// A buff is held once (UserData.AddBuff), so its item goes from the market once bought.
+	/// </summary>
+	private bool IsHeldBuff(MarketLibItem item)
+	{
+		return item.drops.GetBuffItems().Exists(buff => UserData.instance.buffs.ContainsKey(buff.id));
 	}
 
 	/// <summary>

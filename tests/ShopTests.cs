@@ -144,14 +144,24 @@ public class ShopTests : GameTest
 	{
 		GameHost host = StartGame();
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		UserData.instance.money.AddCount("currency2", 60);
+		UserData.instance.money.AddCount("currency2", 100);
 		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
 		host.Execute("wait 4");
 		WindowsManager.instance.ShowLevelFail(LevelScene.levelData);
 		host.Execute("wait 2");
 		host.Execute("click askBtn");
 		host.Execute("wait 2");
-		Assert.Contains("MarketScene(Clone)/UI Root/itemsGrid/item_30/price (2000, 0) [UILabel: 50]", host.Execute("screen"));
+		string market = host.Execute("screen");
+		Assert.Contains("MarketScene(Clone)/UI Root/itemsGrid/item_30/price (1200, 0) [UILabel: 50]", market);
+		Assert.DoesNotContain("item_2/", market);
+
+		host.Execute("click item_31");
+		host.Execute("wait 1");
+		host.Execute("click buyBtn");
+		host.Execute("wait 1");
+		Assert.Equal(60, Currency());
+		Assert.Equal(6, UserData.instance.life.maxCount);
+		Assert.DoesNotContain("item_31", host.Execute("screen"));
 
 		host.Execute("click item_30");
 		host.Execute("wait 1");
