@@ -342,12 +342,24 @@ public class PlayPanel : MonoBehaviour
 	/// </summary>
 	private void OnWhipClick(GameObject button)
 	{
-		int count;
-		if (paused || busy || whipMode || !UserData.instance.boosts.TryGetValue(BoostLibrary.ID_WHIP, out count) || count <= 0)
+		if (paused || busy || whipMode || AskBoostIfNone(BoostLibrary.ID_WHIP))
 			return;
 		whipMode = true;
 		if (onWhipChooseCell != null)
 			onWhipChooseCell();
+	}
+
+	/// <summary>
+	/// With none of the boost in stock the level pauses and the ask-boost window offers it; its close resumes play.
+	/// </summary>
+	private bool AskBoostIfNone(int boostID)
+	{
+		int count;
+		if (UserData.instance.boosts.TryGetValue(boostID, out count) && count > 0)
+			return false;
+		Pause();
+		WindowsManager.instance.ShowAskBoost(boostID);
+		return true;
 	}
 
 	private IEnumerator PlayWhip(CellData cell)
@@ -374,8 +386,7 @@ public class PlayPanel : MonoBehaviour
 	/// </summary>
 	private void OnFreezeClick(GameObject button)
 	{
-		int count;
-		if (paused || isFreezeTime || level.levelLib.restriction.isTurnType || !UserData.instance.boosts.TryGetValue(BoostLibrary.ID_FREEZE_TIME, out count) || count <= 0)
+		if (paused || isFreezeTime || level.levelLib.restriction.isTurnType || AskBoostIfNone(BoostLibrary.ID_FREEZE_TIME))
 			return;
 		UserData.instance.DecrementBoost(BoostLibrary.ID_FREEZE_TIME);
 		level.StopTimer();

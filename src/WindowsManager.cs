@@ -161,6 +161,11 @@ public class WindowsManager : MonoBehaviour
 		ShowWindow<BuyBoostWindowController>("BuyBoostWindow").Load(item, closeCallback);
 	}
 
+	public void ShowAskBoost(int boostID)
+	{
+		ShowWindow<AskBoostWindowController>("AskBoostWindow").Load(boostID);
+	}
+
 	public void ShowRateApp()
 	{
 		ShowWindow<RateAppController>("RateAppWindow");

@@ -185,4 +185,30 @@ public class ShopTests : GameTest
 		Assert.True(GlobalSceneManager.instance.IsMapScene());
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void AWhipTappedWithNoneInStockOpensTheAskBoostWindowWhoseBuyGivesItsPackAndPlayGoesOn()
+	{
+		GameHost host = StartGame();
+		UserData.instance.money.AddCount("currency2", 40);
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
+		host.Execute("wait 4");
+		host.Execute("click whipBtn");
+		host.Execute("wait 1");
+		Assert.Contains("AskBoostWindow/uiPortraitNoAuth/boostPrice (-50, 50) [UILabel: 30]", host.Execute("screen"));
+
+		host.Execute("click buyBtn");
+		host.Execute("wait 2");
+		Assert.DoesNotContain("AskBoostWindow", host.Execute("screen"));
+		Assert.Equal(10, Currency());
+		Assert.Equal(3, Boosts(BoostLibrary.ID_WHIP));
+		CellData cell = LevelScene.levelData.cells.matrix[3][3];
+		GemData gem = cell.gem;
+		host.Execute("click whipBtn");
+		host.Execute("touch " + Point(cell));
+		host.Execute("wait 4");
+		Assert.Equal(2, Boosts(BoostLibrary.ID_WHIP));
+		Assert.NotSame(gem, cell.gem);
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -156,11 +156,11 @@ public static class FB
 
 	/// <summary>
 	/// The request dialog: sent to the given ids at once. Logged out, or with nobody to send to
-	/// (the friend picker is not stood in), it answers as cancelled.
+	/// (no id given: the friend picker is not stood in), it answers as cancelled.
 	/// </summary>
 	static void Request(string message, string[] to, FacebookDelegate callback)
 	{
-		if (!IsLoggedIn || to == null || to.Length == 0)
+		if (!IsLoggedIn || to == null || Array.TrueForAll(to, string.IsNullOrEmpty))
 		{
 			Answer(callback, new FBResult(CANCELLED));
 			return;
