@@ -31,6 +31,16 @@ public class ShopTests : GameTest
 		return host;
 	}
 
+	/// <summary>Level 8 in play, with that much currency.</summary>
+	static GameHost PlayLevel8(int currency)
+	{
+		GameHost host = StartGame();
+		UserData.instance.money.AddCount("currency2", currency);
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
+		host.Execute("wait 4");
+		return host;
+	}
+
 	[Fact]
 	public void BoostBoughtWithEnoughCurrencyIsSpentOnTheLevelItStartsWith()
 	{
@@ -142,11 +152,8 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheFailWindowsMarketSellsForCurrencySendsTheShortToTheBankAndEscapeGoesToTheMap()
 	{
-		GameHost host = StartGame();
+		GameHost host = PlayLevel8(100);
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		UserData.instance.money.AddCount("currency2", 100);
-		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
-		host.Execute("wait 4");
 		WindowsManager.instance.ShowLevelFail(LevelScene.levelData);
 		host.Execute("wait 2");
 		host.Execute("click askBtn");
@@ -189,10 +196,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AWhipTappedWithNoneInStockOpensTheAskBoostWindowWhoseBuyGivesItsPackAndPlayGoesOn()
 	{
-		GameHost host = StartGame();
-		UserData.instance.money.AddCount("currency2", 40);
-		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(8), new System.Collections.Generic.List<int>());
-		host.Execute("wait 4");
+		GameHost host = PlayLevel8(40);
 		host.Execute("click whipBtn");
 		host.Execute("wait 1");
 		Assert.Contains("AskBoostWindow/uiPortraitNoAuth/boostPrice (-50, 50) [UILabel: 30]", host.Execute("screen"));
