@@ -637,8 +637,8 @@ public class GemListData
                 var gem = matrix [row] [col].gem;
 
                 // Special pieces that can combo with matching specials are counted as moves when
-                // next to a partner, even if no color line can form.
-                if (gem != null && lib.TestItemCanMakeComboSwapWithSame (gem.libItem))
+                // they can be swapped out next to a partner, even if no color line can form.
+                if (gem != null && SwappableCellTest.Invoke (row, col) && lib.TestItemCanMakeComboSwapWithSame (gem.libItem))
                 {
                     if (CheckSpecialNeighbor (row, col, gem.libItem))
                     {

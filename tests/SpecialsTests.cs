@@ -15,11 +15,11 @@ public class SpecialsTests : GameTest
 		return Start(rows.Select(row => string.Join(",", row.Select(c => "[]"))).ToArray(), rows);
 	}
 
-	/// <summary>The same with the cells of each row of the field given, a '.' for a cell without a gem.</summary>
+	/// <summary>The same with the cells of each row of the field given, a '.' for a cell without a gem, a letter for a line (a of colour 1, b of 2 ...).</summary>
 	private LevelData Start(string[] cells, string[] rows)
 	{
 		host = StartGame();
-		string fill = string.Join(",", rows.SelectMany((row, r) => row.Select((c, col) => c == '.' ? null : "[" + r + "," + col + "," + c + "]")).Where(c => c != null));
+		string fill = string.Join(",", rows.SelectMany((row, r) => row.Select((c, col) => c == '.' ? null : "[" + r + "," + col + "," + (char.IsLetter(c) ? (c - 'a' + 1) + ",2" : c.ToString()) + "]")).Where(c => c != null));
 		string field = string.Join(",", cells.Select(row => "[" + row + "]"));
 		GlobalSceneManager.instance.ShowLevel(new LevelLibItem(JToken.Parse("{id: 99, dotID: 99, restriction: {type: 'TURNS', count: 10}, gradingPoints: [100, 200, 300], colors: [1, 2, 3, 4, 5], conditions: [[1, 0, [[1, 50]]]], field: [" + field + "], customFillColors: [" + fill + "]}")), new List<int>());
 		host.Execute("wait 4");
@@ -130,6 +130,18 @@ public class SpecialsTests : GameTest
 		Assert.Same(corner, m[2][1].gem);
 		Assert.Same(topRight, m[1][0].gem);
 		Assert.Null(m[0][1].gem);
+	}
+
+	/// <summary>A line in a fetter beside another line is no move: the board the whip leaves with no other move is shuffled.</summary>
+	[Fact]
+	public void AFetteredSpecialBesideItsPartnerIsNoMoveSoTheStuckBoardIsShuffled()
+	{
+		LevelData level = Start(new[] { "[3],[],[],[]", "[],[],[],[]", "[],[],[],[]", "[],[],[],[]" }, new[] { "ab34", "3451", "5123", "2345" });
+		CellData[][] m = level.cells.matrix;
+		GemData fettered = m[0][0].gem;
+		Whip(m[3][3]);
+		Assert.NotEqual("**3./3454/5121/2343", Colors(level));
+		Assert.Same(fettered, m[0][0].gem);
 	}
 
 	/// <summary>A turn that clears no quicksand lets it grow over a gem beside it; a gem blown beside quicksand clears it.</summary>
