@@ -494,5 +494,7 @@ public class CellListData
 		colCount = 0;
 		specialElementChecklist.Clear();
 		hasTimerBombsStartPositions = false;
+		quicksandModeLevel = false;
+		needCreateNewQuicksand = false;
 	}
 }
