@@ -120,6 +120,9 @@ public class LevelData
         score = 0;
         currentScore = 0;
         restrictionIsBoosted = false;
+        prestartTimeBoost = 0;
+        hasCoinStartBoost = false;
+        hasClewStartBoost = false;
 
         // Random.Range with int arguments excludes the upper bound, so the first rune can come
         // after 1 to max-1 counted turns (max 5 gives 1..4).
