@@ -259,10 +259,10 @@ public class CellData
     public void RestoreFromSave(CellDataSaver data)
     {
         var library = CellElementLibrary.instance;
-        // The cell takes the saver's list itself, so later changes to the cell also change this
-        // saver's list. Only fetter and quicksand flags are recomputed, along with shell and
-        // block, and the gem is cleared for the caller to place again.
-        this.elements = data.elements;
+        // The cell takes a copy of the saver's list, so the snapshot can be restored again. Only
+        // fetter and quicksand flags are recomputed, along with shell and block, and the gem is
+        // cleared for the caller to place again.
+        this.elements = new List<CellElementLibItem>(data.elements);
         hasFetter = data.elements.IndexOf(library.fetterItem) >= 0;
         hasQuicksand = data.elements.IndexOf(library.quicksandItem) >= 0;
         UpdateShell();
