@@ -315,6 +315,7 @@ public class CellView : MonoBehaviour
                 lastContent = ContentHelper.instance.cellContent.GetShell ( lastShell );
             }
             lastContent.shell.Push ( shellMC );
+            shellMC = null;
             lastShell = null;
 
             MovieClip partsFront = lastContent.partsFront.Pop();
@@ -346,6 +347,7 @@ public class CellView : MonoBehaviour
         {
             ShellContent lastContent = ContentHelper.instance.cellContent.GetBlock ( lastBlock );
             lastContent.shell.Push ( blockMC );
+            blockMC = null;
             lastBlock = null;
 
             MovieClip partsFront = lastContent.partsFront.Pop();
@@ -372,6 +374,7 @@ public class CellView : MonoBehaviour
     public void BlowFetter ( Action<MovieClip, MovieClip, Action> showPartsFunc  )
     {
         ContentHelper.instance.cellContent.fetterShell.Push ( fetterMC );
+        fetterMC = null;
 
         MovieClip partsFront = ContentHelper.instance.cellContent.fetterPartsFront.Pop ();
         partsFront.transform.localScale = new Vector3 ( SCALE, SCALE );
@@ -385,13 +388,19 @@ public class CellView : MonoBehaviour
     }
 
     /// <summary>
-    /// The clip goes back to its pool only after the "_dead" animation finishes.
+    /// The clip goes back to its pool only after the "_dead" animation finishes; quicksand shown
+    /// meanwhile keeps its own clip.
     /// </summary>
     public void DeleteQuicksand ()
     {
+        MovieClip mc = quicksandMC;
         Action callback = delegate ()
         {
-            quicksandPoolHelper.Push ( quicksandMC );
+            quicksandPoolHelper.Push ( mc );
+            if ( quicksandMC == mc )
+            {
+                quicksandMC = null;
+            }
         };
 
         quicksandMC.Play ( "_dead", string.Empty, callback );
