@@ -180,7 +180,7 @@ public class GemListData
 
         foreach (GemData gem in list)
         {
-            if (gem.libItem.isGuidable)
+            if (gem.libItem.isGuidable && gem.libItem != lib.coinItem && gem.libItem != lib.clewItem && gem.libItem != lib.birdItem)
             {
                 this.runeCount ++;
             }
@@ -742,8 +742,8 @@ public class GemListData
     }
 
     /// <summary>
-    /// The branches are exclusive, unlike UpdateSpecialGemCounters, so a guidable coin, clew or
-    /// bird is not also counted as a rune.
+    /// The branches are exclusive, as UpdateSpecialGemCounters counts runes, so a guidable coin,
+    /// clew or bird is not also counted as a rune.
     /// </summary>
     public void AddGem (GemData gem)
     {
@@ -838,7 +838,7 @@ public class GemListData
             SwapRandomCellGems (gemsList);
         }
 
-        callback.Invoke (loopcount != 0);
+        callback.Invoke (loopcount != 0 || GetMoveCount (cells.rowCount, cells.colCount, cells.matrix) > 0);
     }
 
     /// <summary>
