@@ -60,6 +60,7 @@ public class BirdGemViewState : BaseGemViewState
             tween.eventReceiver = boomMC.gameObject;
             EventDelegate.Add(tween.onFinished, delegate()
             {
+                UnityEngine.Object.Destroy(tween);
                 content.boom.Push(boomMC);
             });
 		};
