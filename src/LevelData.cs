@@ -1211,13 +1211,14 @@ public class LevelData
 
     private void RestoreConditions(LevelDataSaver save)
     {
-        // Saved dictionaries replace the loaded ones only for goals this level actually has.
+        // Copies of the saved dictionaries replace the loaded ones only for goals this level
+        // actually has, so the save can be restored again.
         if (colorCountsToCollect != null)
-            colorCountsToCollect = save.colorCountsToCollect;
+            colorCountsToCollect = new Dictionary<int, int>(save.colorCountsToCollect);
         if (runeCountsToCollect != null)
-            runeCountsToCollect = save.runeCountsToCollect;
+            runeCountsToCollect = new Dictionary<int, int>(save.runeCountsToCollect);
         if (colorBirdCountsToCollect != null)
-            colorBirdCountsToCollect = save.colorBirdCountToCollect;
+            colorBirdCountsToCollect = new Dictionary<int, int>(save.colorBirdCountToCollect);
 
         birdCountToCollect = save.birdCountToCollect;
     }
