@@ -56,8 +56,8 @@ public class PlayerMoneyData
 
     public void AddCount(string currency, int delta)
     {
-        // The indexer throws on a currency that has no entry yet.
-        counts[currency] += delta;
+        // A currency with no entry yet starts from 0.
+        counts[currency] = GetCount(currency) + delta;
         if (onMoneyChange != null)
             onMoneyChange();
     }
@@ -66,8 +66,8 @@ public class PlayerMoneyData
     {
         foreach (string currency in price.counts.Keys)
         {
-            // Throws if the price uses a currency this player has no entry for.
-            if (counts[currency] < price.GetCount(currency))
+            // A currency this player has no entry for counts as 0.
+            if (GetCount(currency) < price.GetCount(currency))
                 return false;
         }
 

@@ -446,8 +446,6 @@ public class UserData
 
 
 
-        // MakeJsonData writes this value as "session", so a reload from its output sets session to
-        // 0.
         session = (data.GetValue ("session_count") != null) ? (int)data.GetValue ("session_count") : 0;
 	}
 
@@ -594,8 +592,7 @@ public class UserData
 	public string MakeJsonData ()
 	{
 		JObject data = new JObject ();
-		// This key is "session", while ParseData reads "session_count".
-		data.Add ("session", session);
+		data.Add ("session_count", session);
 
 		data.Add ("boosts", SerializeBoosts());
 		data.Add ("buffs", SerializeBuffs());
@@ -631,8 +628,8 @@ public class UserData
 		data.Add ("dailyBonusLastInc", dailyBonusLastInc.Ticks);
 		data.Add ("dailyBonusGrade", dailyBonusGrade);
 		data.Add ("secondaryPanelLastReq", secondaryPanel_lastRequest.Ticks);
-		// lastShowNotification is not written, so ParseData never finds it in this output.
 		data.Add ("showNotificationWindow", showNotificationWindow);
+		data.Add ("lastShowNotification", lastShowNotification);
 		data.Add ("showRateApp", showRateApp);
 		data.Add ("lastShowRateApp", lastShowRateApp);
 
@@ -677,8 +674,8 @@ public class UserData
             timestamp = PFExtensions.PFExtension.GetTimestamp();
 		}
 		
-		// Dictionary.Add throws if this buff id is already present.
-		instance.buffs.Add (id, timestamp);
+		// A buff granted again replaces the one held.
+		instance.buffs [id] = timestamp;
 	}
 
     public void RemoveIntegration(int integrationID)

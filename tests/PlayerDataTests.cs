@@ -58,6 +58,7 @@ public class PlayerDataTests : GameTest
 		user.DecrementBoost(BoostLibrary.ID_WHIP);
 		user.tutorial.PassScenario(1);
 		user.showRateApp = false;
+		user.session = 3;
 		user.Save();
 		user.AddBoost(BoostLibrary.ID_PAW, 5);
 		user.showRateApp = true;
@@ -67,5 +68,19 @@ public class PlayerDataTests : GameTest
 		Assert.Equal(2, user.boosts[BoostLibrary.ID_WHIP]);
 		Assert.True(user.tutorial.TestScenarioPassed(1));
 		Assert.False(user.showRateApp);
+		Assert.Equal(3, user.session);
+	}
+
+	[Fact]
+	public void DropsOfANewCurrencyOrAHeldBuffAreTakenAndPriced()
+	{
+		StartGame();
+		UserData user = UserData.instance;
+		Price price = new Price(JToken.Parse("{\"currency1\":5}"));
+		Assert.False(user.money.TestCovers(price));
+
+		user.ApplyDrops(new Drops(JToken.Parse("[{\"type\":\"money\",\"currency\":\"currency1\",\"count\":5},{\"type\":\"buff\",\"id\":2},{\"type\":\"buff\",\"id\":2}]")));
+		Assert.True(user.money.TestCovers(price));
+		Assert.Equal(new[] { 2 }, user.buffs.Keys);
 	}
 }
