@@ -89,6 +89,7 @@ public class Main : MonoBehaviour
 			{
 				prevMessageCount = UserData.instance.viralityCount;
 				// Subscribes for one change; the handler unsubscribes itself.
+				UserData.instance.onMessageCountChange -= OnMessageCountChange;
 				UserData.instance.onMessageCountChange += OnMessageCountChange;
 
 				PresentsUI.GetPresentsCount();
@@ -317,11 +318,11 @@ public class Main : MonoBehaviour
         // Device-reported Chinese variants override the Unity system-language result.
         if (DeviceInfo.systemLanguage == "zh_CN")
 		{
-			lang = DEFAULT_LANGUAGE;
+			lang = "zh_s";
         }
         else if (DeviceInfo.systemLanguage == "zh_TW")
         {
-            lang = "zh_s";
+            lang = DEFAULT_LANGUAGE;
         }
 
 		return lang;

@@ -79,6 +79,26 @@ public class SocialTests : GameTest
 	}
 
 	[Fact]
+	public void ResumingTheMapOftenOpensThePresentsOnceForANewGift()
+	{
+		GameHost host = LogIn();
+		server.error = "busy";
+		for (int i = 0; i < 3; i++)
+		{
+			host.Execute("pause");
+			host.Execute("resume");
+		}
+		host.Execute("wait 1");
+		server.error = null;
+		server.gifts.Add(new GameServer.Gift { id = 99, virality = 1, from = BORIS, to = ME, action = "give", creation = PFExtensions.PFExtension.GetTimestamp() });
+		int shown = Main.messageShowCount;
+		host.Execute("pause");
+		host.Execute("resume");
+		host.Execute("wait 1");
+		Assert.Equal(shown + 1, Main.messageShowCount);
+	}
+
+	[Fact]
 	public void LifeSentAndAskedReachTheServer()
 	{
 		GameHost host = LogIn();

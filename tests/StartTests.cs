@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -31,5 +32,25 @@ public class StartTests : GameTest
 
 		StartGame();
 		Assert.Equal(40, UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(2)));
+	}
+
+	[Fact]
+	public void AChineseDeviceGetsTheScriptOfItsRegion()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("zh-TW");
+			StartGame();
+			Assert.Equal("zh_tr", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.lang));
+			CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+			DeviceInfo.Init();
+			Assert.Equal("zh_s", Main.GetApplicationSystemLanguage());
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			DeviceInfo.Init();
+		}
 	}
 }
