@@ -294,10 +294,10 @@ public class FriendsManager
 				return;
 			}
 			
-			// The level and social-id indexes are cleared, but mobileFriendsList and
-			// socialOnlyFriendsList are not, so a reload appends to them.
 			friendsOnLevel.Clear();
             friendsBySocialID.Clear();
+            mobileFriendsList.Clear();
+            socialOnlyFriendsList.Clear();
             
             JArray jsonFriends = (JArray)response["data"]["contacts"];
             
@@ -328,6 +328,12 @@ public class FriendsManager
 	}
 	
 	private static void FacebookGetAppFriendsCallback(FBResult result){
+		// A failed request leaves no friend to invite; the app friends are still handed back.
+		if(result == null || result.Error != null || string.IsNullOrEmpty(result.Text))
+		{
+			OnFriendsDone(new List<SocialFriendData>());
+			return;
+		}
 		JToken data = JToken.Parse( result.Text );
 
 		List<SocialFriendData> allFriends = new List<SocialFriendData>();
