@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -9,12 +11,13 @@ public class OnlineTests : GameTest
 {
 	private readonly GameServer server;
 	private readonly string device = "device:" + SystemInfo.deviceUniqueIdentifier;
+	private const string PICTURE = "http://example.com/p.jpg?oh=a%2Bb&oe=1";
 
 	public OnlineTests()
 	{
 		Directory.CreateDirectory(dataDir);
 		string facebook = Path.Combine(dataDir, "facebook.json");
-		File.WriteAllText(facebook, "{\"me\":{\"id\":\"500\",\"first_name\":\"Anna\"},\"friends\":[" +
+		File.WriteAllText(facebook, "{\"me\":{\"id\":\"500\",\"first_name\":\"Anna\",\"picture\":\"" + PICTURE + "\"},\"friends\":[" +
 			"{\"id\":\"501\",\"first_name\":\"Boris\",\"installed\":true,\"levels\":[[1,900],[2,500]]}," +
 			"{\"id\":\"502\",\"first_name\":\"Vera\",\"installed\":true,\"levels\":[[1,400]]}]}");
 		Environment.SetEnvironmentVariable("FACEBOOK_STANDIN", facebook);
@@ -111,8 +114,37 @@ public class OnlineTests : GameTest
 		Assert.Equal("fb", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform));
 		Assert.Equal("true", SettingsManager.GetSettingValue(SettingsManager.SETTINGS.isSynchronized));
 		Assert.Equal("Anna", server.players["500"].firstName);
+		Assert.Equal(PICTURE, server.players["500"].avatar);
 		Assert.Equal(new[] { "Boris", "Vera" }, FriendsManager.friendsList.Select(f => f.firstName).OrderBy(n => n));
 		Assert.Equal(3, ((FriendData)FriendsManager.GetBySocialID("501")).level);
 		Assert.True(GlobalSceneManager.instance.IsMapScene());
+	}
+
+	[Fact]
+	public void FriendsFetchedAgainAreListedOnceAndAFailedInvitableListStillAnswers()
+	{
+		GameHost host = StartGame();
+		host.Execute("click socialBtn");
+		host.Execute("wait 2");
+		List<BaseFriendData> answered = null;
+		FriendsManager.Get(true, friends => answered = friends);
+		host.Execute("wait 1");
+		Assert.Equal(2, FriendsManager.mobileFriends.Count + FriendsManager.socialOnlyFriends.Count);
+
+		answered = null;
+		FriendsManager.Get(true, friends => answered = friends);
+		// Logged out before the invitable friends are asked, that request fails.
+		FB.Logout();
+		host.Execute("wait 1");
+		Assert.Equal(2, answered.Count);
+	}
+
+	[Fact]
+	public void AUrlRequestWithOnlyASuccessCallbackAnswers()
+	{
+		string text = null;
+		UrlRequest.GetResponse(server.address + "/lib_1_en.json", answer => text = answer);
+		Assert.True(SpinWait.SpinUntil(() => text != null, 5000));
+		Assert.Contains("\"levels\"", text);
 	}
 }

@@ -88,22 +88,23 @@ namespace TALTETRA
 			request.ContentType = "application/x-www-form-urlencoded";
 			request.ContentLength = byteArray.Length;
 			
-			Stream dataStream = request.GetRequestStream();
-			dataStream.Write(byteArray, 0, byteArray.Length);
-			dataStream.Close();
-			
 			string responseData;
 			try
 			{
-				WebResponse response = request.GetResponse();
-				dataStream = response.GetResponseStream();
-				StreamReader reader = new StreamReader(dataStream);
-				responseData = reader.ReadToEnd();
-				Debug.Log("<<<<<<<<<<<<<< "+responseData);
-				reader.Close();
-				dataStream.Close();
-				response.Close();
-				return responseData;
+				using (Stream requestStream = request.GetRequestStream())
+					requestStream.Write(byteArray, 0, byteArray.Length);
+				
+				using (WebResponse response = request.GetResponse())
+				{
+					Stream dataStream = response.GetResponseStream();
+					StreamReader reader = new StreamReader(dataStream);
+					responseData = reader.ReadToEnd();
+					Debug.Log("<<<<<<<<<<<<<< "+responseData);
+					reader.Close();
+					dataStream.Close();
+					response.Close();
+					return responseData;
+				}
 			}
 			catch(Exception e)
 			{
@@ -157,9 +158,9 @@ namespace TALTETRA
 			
 			Action<Request.ResponseStatus, string> DoneCallback = (Request.ResponseStatus s, string r) =>
 			{
-				done = true;
 				status = s;
 				response = r;
+				done = true;
 			};
 			
 			webRequestState.doneCallback = DoneCallback;
@@ -188,7 +189,8 @@ namespace TALTETRA
 		protected void GetRequestStreamCallback(IAsyncResult asynchronousResult)
 		{
 			RequestState webRequestState = (RequestState)asynchronousResult.AsyncState;
-
+			try
+			{
 			using(Stream reqStream = webRequestState.request.EndGetRequestStream(asynchronousResult))
 			{
 				string query_string = webRequestState.query.Remove(0, 1);
@@ -196,6 +198,15 @@ namespace TALTETRA
 				reqStream.Write(byteArray, 0, byteArray.Length);
 			}
 			webRequestState.request.BeginGetResponse(new AsyncCallback(OnGetAsynchronousResponseCallback), webRequestState);
+			}
+			catch(System.Net.WebException e)
+			{
+				webRequestState.doneCallback(Request.ResponseStatus.ERROR,e.Message + "\n" + e.Status);
+			}
+			catch(Exception e)
+			{
+				webRequestState.doneCallback(Request.ResponseStatus.ERROR, e.Message);
+			}
 		}
 		
 		
@@ -284,9 +295,9 @@ namespace TALTETRA
 			foreach (KeyValuePair<string, string> item in dictionary)
 			{
 				counter++;
-				query += item.Key;
+				query += WebUtility.UrlEncode(item.Key);
 				query += "=";
-				query += item.Value;
+				query += WebUtility.UrlEncode(item.Value);
 				
 				if(counter != dictionary.Count)
 				{

@@ -47,7 +47,6 @@ public class Request
             string value = param[key];
             if (value != null)
             {
-				value = value.Replace("&", "%26");
 				value = value.Replace(" ", string.Empty);
 				value = value.Replace("\n", string.Empty);
 				value = value.Replace("\r", string.Empty);
@@ -124,6 +123,7 @@ public class Request
 		
 		byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(signature);
 		byte[] hash = md5.ComputeHash(inputBytes);
+		md5.Clear();
 		
 		StringBuilder sb = new StringBuilder();
 		
