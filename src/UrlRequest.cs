@@ -12,16 +12,20 @@ public class UrlRequest
 	{
 		var request = WebRequest.Create(url);
 		request.Timeout = responseTimeout;
-		var response = request.GetResponse();
-		string responseText = ReadWebResponseStream(response);
-		
-		response.Close();
-		
-		return responseText;
+		using (var response = request.GetResponse())
+		{
+			string responseText = ReadWebResponseStream(response);
+			
+			response.Close();
+			
+			return responseText;
+		}
 	}
 	
 	public static void GetResponse(string url, Action<string> successCallback, Action<string> failCallback = null)
 	{
+		if (failCallback == null)
+			failCallback = delegate {};
 		ValidateRequestCallbacks(successCallback, failCallback);
 		
 		try
@@ -57,23 +61,28 @@ public class UrlRequest
 	protected static void OnGetAsynchronousResponseCallback(IAsyncResult asynchronousResult)
 	{
 		UrlRequestState state = (UrlRequestState)asynchronousResult.AsyncState;
+		string responseText;
 			
 		try
 		{
-            var response = state.request.EndGetResponse(asynchronousResult);
-			string responseText = ReadWebResponseStream(response);
-			state.successCallback(responseText);
-			
-			response.Close();
+			using (var response = state.request.EndGetResponse(asynchronousResult))
+			{
+				responseText = ReadWebResponseStream(response);
+				
+				response.Close();
+			}
 		}
 		catch (WebException ex)
 		{
 			state.failCallback(ex.Message + "\n" + ex.Status);
+			return;
 		}
 		catch (Exception ex)
 		{
 			state.failCallback(ex.Message + "\n" + ex.Source);
+			return;
 		}
+		state.successCallback(responseText);
 	}
 	
 	protected static void ValidateRequestCallbacks(Action<string> successCallback, Action<string> failCallback)
