@@ -149,10 +149,10 @@ public class PFEvents
 		}
 		
 		WWW www = new WWW(url+"/game.php", form);
-		StartCoroutine(WaitForLogSendRequest(www));
+		StartCoroutine(WaitForLogSendRequest(www, LogTable.jarr.ToList()));
 	}
 	
-	private IEnumerator WaitForLogSendRequest(WWW www)
+	private IEnumerator WaitForLogSendRequest(WWW www, List<JToken> sent)
 	{
 		yield return www;
 		
@@ -165,7 +165,8 @@ public class PFEvents
 				Debug.LogError("TALTETRA LogSend request Error: " + resp["error"]);	
 			}
 			
-			 LogTable.jarr = new JArray();
+			foreach (JToken table in sent)
+				LogTable.jarr.Remove(table);
 		}
 		else
 		{	
