@@ -325,15 +325,13 @@ public class UserData
 		viralityFriends = new List<string> ();
 		
 		if (data.GetValue ("viralityFriends") != null) {
-			// An empty saved string splits into one empty entry, so the list has a Count of 1, not
-			// 0.
-			viralityFriends = data.GetValue ("viralityFriends").ToString ().Split (',').ToList ();
+			viralityFriends = data.GetValue ("viralityFriends").ToString ().Split (new [] {','}, StringSplitOptions.RemoveEmptyEntries).ToList ();
 		}
 
 		notAppInvites = new List<string> ();
 		
 		if (data.GetValue ("notAppInvites") != null) {
-			notAppInvites = data.GetValue ("notAppInvites").ToString ().Split (',').ToList ();
+			notAppInvites = data.GetValue ("notAppInvites").ToString ().Split (new [] {','}, StringSplitOptions.RemoveEmptyEntries).ToList ();
 		}
 
 		if (data.GetValue ("viralityFriendsUpdateTime") != null) {
