@@ -325,15 +325,13 @@ public class UserData
 		viralityFriends = new List<string> ();
 		
 		if (data.GetValue ("viralityFriends") != null) {
-			// An empty saved string splits into one empty entry, so the list has a Count of 1, not
-			// 0.
-			viralityFriends = data.GetValue ("viralityFriends").ToString ().Split (',').ToList ();
+			viralityFriends = data.GetValue ("viralityFriends").ToString ().Split (new [] {','}, StringSplitOptions.RemoveEmptyEntries).ToList ();
 		}
 
 		notAppInvites = new List<string> ();
 		
 		if (data.GetValue ("notAppInvites") != null) {
-			notAppInvites = data.GetValue ("notAppInvites").ToString ().Split (',').ToList ();
+			notAppInvites = data.GetValue ("notAppInvites").ToString ().Split (new [] {','}, StringSplitOptions.RemoveEmptyEntries).ToList ();
 		}
 
 		if (data.GetValue ("viralityFriendsUpdateTime") != null) {
@@ -446,8 +444,6 @@ public class UserData
 
 
 
-        // MakeJsonData writes this value as "session", so a reload from its output sets session to
-        // 0.
         session = (data.GetValue ("session_count") != null) ? (int)data.GetValue ("session_count") : 0;
 	}
 
@@ -594,8 +590,7 @@ public class UserData
 	public string MakeJsonData ()
 	{
 		JObject data = new JObject ();
-		// This key is "session", while ParseData reads "session_count".
-		data.Add ("session", session);
+		data.Add ("session_count", session);
 
 		data.Add ("boosts", SerializeBoosts());
 		data.Add ("buffs", SerializeBuffs());
@@ -631,8 +626,8 @@ public class UserData
 		data.Add ("dailyBonusLastInc", dailyBonusLastInc.Ticks);
 		data.Add ("dailyBonusGrade", dailyBonusGrade);
 		data.Add ("secondaryPanelLastReq", secondaryPanel_lastRequest.Ticks);
-		// lastShowNotification is not written, so ParseData never finds it in this output.
 		data.Add ("showNotificationWindow", showNotificationWindow);
+		data.Add ("lastShowNotification", lastShowNotification);
 		data.Add ("showRateApp", showRateApp);
 		data.Add ("lastShowRateApp", lastShowRateApp);
 
@@ -677,8 +672,8 @@ public class UserData
             timestamp = PFExtensions.PFExtension.GetTimestamp();
 		}
 		
-		// Dictionary.Add throws if this buff id is already present.
-		instance.buffs.Add (id, timestamp);
+		// A buff granted again replaces the one held.
+		instance.buffs [id] = timestamp;
 	}
 
     public void RemoveIntegration(int integrationID)
