@@ -214,7 +214,7 @@ public class AdditionalMovesWindowController : WindowController
 			Close(false, true);
 			WindowsManager.instance.ShowBank( 
 				delegate {
-				WindowsManager.instance.ShowAdditionalMoves(levelData, boostLoosing); 
+				WindowsManager.instance.ShowAdditionalMoves(levelData, boostLoosing, onBuyBoost); 
 				});
 
 			return;

@@ -197,6 +197,43 @@ public class PlayTests : GameTest
 	}
 
 	/// <summary>
+	/// Level 14: a timer bomb runs out, the reload is short of currency, so the bank; paid there, the
+	/// reopened offer's buy winds the bombs back.
+	/// </summary>
+	[Fact]
+	public void BombReloadBoughtAfterTheBankWindsTheBombsBack()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(14), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		List<GemData> bombs = level.gems.list.FindAll(gem => gem.turnsTillExplosion > 0);
+		Assert.NotEmpty(bombs);
+		bombs.ForEach(gem => gem.turnsTillExplosion = 1);
+		CellData[] swap = Swaps(level).First(s => s.Value.All(c => !bombs.Contains(c.gem))).Value;
+		Swap(swap[0], swap[1]);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		try
+		{
+			host.Execute("click LevelScene(Clone)/UI Root/AdditionalMovesWindow/uiNormal/viewNormal/buyBtn");
+			host.Execute("wait 1");
+			BillingService.PayNextPurchase();
+			host.Execute("click WindowBankItem(Clone)");
+			host.Execute("wait 2");
+			// Online and not signed in, the offer comes back in its sign-in layout.
+			host.Execute("click LevelScene(Clone)/UI Root/AdditionalMovesWindow/uiNoAuth/viewNoAuth/buyBtn");
+			host.Execute("wait 2");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		}
+		Assert.DoesNotContain("AdditionalMovesWindow", host.Execute("screen"));
+		Assert.All(bombs, gem => Assert.Equal(level.levelLib.timerBombTurnsCount, gem.turnsTillExplosion));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	/// <summary>
 	/// A 4x4 board laid out by the level data: a generator on the top left, a hole below the second
 	/// gem of the top row. Swapping (2,2) and (3,2) lines up row 2 in red.
 	/// </summary>
