@@ -164,6 +164,7 @@ public class PresentsItemButtonsController : MonoBehaviour
 			}
 			
 			Debug.Log("YOU EXCEEDED REQUEST DAILY LIMIT");
+			return;
 		}
 
 		ViralityLibItem item = ViralityLibrary.instance.GetItem(presentController.viralityID);

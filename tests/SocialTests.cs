@@ -79,6 +79,21 @@ public class SocialTests : GameTest
 	}
 
 	[Fact]
+	public void AGiftAcceptedPastTheDaysRequestLimitIsNotTaken()
+	{
+		GameHost host = LogIn();
+		UserData.instance.sendRequestCount = Controls.instance.sendRequestLimit;
+		UserData.instance.life.ChangeCount(-1);
+		int lives = UserData.instance.life.count;
+		host.Execute("click presentsBtn");
+		host.Execute("wait 1");
+		host.Execute("click acceptButton");
+		host.Execute("wait 1");
+		Assert.Equal(lives, UserData.instance.life.count);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void LifeSentAndAskedReachTheServer()
 	{
 		GameHost host = LogIn();
