@@ -89,9 +89,9 @@ public class DailyBonusWindowController : PanelWindowController
 				UserData.instance.dailyBonusGrade = 1;
 				UserData.instance.dailyBonusLastInc = currentTime;
 			}
+			UserData.instance.dailyBonusLastInc = currentTime;
 		}
 		UserData.instance.dailyBonusLastSeen = currentTime;
-		UserData.instance.dailyBonusLastInc = currentTime;
 		portraitView.SetBonusItems();
 		landscapeView.SetBonusItems();
 		Open();

@@ -129,6 +129,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void DailyBonusOpenedAndClosedTwiceADayStillMovesToTheNextDay()
+	{
+		GameHost host = StartGame();
+		foreach (int hours in new[] { 0, 20, 27 })
+		{
+			UserData.instance.serverTimestamp = 100000 + hours * 3600;
+			WindowsManager.instance.ShowDailyBonus();
+			host.Execute("wait 1");
+			host.Execute("click closeBtn");
+			host.Execute("wait 1");
+		}
+		Assert.Equal(2, UserData.instance.dailyBonusGrade);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void NoLivesWindowRefillsForCurrency()
 	{
 		GameHost host = StartGame();
