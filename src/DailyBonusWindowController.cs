@@ -149,10 +149,13 @@ public class DailyBonusWindowController : PanelWindowController
 
 	private void OnRequest(FBResult result)
 	{
-		LogTable.AddTransactionPlatformAction(ViralityLibrary.instance.GetByType(4).id, false, UserData.instance.socialID, friendId, "send");
-		// The invite reward is paid whatever the request result holds.
-		UserData.instance.money.AddCount(CurrencyLibrary.instance.GetItem(2).name, Controls.instance.daily_bonus_invite_reward);
-		LogTable.AddTransactionGifts(LogTable.TransactionType.VIRALITY, 0, Controls.instance.daily_bonus_invite_reward);
+		// The invite reward is paid only when the reply carries a request id, as a sent request does.
+		if (result != null && result.Error == null && !string.IsNullOrEmpty(result.Text) && JToken.Parse(result.Text)["request"] != null)
+		{
+			LogTable.AddTransactionPlatformAction(ViralityLibrary.instance.GetByType(4).id, false, UserData.instance.socialID, friendId, "send");
+			UserData.instance.money.AddCount(CurrencyLibrary.instance.GetItem(2).name, Controls.instance.daily_bonus_invite_reward);
+			LogTable.AddTransactionGifts(LogTable.TransactionType.VIRALITY, 0, Controls.instance.daily_bonus_invite_reward);
+		}
 		WindowsManager.instance.HideLoading();
 		AnimateForExit();
 	}
