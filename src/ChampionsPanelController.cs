@@ -98,6 +98,8 @@ public class ChampionsPanelController : MonoBehaviour, IAnimatedSocialPanel
 	
 	public void LoadAllItems(Dictionary<SocialFriendsTopPlayerData.Places, SocialFriendsTopPlayerData> playerDatasDictionary)
 	{
+		currentItemsList.Clear();
+		waitSendUserID.Clear();
 		for (int i = 0; i < MAX_ITEMS_COUNT; ++i)
 		{
 			SocialFriendsTopPlayerData.Places place = (SocialFriendsTopPlayerData.Places)i;
@@ -117,7 +119,7 @@ public class ChampionsPanelController : MonoBehaviour, IAnimatedSocialPanel
 	{
 		itemsList[currentNum].gameObject.SetActive(true);
 		ChampionPanelItemController championController = itemsList[currentNum].GetComponent<ChampionPanelItemController>();
-		// These lists are appended, not cleared, so loading again adds the same ids again.
+		// LoadAllItems clears these lists before the items are appended.
 		currentItemsList.Add(championController);
 
 		championController.SetUserID(userID);

@@ -163,6 +163,21 @@ public class SocialTests : GameTest
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void TheTopReloadedAfterASignInSendsEachFriendOneLife()
+	{
+		GameHost host = LogIn();
+		host.Execute("click level_1");
+		host.Execute("wait 2");
+		// As the sign-in panel does once the player is signed in again.
+		UnityEngine.Object.FindObjectOfType<StartLevelWindowController>().SocialController.Start();
+		host.Execute("wait 2");
+		host.Execute("click sendAllBtn");
+		host.Execute("wait 1");
+		Assert.Equal(new[] { BORIS, VERA }, server.gifts.Where(g => g.from == ME).Select(g => g.to).OrderBy(id => id));
+		Assert.Empty(Engine.exceptions);
+	}
+
 	/// <summary>The friends' top as shown, first place first: "name points".</summary>
 	static string[] Top(string screen)
 	{
