@@ -23,8 +23,8 @@ public class LevelWinWindowController : SocialFriendsWindowController {
         if (this.showNextLevel && this.nextLevel != null && this.nextLevel.dotID < Controls.instance.level_desing)
         {
             WindowsManager.instance.ShowStartLevel(this.nextLevel);
-            // At most one follow-up is shown, in priority bonus, authorization, rate; the first
-            // two wait 0.5 s for the start window.
+            // At most one follow-up is shown, in priority bonus, authorization, rate; each waits
+            // 0.5 s for the start window.
             if (this.NeedShowBonus())
             {
                 GlobalSceneManager.instance.Invoke(0.5f, WindowsManager.instance.ShowBulbulyator);
@@ -35,7 +35,7 @@ public class LevelWinWindowController : SocialFriendsWindowController {
             }
             else if (this.NeedShowRate())
             {
-                GlobalSceneManager.instance.ShowMap(0);
+                GlobalSceneManager.instance.Invoke(0.5f, WindowsManager.instance.ShowRateApp);
             }
         }
         else

@@ -130,6 +130,24 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void NextLevelAfterTheRatingLevelsWinAsksForARatingOverItsStartWindow()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(Controls.instance.rateTriggerLevel), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		WindowsManager.instance.ShowLevelWin(level, LevelLibrary.instance.FindLevel(LevelLibItem.TYPE_USUAL, level.levelLib.dotID + 1));
+		host.Execute("wait 2");
+		host.Execute("click LevelScene(Clone)/UI Root/LevelWinWindow/mainPartButtonsController/nextLevelBtn");
+		host.Execute("wait 2");
+		string screen = host.Execute("screen");
+		Assert.True(GlobalSceneManager.instance.IsLevelScene());
+		Assert.Contains("LevelScene(Clone)/UI Root/StartLevelWindow ", screen);
+		Assert.Contains("LevelScene(Clone)/UI Root/RateAppWindow ", screen);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void ASwapThatMakesNoLineIsUndoneAndCostsNoTurn()
 	{
 		LevelData level = StartLevel8();
