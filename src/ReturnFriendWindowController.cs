@@ -85,7 +85,7 @@ public class ReturnFriendWindowController : WindowController
                                                                                 var response = temp["response"];
                                                                                 var data = (JArray)response["data"];
                                                                                 
-                                                                                if (status == TALTETRA.Request.ResponseStatus.SUCCESS && data.Count > 0)
+                                                                                if (status == TALTETRA.Request.ResponseStatus.SUCCESS && data != null && data.Count > 0)
                                                                                 {
                                                                                     friendId = data[0].ToString();
                                                                                     FB.API("/" + friendId + "?fields=id,name,picture", Facebook.HttpMethod.GET, result =>
@@ -109,6 +109,11 @@ public class ReturnFriendWindowController : WindowController
                                                                                                                 "x";
                                                                                             WindowsManager.instance.HideLoading();
                                                                                             Open();
+                                                                                        }
+                                                                                        else
+                                                                                        {
+                                                                                            WindowsManager.instance.HideLoading();
+                                                                                            Close();
                                                                                         }
                                                                                     });
                                                                                 }
