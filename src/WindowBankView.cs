@@ -25,9 +25,10 @@ public class WindowBankView : MonoBehaviour
         var prefabName = "Windows/WindowBank/WindowBankItem";
         var parentObject = itemsGrid.gameObject;
         var prefab = PrefabHelper.GetPrefab(prefabName);
-        var itemController = prefab.GetComponent<WindowBankItemController>();
+        var itemObject = NGUITools.AddChild(parentObject, prefab);
+        var itemController = itemObject.GetComponent<WindowBankItemController>();
         itemController.Initialize(item);
-        return NGUITools.AddChild(parentObject, prefab);
+        return itemObject;
     }
 
     public void SetMoneyCountLabelText(string text)

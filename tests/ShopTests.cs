@@ -99,6 +99,25 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void TheBankSetsUpItsOwnItemsAndLeavesTheirPrefabBlank()
+	{
+		GameHost host = StartGame();
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		try
+		{
+			WindowsManager.instance.ShowBank();
+			host.Execute("wait 1");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		}
+		Assert.Contains("WindowBankItem(Clone)/", host.Execute("screen"));
+		Assert.Null(PrefabHelper.GetPrefab("Windows/WindowBank/WindowBankItem").GetComponent<WindowBankItemController>().id);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void DailyBonusIsPaidOnceADay()
 	{
 		GameHost host = StartGame();
