@@ -30,9 +30,8 @@ public class LevelWinStarController : MonoBehaviour {
 	void Awake()
     {
 		mainStarSprite = gameObject.GetComponent<UISprite>();
-		// GetComponentInChildren also searches this object, so the child sprite must be found
-		// first for this to pick the ghost.
-		ghostStarSprite = gameObject.GetComponentInChildren<UISprite>();
+		// The ghost is the child sprite that the ghost's scaling animator scales.
+		ghostStarSprite = ghostStarScalingAnimator.GetComponent<UISprite>();
 	}
 	
 	public void SetToGold()
