@@ -25,7 +25,7 @@ public class PanelWindowController : OrientableWindowController
 	{
 		// Re-enables the orientation check that AnimateForExit turned off.
 		OrientationController.SetNeedToCheckOrientation(true);
-		base.Close();
+		base.Close(forced, needHide);
 	}
 
 	protected IEnumerator AnimateForChangeOrientationCoroutine()
