@@ -296,6 +296,8 @@ public class AdditionalMovesWindowController : WindowController
 				
 				WindowsManager.instance.HideLoading(true);
 				
+				if (string.IsNullOrEmpty(result.Text))
+					return;
 				JToken responseCallback = JToken.Parse(result.Text);
 
 				levelData.helpAsked = true;

@@ -209,6 +209,8 @@ public class AskBoostWindowController : OrientableWindowController
     void OnRequestDone(FBResult result)
     {
         string resultsString = result.Text;
+        if (string.IsNullOrEmpty(resultsString))
+            return;
         JToken results = JToken.Parse(resultsString);
         // Only a response with a "request" field counts as sent; otherwise nothing changes and the
         // window stays open.

@@ -56,6 +56,8 @@ public class ReturnFriendWindowController : WindowController
                           to: new[] { friendId },
                           callback: result =>
                               {
+                                  if (string.IsNullOrEmpty(result.Text))
+                                      return;
                                   var arr = JToken.Parse(result.Text);
                                   if (arr["request"] != null)
                                   {
