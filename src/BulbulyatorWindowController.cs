@@ -298,9 +298,9 @@ public class BulbulyatorWindowController : PanelWindowController
 
     private void ShareCallback(FBResult result)
     {
-        JToken jToken = JToken.Parse(result.Text);
+        JToken jToken = string.IsNullOrEmpty(result.Text) ? null : JToken.Parse(result.Text);
         // Only a response carrying "request" counts as sent; the window closes either way.
-        if (jToken["request"] != null)
+        if (jToken != null && jToken["request"] != null)
         {
             UserData.instance.shareFriendsDone = true;
             UserData.instance.Save();
