@@ -144,6 +144,7 @@ public abstract class SocialFriendsBaseController : MonoBehaviour {
 		if(!hasSetYourself && !isMerged && playerScore > 0)
 		{
 			results.Add(place, new SocialFriendsTopPlayerData(UserData.instance.firstName, playerScore, LocaleManager.instance.GetItem("label-you"), UserData.instance.avatar, "self", true));
+			place++;
 		}
 
 		// Null when no slot was filled, so callers hide the top panel.
