@@ -88,13 +88,15 @@ public class WindowController : MonoBehaviour
             WindowsManager.instance.OpenTheCurtain();
         }
 
-        // With no close delegate, or when forced, the window is destroyed at once, without waiting
-        // for the fade-out to finish.
+        // With no close delegate, or when forced, the window is destroyed at once, with no fade-out.
         if (closeDelegate == null || forced)
         {
             OnFadeOutComplete();
         }
-        GetComponent<WindowAnimation>().Close(closeDelegate);
+        else
+        {
+            GetComponent<WindowAnimation>().Close(closeDelegate);
+        }
         AudioManager.instance.Play("window_close");
         isOpened = false;
     }
@@ -172,7 +174,7 @@ public class WindowController : MonoBehaviour
     protected void InstantiateCloseDelegate()
     {
         closeDelegate = new EventDelegate(this, "OnFadeOutComplete");
-        openDelegate.oneShot = true;
+        closeDelegate.oneShot = true;
     }
 
     protected virtual void Reposition()
