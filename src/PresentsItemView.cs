@@ -100,16 +100,18 @@ public class PresentsItemView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turns the ask label on but does not hide the give label set earlier by the icon setter.
+	/// Turns the ask label on and hides the give label set earlier by the icon setter.
 	/// </summary>
 	public void SetLabelForAskGift()
 	{
+		userMassegGiveButtonLabel.SetActive(false);
 		userMassegAskButtonLabel.SetActive(true);
 		descriptionLabel.text = LocaleManager.instance.GetItem("present-window-description-ask-gift");
 	}
 
 	public void SetLabelForAskLife()
 	{
+		userMassegGiveButtonLabel.SetActive(false);
 		userMassegAskButtonLabel.SetActive(true);
 		descriptionLabel.text = LocaleManager.instance.GetItem("present-window-description-ask-life");
 	}
