@@ -27,11 +27,11 @@ public class WindowPopupController : WindowController
     private IEnumerator BlockWait()
     {
         yield return new WaitForSeconds(2f);
-        Close();
+        Close(false, false);
     }
 
     private void OnClick() 
     {
-        Close();
+        Close(false, false);
     }
 }
