@@ -989,6 +989,8 @@ public class UserData
 
 		dailyBonusGrade = 1;
 		dailyBonusLastTaken = new DateTime (0);
+		dailyBonusLastSeen = new DateTime (0);
+		dailyBonusLastInc = new DateTime (0);
 		// This also resets the shown flag on Main, so Init has an effect outside this object.
 		Main.dailyBonusShown = false;
 
