@@ -214,7 +214,7 @@ public class AdditionalMovesWindowController : WindowController
 			Close(false, true);
 			WindowsManager.instance.ShowBank( 
 				delegate {
-				WindowsManager.instance.ShowAdditionalMoves(levelData, boostLoosing); 
+				WindowsManager.instance.ShowAdditionalMoves(levelData, boostLoosing, onBuyBoost); 
 				});
 
 			return;
@@ -296,6 +296,8 @@ public class AdditionalMovesWindowController : WindowController
 				
 				WindowsManager.instance.HideLoading(true);
 				
+				if (string.IsNullOrEmpty(result.Text))
+					return;
 				JToken responseCallback = JToken.Parse(result.Text);
 
 				levelData.helpAsked = true;

@@ -130,6 +130,24 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void NextLevelAfterTheRatingLevelsWinAsksForARatingOverItsStartWindow()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(Controls.instance.rateTriggerLevel), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		WindowsManager.instance.ShowLevelWin(level, LevelLibrary.instance.FindLevel(LevelLibItem.TYPE_USUAL, level.levelLib.dotID + 1));
+		host.Execute("wait 2");
+		host.Execute("click LevelScene(Clone)/UI Root/LevelWinWindow/mainPartButtonsController/nextLevelBtn");
+		host.Execute("wait 2");
+		string screen = host.Execute("screen");
+		Assert.True(GlobalSceneManager.instance.IsLevelScene());
+		Assert.Contains("LevelScene(Clone)/UI Root/StartLevelWindow ", screen);
+		Assert.Contains("LevelScene(Clone)/UI Root/RateAppWindow ", screen);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void ASwapThatMakesNoLineIsUndoneAndCostsNoTurn()
 	{
 		LevelData level = StartLevel8();
@@ -194,6 +212,43 @@ public class PlayTests : GameTest
 		swap = Swaps(level)[0].Value;
 		Swap(swap[0], swap[1]);
 		Assert.Equal(4, level.turnLeftCount);
+	}
+
+	/// <summary>
+	/// Level 14: a timer bomb runs out, the reload is short of currency, so the bank; paid there, the
+	/// reopened offer's buy winds the bombs back.
+	/// </summary>
+	[Fact]
+	public void BombReloadBoughtAfterTheBankWindsTheBombsBack()
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(14), new List<int>());
+		host.Execute("wait 4");
+		LevelData level = LevelScene.levelData;
+		List<GemData> bombs = level.gems.list.FindAll(gem => gem.turnsTillExplosion > 0);
+		Assert.NotEmpty(bombs);
+		bombs.ForEach(gem => gem.turnsTillExplosion = 1);
+		CellData[] swap = Swaps(level).First(s => s.Value.All(c => !bombs.Contains(c.gem))).Value;
+		Swap(swap[0], swap[1]);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		try
+		{
+			host.Execute("click LevelScene(Clone)/UI Root/AdditionalMovesWindow/uiNormal/viewNormal/buyBtn");
+			host.Execute("wait 1");
+			BillingService.PayNextPurchase();
+			host.Execute("click WindowBankItem(Clone)");
+			host.Execute("wait 2");
+			// Online and not signed in, the offer comes back in its sign-in layout.
+			host.Execute("click LevelScene(Clone)/UI Root/AdditionalMovesWindow/uiNoAuth/viewNoAuth/buyBtn");
+			host.Execute("wait 2");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		}
+		Assert.DoesNotContain("AdditionalMovesWindow", host.Execute("screen"));
+		Assert.All(bombs, gem => Assert.Equal(level.levelLib.timerBombTurnsCount, gem.turnsTillExplosion));
+		Assert.Empty(Engine.exceptions);
 	}
 
 	/// <summary>

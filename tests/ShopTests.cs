@@ -99,6 +99,25 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void TheBankSetsUpItsOwnItemsAndLeavesTheirPrefabBlank()
+	{
+		GameHost host = StartGame();
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		try
+		{
+			WindowsManager.instance.ShowBank();
+			host.Execute("wait 1");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		}
+		Assert.Contains("WindowBankItem(Clone)/", host.Execute("screen"));
+		Assert.Null(PrefabHelper.GetPrefab("Windows/WindowBank/WindowBankItem").GetComponent<WindowBankItemController>().id);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void DailyBonusIsPaidOnceADay()
 	{
 		GameHost host = StartGame();
@@ -125,6 +144,22 @@ public class ShopTests : GameTest
 		host.Execute("wait 2");
 		Assert.Equal(2, UserData.instance.dailyBonusGrade);
 		Assert.Equal(1, Boosts(7));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void DailyBonusOpenedAndClosedTwiceADayStillMovesToTheNextDay()
+	{
+		GameHost host = StartGame();
+		foreach (int hours in new[] { 0, 20, 27 })
+		{
+			UserData.instance.serverTimestamp = 100000 + hours * 3600;
+			WindowsManager.instance.ShowDailyBonus();
+			host.Execute("wait 1");
+			host.Execute("click closeBtn");
+			host.Execute("wait 1");
+		}
+		Assert.Equal(2, UserData.instance.dailyBonusGrade);
 		Assert.Empty(Engine.exceptions);
 	}
 

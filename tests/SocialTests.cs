@@ -99,6 +99,21 @@ public class SocialTests : GameTest
 	}
 
 	[Fact]
+	public void AGiftAcceptedPastTheDaysRequestLimitIsNotTaken()
+	{
+		GameHost host = LogIn();
+		UserData.instance.sendRequestCount = Controls.instance.sendRequestLimit;
+		UserData.instance.life.ChangeCount(-1);
+		int lives = UserData.instance.life.count;
+		host.Execute("click presentsBtn");
+		host.Execute("wait 1");
+		host.Execute("click acceptButton");
+		host.Execute("wait 1");
+		Assert.Equal(lives, UserData.instance.life.count);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void LifeSentAndAskedReachTheServer()
 	{
 		GameHost host = LogIn();
@@ -165,6 +180,21 @@ public class SocialTests : GameTest
 		Assert.False(UserData.instance.bulbulyatorActive);
 		Assert.Equal(money + 10, UserData.instance.money.GetCount("currency2"));
 		Assert.DoesNotContain("bulbulyatorBtn", host.Execute("screen"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheTopReloadedAfterASignInSendsEachFriendOneLife()
+	{
+		GameHost host = LogIn();
+		host.Execute("click level_1");
+		host.Execute("wait 2");
+		// As the sign-in panel does once the player is signed in again.
+		UnityEngine.Object.FindObjectOfType<StartLevelWindowController>().SocialController.Start();
+		host.Execute("wait 2");
+		host.Execute("click sendAllBtn");
+		host.Execute("wait 1");
+		Assert.Equal(new[] { BORIS, VERA }, server.gifts.Where(g => g.from == ME).Select(g => g.to).OrderBy(id => id));
 		Assert.Empty(Engine.exceptions);
 	}
 
