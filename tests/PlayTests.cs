@@ -30,6 +30,15 @@ public class PlayTests : GameTest
 		return LevelScene.levelData;
 	}
 
+	/// <summary>The level of that id shown straight away, with no start boosts.</summary>
+	private LevelData StartLevel(int id)
+	{
+		host = StartGame();
+		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(id), new List<int>());
+		host.Execute("wait 4");
+		return LevelScene.levelData;
+	}
+
 	/// <summary>Drags one gem onto the other, or touches one and then the other, and waits until the board is still.</summary>
 	private void Swap(CellData cell, CellData other, bool drag = true)
 	{
@@ -132,10 +141,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void NextLevelAfterTheRatingLevelsWinAsksForARatingOverItsStartWindow()
 	{
-		host = StartGame();
-		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(Controls.instance.rateTriggerLevel), new List<int>());
-		host.Execute("wait 4");
-		LevelData level = LevelScene.levelData;
+		LevelData level = StartLevel(Controls.instance.rateTriggerLevel);
 		WindowsManager.instance.ShowLevelWin(level, LevelLibrary.instance.FindLevel(LevelLibItem.TYPE_USUAL, level.levelLib.dotID + 1));
 		host.Execute("wait 2");
 		host.Execute("click LevelScene(Clone)/UI Root/LevelWinWindow/mainPartButtonsController/nextLevelBtn");
@@ -221,10 +227,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void BombReloadBoughtAfterTheBankWindsTheBombsBack()
 	{
-		host = StartGame();
-		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(14), new List<int>());
-		host.Execute("wait 4");
-		LevelData level = LevelScene.levelData;
+		LevelData level = StartLevel(14);
 		List<GemData> bombs = level.gems.list.FindAll(gem => gem.turnsTillExplosion > 0);
 		Assert.NotEmpty(bombs);
 		bombs.ForEach(gem => gem.turnsTillExplosion = 1);
@@ -290,10 +293,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void AGemCarryingExtraTimeAddsItsSecondsToTheClockWhenRemoved()
 	{
-		host = StartGame();
-		GlobalSceneManager.instance.ShowLevel(LevelLibrary.instance.GetItem(10), new List<int>());
-		host.Execute("wait 4");
-		LevelData level = LevelScene.levelData;
+		LevelData level = StartLevel(10);
 		Controls.instance.extraTimeGenerationChance = 1;
 		CellData[] swap = Swaps(level)[0].Value;
 		Swap(swap[0], swap[1]);

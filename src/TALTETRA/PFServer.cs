@@ -191,13 +191,13 @@ namespace TALTETRA
 			RequestState webRequestState = (RequestState)asynchronousResult.AsyncState;
 			try
 			{
-			using(Stream reqStream = webRequestState.request.EndGetRequestStream(asynchronousResult))
-			{
-				string query_string = webRequestState.query.Remove(0, 1);
-				byte[] byteArray = Encoding.UTF8.GetBytes(query_string);
-				reqStream.Write(byteArray, 0, byteArray.Length);
-			}
-			webRequestState.request.BeginGetResponse(new AsyncCallback(OnGetAsynchronousResponseCallback), webRequestState);
+				using(Stream reqStream = webRequestState.request.EndGetRequestStream(asynchronousResult))
+				{
+					string query_string = webRequestState.query.Remove(0, 1);
+					byte[] byteArray = Encoding.UTF8.GetBytes(query_string);
+					reqStream.Write(byteArray, 0, byteArray.Length);
+				}
+				webRequestState.request.BeginGetResponse(new AsyncCallback(OnGetAsynchronousResponseCallback), webRequestState);
 			}
 			catch(System.Net.WebException e)
 			{
