@@ -39,8 +39,8 @@ public class TouchMove : MonoBehaviour
 			    && !TouchZoom.zoomPhase)
 			{
 				movePhase = true;
-				Vector2 vector9 = Input.GetTouch(0).deltaPosition;
-				transform.Translate(-vector9.x * Time.deltaTime * tk2dCam.ZoomFactor * moveSpeed, 0f, 0f);
+				Vector2 delta = Input.GetTouch(0).deltaPosition;
+				transform.Translate(-delta.x * Time.deltaTime * tk2dCam.ZoomFactor * moveSpeed, 0f, 0f);
 			}
 			else if(Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Ended){
 				movePhase = false;
