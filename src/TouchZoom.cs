@@ -30,7 +30,7 @@ public class TouchZoom : MonoBehaviour
 	{
 		if (touchAvailable)
 		{
-			bool isConditionOn = 
+			bool isSmallScreen = 
 			    (Screen.orientation == ScreenOrientation.Portrait 
 			 	|| Screen.orientation == ScreenOrientation.PortraitUpsideDown
 			 	|| Screen.orientation == ScreenOrientation.Portrait)
@@ -38,16 +38,16 @@ public class TouchZoom : MonoBehaviour
 			 	|| (Screen.orientation == ScreenOrientation.LandscapeLeft 
 			 	|| Screen.orientation == ScreenOrientation.LandscapeRight)
 			 	&& (Screen.currentResolution.height < 768 || Screen.currentResolution.width < 1024);
-			if (isConditionOn)
+			if (isSmallScreen)
 			{
 				if (Input.touchCount == 2)
 				{
 					zoomPhase = true;
 					Touch touchZero = Input.GetTouch(0);
 					Touch touchOne = Input.GetTouch(1);
-					Vector2 prevPosTouchOne = touchZero.position - touchZero.deltaPosition;
-					Vector2 prevPosTouchSecond = touchOne.position - touchOne.deltaPosition;
-					float prevDistance = (prevPosTouchOne - prevPosTouchSecond).magnitude;
+					Vector2 prevPosTouchZero = touchZero.position - touchZero.deltaPosition;
+					Vector2 prevPosTouchOne = touchOne.position - touchOne.deltaPosition;
+					float prevDistance = (prevPosTouchZero - prevPosTouchOne).magnitude;
 					float currentDistance = (touchZero.position - touchOne.position).magnitude;
 					float distanceDelta = prevDistance - currentDistance;
 					tempZoomFactor -= distanceDelta * tk2dCamSpeed;
