@@ -247,13 +247,13 @@ public class CellData
     /// </summary>
     public static float GetNormalDistance(CellData startCell, CellData targetCell)
     {
-        int top = targetCell.col;
-        int bot = targetCell.row;
-        int btop = startCell.col;
-        int bbot = startCell.row;
-        float iSquared = (((top - btop)) * (top - btop));
-        float jSquared = ((bot - bbot)) * (bot - bbot);
-        return (float)(System.Math.Sqrt(((iSquared) + (jSquared))));
+        int targetCol = targetCell.col;
+        int targetRow = targetCell.row;
+        int startCol = startCell.col;
+        int startRow = startCell.row;
+        float colSquared = (targetCol - startCol) * (targetCol - startCol);
+        float rowSquared = (targetRow - startRow) * (targetRow - startRow);
+        return (float)System.Math.Sqrt(colSquared + rowSquared);
     }
 
     public void RestoreFromSave(CellDataSaver data)
