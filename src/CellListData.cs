@@ -238,14 +238,13 @@ public class CellListData
 		{
 			return true;
 		}
-		// Despite its name this is the cell above.
-		var bottomCell = cell.topCell;
-		if (bottomCell.hasPortalInput)
+		var topCell = cell.topCell;
+		if (topCell.hasPortalInput)
 		{
 			return true;
 		}
 		// A cell whose upper neighbour can drop a gem straight down gets no diagonal fill.
-		if(bottomCell.IsAllowsVerticalFallOut() && this.TestCellHasSource(bottomCell))
+		if(topCell.IsAllowsVerticalFallOut() && this.TestCellHasSource(topCell))
 		{
 			return false;
 		}
