@@ -541,10 +541,10 @@ public class GemListData
         
         var availableTurnGems = new List <GemData>();
 
-        // A move needs three things: the gem's neighbor at swappingGem can be swapped out, the
+        // A move needs three things: the gem's neighbor at swappingCell can be swapped out, the
         // mustHave cell matches in color, and some needOne cell matches and can be swapped. Only
         // the first matching needOne cell is recorded.
-        System.Func<Vector2, Cell, Cell, int[ ][ ], bool> CheckMatchPatterns = (coord, mustHave, swappingGem, needOne) => {
+        System.Func<Vector2, Cell, Cell, int[ ][ ], bool> CheckMatchPatterns = (coord, mustHave, swappingCell, needOne) => {
             
             // Each call starts a new list, because an earlier list may already be stored in
             // availableTurns.
@@ -556,7 +556,7 @@ public class GemListData
             var targetRow = (int) coord.x;
             var targetCol = (int) coord.y;
             
-            var firstSwappable = SwappableCellTest.Invoke (targetRow + swappingGem.row, targetCol + swappingGem.col);
+            var firstSwappable = SwappableCellTest.Invoke (targetRow + swappingCell.row, targetCol + swappingCell.col);
 
             var row = mustHave.row;
             var col = mustHave.col;
@@ -602,9 +602,9 @@ public class GemListData
         System.Func<int, int, bool> CheckSpecMatchPatterns = (row, col) => {
             var coord = new Vector2 (row, col);
 
-            foreach (TurnCombinationShiftStruct cell in TURN_COMBINTION_SHIFTS)
+            foreach (TurnCombinationShiftStruct shift in TURN_COMBINTION_SHIFTS)
             {
-                if (CheckMatchPatterns.Invoke(coord, cell.mustHave, cell.swappingCell, cell.needOne))
+                if (CheckMatchPatterns.Invoke(coord, shift.mustHave, shift.swappingCell, shift.needOne))
                 {
                     return true;
                 }
