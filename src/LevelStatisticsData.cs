@@ -51,17 +51,14 @@ public class LevelStatisticsData
     /// </summary>
     public void LoadFromSave(JToken source)
     {     
-        int currentLevel = Convert.ToInt32(source["currentLevel"]);
-        this.currentLevel = currentLevel;    
+        currentLevel = Convert.ToInt32(source["currentLevel"]);
 
-        int lastPassedLevel = Convert.ToInt32(source["lastPassedLevel"]);
-        this.lastPassedLevel = lastPassedLevel;
+        lastPassedLevel = Convert.ToInt32(source["lastPassedLevel"]);
 
-        JToken jtoken = source["lastData"];
         // lastData is re-parsed as an object so its keys can be read as level ids. A key that is
         // not numeric makes Convert.ToInt32 throw.
-        JObject jobject = JObject.Parse(jtoken.ToString());
-        foreach (KeyValuePair<string, JToken> kvp in jobject)
+        JObject lastData = JObject.Parse(source["lastData"].ToString());
+        foreach (KeyValuePair<string, JToken> kvp in lastData)
         {
             int key = Convert.ToInt32(kvp.Key);
             CompletedLevelStatisticsStruct statistics = new CompletedLevelStatisticsStruct();
@@ -245,14 +242,12 @@ public class LevelStatisticsData
         // A currentLevel of 0 is written as 1, so a reload never starts from level 0.
         json.Add("currentLevel", currentLevel != 0 ? currentLevel : 1);
         json.Add("lastPassedLevel", lastPassedLevel != 0 ? lastPassedLevel : 0);
-        JObject jObject = new JObject();
+        JObject lastData = new JObject();
         foreach (KeyValuePair<int, CompletedLevelStatisticsStruct> kvp in dict)
         {
-            string key = kvp.Key.ToString();
-            JObject jO = kvp.Value.ToJson();
-            jObject.Add(key, jO);
+            lastData.Add(kvp.Key.ToString(), kvp.Value.ToJson());
         }
-        json.Add("lastData", jObject);
+        json.Add("lastData", lastData);
         
         return json;
     }
