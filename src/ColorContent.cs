@@ -10,14 +10,12 @@ public class ColorContent {
 		clew = new ClewContent(prefab, color.id);
 		bird = new BirdContent(prefab, color.id);
 		timerbomb = new TimerBombContent(prefab, color.id);
-		ShellContent shell = null;
 
 		prefab = Resources.Load<GameObject>("SpecialTiles/specialTiles");
 		// One shell entry per colour shell kind, keyed by that kind's id.
 		foreach (var item in CellElementLibrary.instance.colorShellItems)
 		{
-			shell = new ShellContent(prefab, this.GetShellID(item, color));
-			this.shellDict[item.id] = shell;
+			this.shellDict[item.id] = new ShellContent(prefab, this.GetShellID(item, color));
 		}
     }
 

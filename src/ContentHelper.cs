@@ -26,19 +26,15 @@ public class ContentHelper : MonoBehaviour
 	{
 		// Releases pools from any earlier Init before building new ones.
 		Clear();
-		ColorContent colorContent = null;
 		foreach (var item in ColorLibrary.instance.items)
 		{
-			colorContent = new ColorContent(item);
-			colorDict[item.id] = colorContent;
+			colorDict[item.id] = new ColorContent(item);
 		}
 
 		var prefab = Resources.Load<GameObject>("Gems/gems");
-		RuneContent runeContent = null;
 		foreach (var item in GemLibrary.instance.guidableGemList)
 		{
-			runeContent = new RuneContent(prefab, this.GetRuneID(item));
-			runeDict[item] = runeContent;
+			runeDict[item] = new RuneContent(prefab, this.GetRuneID(item));
 		}
 
 		specialEffect = new SpecialEffectsContent();
