@@ -90,8 +90,7 @@ public class Ballistics : MonoBehaviour {
 			// Учет наклона площадки
 			curPos.y = (0.891f)*y + 0.454f*z;
 
-			var newPos = startPos + curPos;
-			transform.localPosition = newPos;
+			transform.localPosition = startPos + curPos;
 
 			yield return new WaitForEndOfFrame();
 		}

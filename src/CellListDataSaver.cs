@@ -8,8 +8,7 @@ public class CellListDataSaver {
     public CellListDataSaver(List<CellData> list) {
         savedList = new List<CellDataSaver>();
         foreach (var cell in list) {
-            var saved = new CellDataSaver(cell);
-            savedList.Add(saved);
+            savedList.Add(new CellDataSaver(cell));
         }
     }
 

@@ -18,9 +18,7 @@ public class GemListDataSaver
 
         foreach (GemData gem in list)
         {
-            var saver = new GemDataSaver (gem);
-            
-            saveList.Add (saver);
+            saveList.Add (new GemDataSaver (gem));
         }
     }
 
