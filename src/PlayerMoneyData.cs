@@ -35,8 +35,8 @@ public class PlayerMoneyData
         JObject jobject = JObject.Parse(source.ToString());
         foreach (KeyValuePair<string, JToken> kvp in jobject)
         {
-            int key = Convert.ToInt32(kvp.Value);
-            counts[kvp.Key] = key;
+            int count = Convert.ToInt32(kvp.Value);
+            counts[kvp.Key] = count;
         }
     }
 
@@ -88,9 +88,9 @@ public class PlayerMoneyData
         foreach (KeyValuePair<string, int> kvp in counts)
         {
             string key = kvp.Key.ToString();
-            string str = kvp.Value.ToString();
+            string count = kvp.Value.ToString();
             // Values are written as strings. LoadFromSave converts them back with Convert.ToInt32.
-            json.Add(key, str);
+            json.Add(key, count);
         }
         return json;
     }
