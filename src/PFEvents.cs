@@ -354,7 +354,7 @@ public class LogTable
 		
 		obj.Add("sid", UserData.instance.session.ToString());
 
-		obj.Add("currency", UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(2)).ToString());
+		obj.Add("currency", UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(CurrencyType.MONEY)).ToString());
 		obj.Add("user_level", UserData.instance.levelStatistics.currentLevel.ToString()); // =(select user.currentlevel)
 		obj.Add("life_count", UserData.instance.life.count.ToString());
 		
@@ -448,7 +448,7 @@ public class LogTable
 		
 		obj.Add("table", "log_user");
 		obj.Add("user_id", ud.uid);
-		obj.Add("currency", UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(2)).ToString());
+		obj.Add("currency", UserData.instance.money.GetCount(CurrencyLibrary.instance.GetItem(CurrencyType.MONEY)).ToString());
 		obj.Add("device_language", Application.systemLanguage.ToString());
 		
 		int boostAll = 0;

@@ -140,7 +140,7 @@ public class UserData
 		// The currency bonus goes onto the current money before Clean runs. Clean resets only
 		// level statistics and the virality count, so money is kept.
 		if (source ["add_currency"] != null) {
-			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (2);
+			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (CurrencyType.MONEY);
 			// int.Parse throws if the value is not a plain integer string.
 			int addCount = int.Parse (source ["add_currency"].ToString ());
 			instance.money.AddCount (currency.name, addCount);
@@ -162,7 +162,7 @@ public class UserData
 		// On the local platform justRegister stays true after the start bonus. On any other
 		// platform it is cleared once the login bonus is paid.
 		if (justRegister) {
-			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (2);
+			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (CurrencyType.MONEY);
 
 			if(SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform) == "local"){
 				instance.money.AddCount(currency.name, MONEY_FOR_1_START);
