@@ -477,8 +477,8 @@ public class UserData
 
 	protected void ParseLife (JObject data)
 	{
-		JToken _data = data ["life"];		
-		instance.life.LoadFromSave (_data);
+		JToken lifeData = data ["life"];		
+		instance.life.LoadFromSave (lifeData);
 	}
 
 	protected void ParseMoney (JObject data)
@@ -804,9 +804,9 @@ public class UserData
 
         JObject moneyResult = JObject.Parse(moneyData.ToString());
 
-        foreach (var temp in moneyResult)
+        foreach (var currency in moneyResult)
         {
-            int moneyCount = System.Convert.ToInt32(temp.Value);
+            int moneyCount = System.Convert.ToInt32(currency.Value);
 
             return moneyCount;
         }
@@ -841,11 +841,11 @@ public class UserData
         JObject levelStatisticsResult = JObject.Parse(levelStatisticsData.ToString());
 
 		JArray result = new JArray ();
-        foreach (var temp in levelStatisticsResult)
+        foreach (var levelData in levelStatisticsResult)
         {
            JArray levelResult = new JArray();
-            levelResult.Add(temp.Value["level"]);
-            levelResult.Add(temp.Value["bestScore"]);
+            levelResult.Add(levelData.Value["level"]);
+            levelResult.Add(levelData.Value["bestScore"]);
 
             result.Add(levelResult);
         }
@@ -938,17 +938,17 @@ public class UserData
         {
 
 
-            string temp = viralityFriends[0];
+            string friendID = viralityFriends[0];
             viralityFriends.RemoveAt(0);
 
-            if(notAppInvites.IndexOf(temp) >= 0)
+            if(notAppInvites.IndexOf(friendID) >= 0)
             {
 
                 return GetViralityFriend();
             }
-            notAppInvites.Add(temp);
+            notAppInvites.Add(friendID);
 
-            return temp;
+            return friendID;
         }
         else
         {
