@@ -923,9 +923,7 @@ public class UserData
 	
 	public bool HasViralityFriends ()
 	{
-		bool flag = instance.viralityFriends.Count > 0;
-		
-		return flag;
+		return instance.viralityFriends.Count > 0;
 	}
 	
 	/// <summary>
