@@ -3,8 +3,7 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
-/// Buffs, by id. The ID_ constants are the ids of the buffs in the library data. (BuffLibrary.cs
-/// holds the item class, BuffLibItem.)
+/// Buffs, by id. The ID_ constants are the ids of the buffs in the library data.
 /// </summary>
 [System.Serializable]
 public class BuffLibrary : BaseLibrary
