@@ -36,16 +36,16 @@ public class PlayerTutorialData
         if (((string)source).Length == 0)
             return;
         string[] toks = ((string)source).Split(new char[] { ',' });
-        foreach (string str in toks) {
-            passedScenarios.Add(Convert.ToInt32(str));
+        foreach (string token in toks) {
+            passedScenarios.Add(Convert.ToInt32(token));
         }
     }
 
     public string ToJson()
     {
         string tutorial = string.Empty;
-        foreach (int num in passedScenarios) {
-            tutorial += num.ToString() + ",";
+        foreach (int scenario in passedScenarios) {
+            tutorial += scenario.ToString() + ",";
         }
         tutorial = tutorial.TrimEnd(new char[] { ',' });
         return tutorial;
