@@ -93,21 +93,21 @@ public class Request
 	{
 		string signature = string.Empty;
 		
-		string[] array = new string[dictionary.Count];
+		string[] pairs = new string[dictionary.Count];
 		int i = 0;
 		foreach (KeyValuePair<string, string> item in dictionary)
 		{
-			string str = item.Key + "=" + item.Value;
-			array[i] = str;
+			string pair = item.Key + "=" + item.Value;
+			pairs[i] = pair;
 			
 			i++;
 		}
 		
-		Array.Sort(array, StringComparer.Ordinal);
+		Array.Sort(pairs, StringComparer.Ordinal);
 		
-		foreach (var str in array)
+		foreach (var pair in pairs)
 		{
-			signature += str;
+			signature += pair;
 		}
 		
 		if (Main.instance.server.GetServerType() == ServerType.SERVER_TYPE_MOBILE)
