@@ -1,70 +1,38 @@
+using System.Collections.Generic;
 using UnityEngine;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
-/// maxCount and time come from serialized data, and the is* flags compare id to BuffLibrary
-/// constants.
+/// Buffs, by id. The ID_ constants are the ids of the buffs in the library data.
 /// </summary>
 [System.Serializable]
-public class BuffLibItem : BaseLibItem
+public class BuffLibrary : BaseLibrary
 {
-	[SerializeField]
-	public string			description;
+	public const int ID_MAX_LIFE				= 1;
+	public const int ID_TIME_ALL_LEVEL			= 2;
+	public const int ID_MOVES_ALL_LEVEL			= 3;
+	public const int ID_INFINITY_LIFE_DAY		= 4;
+	public const int ID_INFINITY_LIFE_3DAY		= 5;
+	public const int ID_INFINITY_LIFE_WEEKLY	= 6;
+
+	public static BuffLibrary instance;
 
 	[SerializeField]
-	public Bonus			bonus				= null;
+	public List<BuffLibItem> items = new List<BuffLibItem>();
 
-	[SerializeField]
-	public int				maxCount			= 0;
-	
-	[SerializeField]
-	public int				time;
-	
-	/// <summary>
-	/// These flags match only when id equals the exact BuffLibrary constant.
-	/// </summary>
-	public bool isMaxLife
+	public BuffLibrary(JToken source)
 	{
-		get{ return 			id == BuffLibrary.ID_MAX_LIFE;}
+		items = source.ToObject<List<BuffLibItem>>();
+		Init();
 	}
-	
-	public bool isTimeAllLevel
-	{
-		get{ return 			id == BuffLibrary.ID_TIME_ALL_LEVEL;}
-	}
-	
-	public bool isMovesAllLevel
-	{
-		get{ return 			id == BuffLibrary.ID_MOVES_ALL_LEVEL;}
-	}
-	
-	public bool isInfinityLifeDay
-	{
-		get{ return 			id == BuffLibrary.ID_INFINITY_LIFE_DAY;}
-	}
-	
-	public bool isInfinityLife3Day
-	{
-		get{ return 			id == BuffLibrary.ID_INFINITY_LIFE_3DAY;}
-	}
-	
-	public bool isInfinityLifeWeekly
-	{
-		get{ return 			id == BuffLibrary.ID_INFINITY_LIFE_WEEKLY;}
-	}
-}
 
-/// <summary>
-/// Holds extra time, moves and life limit granted by a buff.
-/// </summary>
-[System.Serializable]
-public class Bonus
-{
-	[SerializeField]
-	public int					bonusTime			= 0;
-	
-	[SerializeField]
-	public int					bonusMoves			= 0;	
-	
-	[SerializeField]
-	public int					maxLiving			= 0;
+	public override void Init()
+	{
+		Init(items);
+	}
+
+	public BuffLibItem GetItem(int id)
+	{
+		return GetBaseItem(id) as BuffLibItem;
+	}
 }

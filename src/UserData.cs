@@ -140,7 +140,7 @@ public class UserData
 		// The currency bonus goes onto the current money before Clean runs. Clean resets only
 		// level statistics and the virality count, so money is kept.
 		if (source ["add_currency"] != null) {
-			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (2);
+			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (CurrencyType.MONEY);
 			// int.Parse throws if the value is not a plain integer string.
 			int addCount = int.Parse (source ["add_currency"].ToString ());
 			instance.money.AddCount (currency.name, addCount);
@@ -162,7 +162,7 @@ public class UserData
 		// On the local platform justRegister stays true after the start bonus. On any other
 		// platform it is cleared once the login bonus is paid.
 		if (justRegister) {
-			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (2);
+			CurrencyLibItem currency = CurrencyLibrary.instance.GetItem (CurrencyType.MONEY);
 
 			if(SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform) == "local"){
 				instance.money.AddCount(currency.name, MONEY_FOR_1_START);
@@ -477,8 +477,8 @@ public class UserData
 
 	protected void ParseLife (JObject data)
 	{
-		JToken _data = data ["life"];		
-		instance.life.LoadFromSave (_data);
+		JToken lifeData = data ["life"];		
+		instance.life.LoadFromSave (lifeData);
 	}
 
 	protected void ParseMoney (JObject data)
@@ -804,9 +804,9 @@ public class UserData
 
         JObject moneyResult = JObject.Parse(moneyData.ToString());
 
-        foreach (var temp in moneyResult)
+        foreach (var currency in moneyResult)
         {
-            int moneyCount = System.Convert.ToInt32(temp.Value);
+            int moneyCount = System.Convert.ToInt32(currency.Value);
 
             return moneyCount;
         }
@@ -841,11 +841,11 @@ public class UserData
         JObject levelStatisticsResult = JObject.Parse(levelStatisticsData.ToString());
 
 		JArray result = new JArray ();
-        foreach (var temp in levelStatisticsResult)
+        foreach (var levelData in levelStatisticsResult)
         {
            JArray levelResult = new JArray();
-            levelResult.Add(temp.Value["level"]);
-            levelResult.Add(temp.Value["bestScore"]);
+            levelResult.Add(levelData.Value["level"]);
+            levelResult.Add(levelData.Value["bestScore"]);
 
             result.Add(levelResult);
         }
@@ -923,9 +923,7 @@ public class UserData
 	
 	public bool HasViralityFriends ()
 	{
-		bool flag = instance.viralityFriends.Count > 0;
-		
-		return flag;
+		return instance.viralityFriends.Count > 0;
 	}
 	
 	/// <summary>
@@ -938,17 +936,17 @@ public class UserData
         {
 
 
-            string temp = viralityFriends[0];
+            string friendID = viralityFriends[0];
             viralityFriends.RemoveAt(0);
 
-            if(notAppInvites.IndexOf(temp) >= 0)
+            if(notAppInvites.IndexOf(friendID) >= 0)
             {
 
                 return GetViralityFriend();
             }
-            notAppInvites.Add(temp);
+            notAppInvites.Add(friendID);
 
-            return temp;
+            return friendID;
         }
         else
         {
