@@ -55,38 +55,38 @@ public class TutorialHider
 
 	private void HiderResize(Rect rect)
 	{
-		tk2dSprite component = hider.transform.FindChild("LeftTexture").GetComponent<tk2dSprite>();
+		tk2dSprite leftStrip = hider.transform.FindChild("LeftTexture").GetComponent<tk2dSprite>();
 		// Rect y grows downward while local y grows upward, hence the negated y; z of -50 keeps
 		// the pieces in front of the cells.
-		component.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMin, -50f);
-		tk2dSprite component2 = hider.transform.FindChild("RightTexture").GetComponent<tk2dSprite>();
-		component2.transform.localPosition = new Vector3(rect.xMax, 0f - rect.yMin, -50f);
-		tk2dSprite component3 = hider.transform.FindChild("TopTexture").GetComponent<tk2dSprite>();
-		component3.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMin, -50f);
-		tk2dSprite component4 = hider.transform.FindChild("BottomTexture").GetComponent<tk2dSprite>();
-		component4.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMax, -50f);
-		tk2dSprite component5 = hider.transform.FindChild("TopLeftTexture").GetComponent<tk2dSprite>();
-		component5.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMin, -50f);
-		tk2dSprite component6 = hider.transform.FindChild("TopRightTexture").GetComponent<tk2dSprite>();
-		component6.transform.localPosition = new Vector3(rect.xMax, 0f - rect.yMin, -50f);
-		tk2dSprite component7 = hider.transform.FindChild("BottomLeftTexture").GetComponent<tk2dSprite>();
-		component7.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMax, -50f);
-		tk2dSprite component8 = hider.transform.FindChild("BottomRightTexture").GetComponent<tk2dSprite>();
-		component8.transform.localPosition = new Vector3(rect.xMax, 0f - rect.yMax, -50f);
+		leftStrip.transform.localPosition = new Vector3(rect.xMin, -rect.yMin, -50f);
+		tk2dSprite rightStrip = hider.transform.FindChild("RightTexture").GetComponent<tk2dSprite>();
+		rightStrip.transform.localPosition = new Vector3(rect.xMax, -rect.yMin, -50f);
+		tk2dSprite topStrip = hider.transform.FindChild("TopTexture").GetComponent<tk2dSprite>();
+		topStrip.transform.localPosition = new Vector3(rect.xMin, -rect.yMin, -50f);
+		tk2dSprite bottomStrip = hider.transform.FindChild("BottomTexture").GetComponent<tk2dSprite>();
+		bottomStrip.transform.localPosition = new Vector3(rect.xMin, -rect.yMax, -50f);
+		tk2dSprite topLeftCorner = hider.transform.FindChild("TopLeftTexture").GetComponent<tk2dSprite>();
+		topLeftCorner.transform.localPosition = new Vector3(rect.xMin, -rect.yMin, -50f);
+		tk2dSprite topRightCorner = hider.transform.FindChild("TopRightTexture").GetComponent<tk2dSprite>();
+		topRightCorner.transform.localPosition = new Vector3(rect.xMax, -rect.yMin, -50f);
+		tk2dSprite bottomLeftCorner = hider.transform.FindChild("BottomLeftTexture").GetComponent<tk2dSprite>();
+		bottomLeftCorner.transform.localPosition = new Vector3(rect.xMin, -rect.yMax, -50f);
+		tk2dSprite bottomRightCorner = hider.transform.FindChild("BottomRightTexture").GetComponent<tk2dSprite>();
+		bottomRightCorner.transform.localPosition = new Vector3(rect.xMax, -rect.yMax, -50f);
 		// Side strips are stretched to cover the opening height: the distance between corner
 		// pieces divided by the sprite height, e.g. 160 / 16 = 10. Abs keeps the scale positive
 		// whatever the order.
-		float num = (component.transform.localPosition.y - component7.transform.localPosition.y) / component.CurrentSprite.GetBounds().size.y;
+		float stretch = (leftStrip.transform.localPosition.y - bottomLeftCorner.transform.localPosition.y) / leftStrip.CurrentSprite.GetBounds().size.y;
 		// The fixed 100 on the other axis makes each strip reach far past the screen edge.
-		component.scale = new Vector3(100f, Math.Abs(num));
-		num = (component2.transform.localPosition.y - component8.transform.localPosition.y) / component2.CurrentSprite.GetBounds().size.y;
-		component2.scale = new Vector3(100f, Math.Abs(num));
+		leftStrip.scale = new Vector3(100f, Math.Abs(stretch));
+		stretch = (rightStrip.transform.localPosition.y - bottomRightCorner.transform.localPosition.y) / rightStrip.CurrentSprite.GetBounds().size.y;
+		rightStrip.scale = new Vector3(100f, Math.Abs(stretch));
 		// Top and bottom strips use the same rule on the width, between the left and right
 		// corners.
-		num = (component3.transform.localPosition.x - component6.transform.localPosition.x) / component3.CurrentSprite.GetBounds().size.x;
-		component3.scale = new Vector3(Math.Abs(num), 100f);
-		num = (component4.transform.localPosition.x - component8.transform.localPosition.x) / component4.CurrentSprite.GetBounds().size.x;
-		component4.scale = new Vector3(Math.Abs(num), 100f);
+		stretch = (topStrip.transform.localPosition.x - topRightCorner.transform.localPosition.x) / topStrip.CurrentSprite.GetBounds().size.x;
+		topStrip.scale = new Vector3(Math.Abs(stretch), 100f);
+		stretch = (bottomStrip.transform.localPosition.x - bottomRightCorner.transform.localPosition.x) / bottomStrip.CurrentSprite.GetBounds().size.x;
+		bottomStrip.scale = new Vector3(Math.Abs(stretch), 100f);
 	}
 
 	public void Hide()
