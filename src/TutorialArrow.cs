@@ -48,7 +48,7 @@ public class TutorialArrow
 		arrow = PrefabHelper.InstantiatePrefab("Tutorial/TutorialArrow2", playPanel.gameObject, true);
 		// Rect y grows downward while local y grows upward, hence the negation; z of -50 draws the
 		// arrow in front of the board.
-		arrow.transform.localPosition = new Vector3(rect.xMin, 0f - rect.yMin, -50f);
+		arrow.transform.localPosition = new Vector3(rect.xMin, -rect.yMin, -50f);
 		arrow.transform.Rotate(new Vector3(0f, 0f, rotation));
 	}
 
@@ -58,7 +58,7 @@ public class TutorialArrow
 		{
 			if (!useVector)
 			{
-				arrow.transform.localPosition = new Vector3(lastRect.xMin, 0f - lastRect.yMin, -50f);
+				arrow.transform.localPosition = new Vector3(lastRect.xMin, -lastRect.yMin, -50f);
 			}
 			else
 			{
