@@ -72,12 +72,12 @@ public class TutorialController
 			return false;
 		}
 		// Starts the scenario as a side effect and returns true only when it was not passed yet.
-		bool flag = !TestScenatioPassed(levelID);
-		if (flag)
+		bool needTutorial = !TestScenatioPassed(levelID);
+		if (needTutorial)
 		{
 			ShowScenario(levelID);
 		}
-		return flag;
+		return needTutorial;
 	}
 
 	public bool TestScenatioPassed(int levelID)
@@ -380,7 +380,7 @@ public class TutorialController
 	{
 		// Opening is centred on the cell: with a width of 80, column 2 starts at 2*80 - 40 = 120.
 		// Width and height then grow by the column and row counts.
-		Rect rect = new Rect((float)(baseCol * PlayPanel.CELL_WIDTH) - (float)PlayPanel.CELL_WIDTH * 0.5f, (float)(baseRow * PlayPanel.CELL_HEIGHT) - (float)PlayPanel.CELL_HEIGHT * 0.5f, PlayPanel.CELL_WIDTH, PlayPanel.CELL_HEIGHT);
+		Rect rect = new Rect(baseCol * PlayPanel.CELL_WIDTH - PlayPanel.CELL_WIDTH * 0.5f, baseRow * PlayPanel.CELL_HEIGHT - PlayPanel.CELL_HEIGHT * 0.5f, PlayPanel.CELL_WIDTH, PlayPanel.CELL_HEIGHT);
 		rect.width *= colCount;
 		rect.height *= rowCount;
 		TutorialHider.instance.Show(rect);
