@@ -116,10 +116,10 @@ public class PresentsUI : ScrollableUI
 	{
 		// The counter is never reset, so every call after the second hides the splash again.
 		canHideSplash++;
-		if (canHideSplash >= 2)
+		if (canHideSplash >= NEED_HIDE_SPLASH)
 		{
 			GlobalSceneManager.instance.HideSplash();
-			scrollViewAnimator.AnimateToCurrentPosition(new Vector2(0f, (float)(-Screen.height) * Ratio), 0f, 0.25f);
+			scrollViewAnimator.AnimateToCurrentPosition(new Vector2(0f, -Screen.height * Ratio), 0f, 0.25f);
 		}
 	}
 
@@ -251,10 +251,10 @@ public class PresentsUI : ScrollableUI
 		// Counts every item, including expired ones, unlike OnViralityGet which counts only live
 		// ones.
 		UserData.instance.viralityCount = jArray.Count;
-		foreach (JToken item3 in jArray)
+		foreach (JToken item in jArray)
 		{
 			PresentsItemController goItem = NGUITools.AddChild(itemsGrid.gameObject, itemGridPrototype).GetComponent<PresentsItemController>();
-			StartCoroutine(LoadAllDataFromJTokenToItem(item3, goItem));
+			StartCoroutine(LoadAllDataFromJTokenToItem(item, goItem));
 		}
 		CheckIsGridNull();
 		StartCoroutine(OnLoaded());
@@ -273,7 +273,7 @@ public class PresentsUI : ScrollableUI
 		ViralityLibItem libItem = ViralityLibrary.instance.GetItem(viralityID);
 		// Sender id "0" is the game itself: fixed avatar, large icon variant and a localized
 		// system text.
-		if (userID == "0")
+		if (userID == SYSTEM_USER)
 		{
 			goItem.SetSystemAvatar(avatarSystemUser);
 			goItem.SetupButtonForSystem(libItem.drops.GetIcon().Replace("75x75", "256x256"), "0");
@@ -285,7 +285,7 @@ public class PresentsUI : ScrollableUI
 			goItem.SetupButtonForSystem(libItem.drops.GetIcon(), string.Empty);
 			goItem.SetDescription(actionStatus, string.Empty);
 			BaseFriendData friend = FriendsManager.GetBySocialID(userID);
-			if (userID != "0" && friend != null)
+			if (userID != SYSTEM_USER && friend != null)
 			{
 				goItem.SetFriendNameLabel(friend.firstName, friend.lastName);
 				if (!string.IsNullOrEmpty(friend.avatarUrl))
@@ -344,8 +344,8 @@ public class PresentsUI : ScrollableUI
 
 	private static void OnViralityGet(Request.ResponseStatus status, string response)
 	{
-		// Anything but the first enum value, presumably success, is ignored.
-		if (status != 0)
+		// Anything but SUCCESS is ignored.
+		if (status != Request.ResponseStatus.SUCCESS)
 		{
 			return;
 		}
@@ -355,21 +355,21 @@ public class PresentsUI : ScrollableUI
 			return;
 		}
 		JArray jArray = (JArray)jToken["response"]["data"];
-		int num = 0;
-		foreach (JToken item2 in jArray)
+		int liveCount = 0;
+		foreach (JToken item in jArray)
 		{
-			JObject jObject = (JObject)item2;
+			JObject jObject = (JObject)item;
 			// Example: creation 1000 with a lifetime of 600 expires at 1595; counted only while
 			// that is still in the future.
-			int num2 = (int)jObject.GetValue("creation") - 5;
-			int num3 = num2 + Controls.instance.viralityLifetime;
-			int num4 = num3 - PFExtension.GetTimestamp();
-			if (num4 > 0)
+			int creation = (int)jObject.GetValue("creation") - 5;
+			int expireTime = creation + Controls.instance.viralityLifetime;
+			int secondsLeft = expireTime - PFExtension.GetTimestamp();
+			if (secondsLeft > 0)
 			{
-				num++;
+				liveCount++;
 			}
 		}
-		UserData.instance.viralityCount = num;
+		UserData.instance.viralityCount = liveCount;
 	}
 
 	public int GetLeftedItemGridCount()
