@@ -41,25 +41,25 @@ public class PresentsItemController : MonoBehaviour
 		viewPortrait = uiPortrait.GetComponent<PresentsItemView>();
 		// Must run after both views are fetched, since the handlers toggle the two layout objects.
 		FirstCheckOrientation();
-		OrientationController componentInParent = gameObject.GetComponentInParent<OrientationController>();
-		componentInParent.ToLandscapeEvent += OnChangeOrientationToLandscape;
-		componentInParent.ToPortraitEvent += OnChangeOrientationToPortrait;
+		OrientationController orientationController = gameObject.GetComponentInParent<OrientationController>();
+		orientationController.ToLandscapeEvent += OnChangeOrientationToLandscape;
+		orientationController.ToPortraitEvent += OnChangeOrientationToPortrait;
 	}
 
 	private void Update()
 	{
 		// Seconds left until expiry; goes negative once the gift has lapsed.
-		int num = expireTime - PFExtension.GetTimestamp();
+		int secondsLeft = expireTime - PFExtension.GetTimestamp();
 		// Expiry is flagged once; on later frames the else branch runs again and shows the
 		// negative remainder.
-		if (num < 0 && !timeExpired)
+		if (secondsLeft < 0 && !timeExpired)
 		{
 			timeExpired = true;
 		}
 		else
 		{
-			viewLandscape.SetLeftedGiftTime(PFExtension.SecondsToTime(num, true, true, true));
-			viewPortrait.SetLeftedGiftTime(PFExtension.SecondsToTime(num, true, true, true));
+			viewLandscape.SetLeftedGiftTime(PFExtension.SecondsToTime(secondsLeft, true, true, true));
+			viewPortrait.SetLeftedGiftTime(PFExtension.SecondsToTime(secondsLeft, true, true, true));
 		}
 	}
 
@@ -69,8 +69,7 @@ public class PresentsItemController : MonoBehaviour
 	/// </summary>
 	public void SetTimeToExpire(int creationTime, int serverTime, int viralityPeriod)
 	{
-		int num = creationTime + Controls.instance.viralityLifetime;
-		expireTime = num;
+		expireTime = creationTime + Controls.instance.viralityLifetime;
 	}
 
 	public void SetAvatar(string avatarUrl)
@@ -100,7 +99,7 @@ public class PresentsItemController : MonoBehaviour
 	public void SetupButtonForSystem(string iconName, string giftType)
 	{
 		// Gift type "0" means a boost with a named icon; any other value shows the life icon.
-		if (giftType == "0")
+		if (giftType == BOOST_TYPE_GIFT)
 		{
 			viewLandscape.SetIconForBoost(iconName);
 			viewPortrait.SetIconForBoost(iconName);
@@ -117,22 +116,22 @@ public class PresentsItemController : MonoBehaviour
 	/// </summary>
 	public void SetDescription(string actionType, string giftType)
 	{
-		if (actionType == ACTION_GIVE && giftType == "0")
+		if (actionType == ACTION_GIVE && giftType == BOOST_TYPE_GIFT)
 		{
 			viewLandscape.SetLabelForGiveGift();
 			viewPortrait.SetLabelForGiveGift();
 		}
-		else if (actionType == ACTION_GIVE && giftType != "0")
+		else if (actionType == ACTION_GIVE && giftType != BOOST_TYPE_GIFT)
 		{
 			viewLandscape.SetLabelForGiveLife();
 			viewPortrait.SetLabelForGiveLife();
 		}
-		else if (actionType == ACTION_ASK && giftType == "0")
+		else if (actionType == ACTION_ASK && giftType == BOOST_TYPE_GIFT)
 		{
 			viewLandscape.SetLabelForAskGift();
 			viewPortrait.SetLabelForAskGift();
 		}
-		else if (actionType == ACTION_ASK && giftType != "0")
+		else if (actionType == ACTION_ASK && giftType != BOOST_TYPE_GIFT)
 		{
 			viewLandscape.SetLabelForAskLife();
 			viewPortrait.SetLabelForAskLife();
@@ -180,11 +179,11 @@ public class PresentsItemController : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		OrientationController componentInParent = gameObject.GetComponentInParent<OrientationController>();
-		if (componentInParent != null)
+		OrientationController orientationController = gameObject.GetComponentInParent<OrientationController>();
+		if (orientationController != null)
 		{
-			componentInParent.ToLandscapeEvent -= OnChangeOrientationToLandscape;
-			componentInParent.ToPortraitEvent -= OnChangeOrientationToPortrait;
+			orientationController.ToLandscapeEvent -= OnChangeOrientationToLandscape;
+			orientationController.ToPortraitEvent -= OnChangeOrientationToPortrait;
 		}
 	}
 }
