@@ -54,19 +54,19 @@ public class DailyBonusWindowController : PanelWindowController
 				if (result != null && result.Error == null && !(result.Text == string.Empty))
 				{
 					JToken jToken = JToken.Parse(result.Text);
-					List<string> list = new List<string>();
-					List<string> list2 = new List<string>();
+					List<string> friendIds = new List<string>();
+					List<string> avatarUrls = new List<string>();
 					foreach (JToken item in jToken["data"])
 					{
-						list.Add(item["id"].ToString());
-						list2.Add(item["picture"]["data"]["url"].ToString());
+						friendIds.Add(item["id"].ToString());
+						avatarUrls.Add(item["picture"]["data"]["url"].ToString());
 					}
-					if (list2.Count != 0)
+					if (avatarUrls.Count != 0)
 					{
-						int index = UnityEngine.Random.Range(0, list2.Count);
+						int index = UnityEngine.Random.Range(0, avatarUrls.Count);
 						TurnOnFriendPanel();
-						TurnOnFriendAvatar(list2[index]);
-						friendId = list[index];
+						TurnOnFriendAvatar(avatarUrls[index]);
+						friendId = friendIds[index];
 					}
 				}
 			});
@@ -153,7 +153,7 @@ public class DailyBonusWindowController : PanelWindowController
 		if (result != null && result.Error == null && !string.IsNullOrEmpty(result.Text) && JToken.Parse(result.Text)["request"] != null)
 		{
 			LogTable.AddTransactionPlatformAction(ViralityLibrary.instance.GetByType(4).id, false, UserData.instance.socialID, friendId, "send");
-			UserData.instance.money.AddCount(CurrencyLibrary.instance.GetItem(2).name, Controls.instance.daily_bonus_invite_reward);
+			UserData.instance.money.AddCount(CurrencyLibrary.instance.GetItem(CurrencyType.MONEY).name, Controls.instance.daily_bonus_invite_reward);
 			LogTable.AddTransactionGifts(LogTable.TransactionType.VIRALITY, 0, Controls.instance.daily_bonus_invite_reward);
 		}
 		WindowsManager.instance.HideLoading();
