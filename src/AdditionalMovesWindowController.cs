@@ -143,7 +143,7 @@ public class AdditionalMovesWindowController : WindowController
 	}
 
 	private void RefreshMoneyCountLabel(){
-		CurrencyLibItem currency = CurrencyLibrary.instance.GetItem(2); 
+		CurrencyLibItem currency = CurrencyLibrary.instance.GetItem(CurrencyType.MONEY); 
 		string count = UserData.instance.money.GetCount(currency).ToString();
 		currentView.SetMoneyCountLabelText(count);
 		

@@ -117,8 +117,8 @@ public class NoLivesWindowController : OrientableWindowController {
 	}
 	
 	private void RefreshMoneyCountLabel() {
-		// The balance label shows the currency with library id 2.
-		CurrencyLibItem currencyLib = CurrencyLibrary.instance.GetItem(2);
+		// The balance label shows the money currency.
+		CurrencyLibItem currencyLib = CurrencyLibrary.instance.GetItem(CurrencyType.MONEY);
 		string moneyText = UserData.instance.money.GetCount(currencyLib).ToString();
 		viewLandscape.SetMoneyCountLabelText(moneyText);
 		viewPortrait.SetMoneyCountLabelText(moneyText);
