@@ -58,12 +58,12 @@ public class ReturnFriendWindowController : WindowController
                               {
                                   if (string.IsNullOrEmpty(result.Text))
                                       return;
-                                  var arr = JToken.Parse(result.Text);
-                                  if (arr["request"] != null)
+                                  var reply = JToken.Parse(result.Text);
+                                  if (reply["request"] != null)
                                   {
                                       var rewardAmount = Controls.instance.window_return_friend_reward_count;
 
-                                      var rewardCurrency = CurrencyLibrary.instance.GetItem(2);
+                                      var rewardCurrency = CurrencyLibrary.instance.GetItem(CurrencyType.MONEY);
                                       UserData.instance.money.AddCount(rewardCurrency.name, rewardAmount);                                  
 
                                       UserData.instance.secondaryPanel_lastRequest = PFExtensions.PFExtension.TimestampToDateTime(UserData.instance.serverTimestamp);
@@ -81,10 +81,10 @@ public class ReturnFriendWindowController : WindowController
 
     private void LoadFriend()
     {
-        TALTETRA.RequestVirality.GetFilter(TALTETRA.FilterType.RETANTION, 1, (status, friendsId) =>
+        TALTETRA.RequestVirality.GetFilter(TALTETRA.FilterType.RETANTION, 1, (status, reply) =>
                                                                             {
-                                                                                var temp = JToken.Parse(friendsId);
-                                                                                var response = temp["response"];
+                                                                                var json = JToken.Parse(reply);
+                                                                                var response = json["response"];
                                                                                 var data = (JArray)response["data"];
                                                                                 
                                                                                 if (status == TALTETRA.Request.ResponseStatus.SUCCESS && data != null && data.Count > 0)
@@ -92,15 +92,15 @@ public class ReturnFriendWindowController : WindowController
                                                                                     friendId = data[0].ToString();
                                                                                     FB.API("/" + friendId + "?fields=id,name,picture", Facebook.HttpMethod.GET, result =>
                                                                                     {
-                                                                                        var data2 = JToken.Parse(result.Text);
-                                                                                        if (data2["name"] != null)
+                                                                                        var friend = JToken.Parse(result.Text);
+                                                                                        if (friend["name"] != null)
                                                                                         {
-                                                                                            Debug.Log(data2["name"]);
-                                                                                            Debug.Log(data2["picture"]["data"]["url"]);
+                                                                                            Debug.Log(friend["name"]);
+                                                                                            Debug.Log(friend["picture"]["data"]["url"]);
                                                                                             var answer = LocaleManager.instance.GetItem("window-return-friend-text");
-                                                                                            answer = answer.Replace("{name}", data2["name"].ToString());
+                                                                                            answer = answer.Replace("{name}", friend["name"].ToString());
                                                                                             text.text = answer;
-                                                                                            friendAvatar.url = data2["picture"]["data"]["url"].ToString();
+                                                                                            friendAvatar.url = friend["picture"]["data"]["url"].ToString();
                                                                                             friendAvatar.enabled = true;
                                                                                             myAvatar.url = UserData.instance.avatar;
                                                                                             myAvatar.enabled = true;
