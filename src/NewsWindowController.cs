@@ -34,11 +34,11 @@ public class NewsWindowController : WindowController
 		buttonTitle.text = data.buttonTitle;
 		description.text = data.description;
         
-		((Component)picture).gameObject.SetActive(false);
+		picture.gameObject.SetActive(false);
 
         picture.url = data.pictureURL;
         
-        ((Component)picture).gameObject.SetActive(true);
+        picture.gameObject.SetActive(true);
 
 		UIEventListener.Get(closeBtn).onClick += OnCloseClick;
 		UIEventListener.Get(doBtn).onClick += OnDoClick;
