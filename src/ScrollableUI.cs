@@ -118,6 +118,6 @@ public abstract class ScrollableUI : BaseUI
 		{
 			f.PlayReverse();
 		});
-		scrollViewAnimator.AnimateFromCurrentPosition(new Vector2(0f, (float)(-Screen.height) * Ratio));
+		scrollViewAnimator.AnimateFromCurrentPosition(new Vector2(0f, -Screen.height * Ratio));
 	}
 }
