@@ -102,10 +102,9 @@ public class RateAppController : WindowController
             stars[star].transform.FindChild("empty_star").FindChild("gold_star").gameObject.SetActive(true);
             stars[star].transform.FindChild("empty_star").FindChild("gold_star").GetComponent<TweenScale>().enabled = true;
             star++;
-            var controller = this;
             // Copies the incremented index so the delayed call gets the next star.
             var stardLocal = star;
-            this.Invoke(0.2f, () => controller.AnimStar(stardLocal));
+            this.Invoke(0.2f, () => AnimStar(stardLocal));
         }
     }
 }
