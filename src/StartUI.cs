@@ -47,9 +47,9 @@ public class StartUI : BaseUI
 		// once the progress tween finishes.
 		loadUI.SetActive(GlobalSceneManager.instance.isLoad);
 		startUI.SetActive(!GlobalSceneManager.instance.isLoad);
-		UIEventListener.Get(playBtn).onClick += new UIEventListener.VoidDelegate(OnPlayClick);
-		UIEventListener.Get(socialBtn).onClick += new UIEventListener.VoidDelegate(OnSocialClick);
-		UIEventListener.Get(settingsBtn).onClick += new UIEventListener.VoidDelegate(OnSettingsClick);
+		UIEventListener.Get(playBtn).onClick += OnPlayClick;
+		UIEventListener.Get(socialBtn).onClick += OnSocialClick;
+		UIEventListener.Get(settingsBtn).onClick += OnSettingsClick;
 		// The setting is stored as a string, so only the exact text "true" counts as synchronized;
 		// any other value, including a missing one, takes the login branch.
 		if (SettingsManager.GetSettingValue(SettingsManager.SETTINGS.isSynchronized) == "true")
@@ -102,8 +102,8 @@ public class StartUI : BaseUI
 		// theme.
 		if (!AudioManager.instance.HasMusic("map"))
 		{
-			GameObject gameObject = AudioManager.instance.PlayLooped("map_theme_1_1", true, AudioManager.instance.gameObject);
-			AudioManager.instance.AddMusic("map", gameObject);
+			GameObject music = AudioManager.instance.PlayLooped("map_theme_1_1", true, AudioManager.instance.gameObject);
+			AudioManager.instance.AddMusic("map", music);
 		}
 		GlobalSceneManager.instance.HideSplash();
 		// Forces the orientation handlers to run once at startup so the background aspect mode
@@ -189,10 +189,10 @@ public class StartUI : BaseUI
 		}
 		if (InternetHelper.Available())
 		{
-			ZoneLibItem byLevel = ZoneLibrary.instance.GetByLevel(UserData.instance.CurrentUnlockedLevel.id);
+			ZoneLibItem currentZone = ZoneLibrary.instance.GetByLevel(UserData.instance.CurrentUnlockedLevel.id);
 			// Walks back through previous zones until GetPrevZone returns null; the loop body does
 			// nothing with them.
-			for (ZoneLibItem prevZone = ZoneLibrary.instance.GetPrevZone(byLevel); prevZone != null; prevZone = ZoneLibrary.instance.GetPrevZone(prevZone))
+			for (ZoneLibItem prevZone = ZoneLibrary.instance.GetPrevZone(currentZone); prevZone != null; prevZone = ZoneLibrary.instance.GetPrevZone(prevZone))
 			{
 			}
 		}
