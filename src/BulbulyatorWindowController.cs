@@ -269,19 +269,19 @@ public class BulbulyatorWindowController : PanelWindowController
             return;
         }
         JToken jToken = JToken.Parse(result.Text);
-        List<string> list = new List<string>();
+        List<string> friendIds = new List<string>();
         Debug.Log(jToken);
         foreach (JToken item in jToken["data"])
         {
-            list.Add(item["id"].ToString());
+            friendIds.Add(item["id"].ToString());
         }
-        if (list.Count == 0)
+        if (friendIds.Count == 0)
         {
             return;
         }
         // Exactly one random friend is invited; pids always holds one id.
-        int index = Random.Range(0, list.Count);
-        pids[0] = list[index];
+        int index = Random.Range(0, friendIds.Count);
+        pids[0] = friendIds[index];
         if (!PlatformFacebook.isInit)
         {
             FB.Init(delegate
@@ -316,15 +316,15 @@ public class BulbulyatorWindowController : PanelWindowController
         UserData.instance.Save();
         if (GlobalSceneManager.instance.IsMapScene())
         {
-            MapUI component = uiRootGameObject.GetComponent<MapUI>();
-            if (component != null)
+            MapUI mapUI = uiRootGameObject.GetComponent<MapUI>();
+            if (mapUI != null)
             {
-                component.CheckBulbylator();
+                mapUI.CheckBulbylator();
             }
         }
-        string settingValue = SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform);
-        string settingValue2 = SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id);
-        RequestSync.Default(settingValue, settingValue2, null, true);
+        string platform = SettingsManager.GetSettingValue(SettingsManager.SETTINGS.platform);
+        string id = SettingsManager.GetSettingValue(SettingsManager.SETTINGS.id);
+        RequestSync.Default(platform, id, null, true);
         Close();
         WindowsManager.instance.ShowInfo(LocaleManager.instance.GetItem("reward-alert-title"), LocaleManager.instance.GetItem("get-free-bows", "{count}", GetRewardCount(libItem.drops)));
     }
@@ -354,10 +354,10 @@ public class BulbulyatorWindowController : PanelWindowController
     {
         if (GlobalSceneManager.instance.IsMapScene())
         {
-            MapUI component = uiRootGameObject.GetComponent<MapUI>();
-            if (component != null)
+            MapUI mapUI = uiRootGameObject.GetComponent<MapUI>();
+            if (mapUI != null)
             {
-                component.UpdateBulbulyatorCounter();
+                mapUI.UpdateBulbulyatorCounter();
             }
         }
         // callback is never assigned here, so this runs only if set from elsewhere.
