@@ -106,11 +106,11 @@ public abstract class SocialFriendsBaseController : MonoBehaviour {
 		
 		foreach(var item in data)
 		{						
-			JObject obj = (JObject)item;
-			string id = (string)obj.GetValue("id");
+			JObject entry = (JObject)item;
+			string id = (string)entry.GetValue("id");
 			int points = 0;
 			// An unparsable score counts as 0.
-			int.TryParse((string)obj.GetValue("point"), out points);
+			int.TryParse((string)entry.GetValue("point"), out points);
 			
 			if(playerScore >= points && !hasSetYourself && !isMerged)
 			{	
