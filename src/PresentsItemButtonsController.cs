@@ -157,9 +157,9 @@ public class PresentsItemButtonsController : MonoBehaviour
 		{
 			GameObject[] acceptObjs = GameObject.FindGameObjectsWithTag("AcceptButtonsPR");
 			
-			foreach(GameObject obj in acceptObjs)
+			foreach(GameObject acceptObj in acceptObjs)
 			{
-				NguiHelper.setButtonEnabled(obj.GetComponent<UIButton>(), false);
+				NguiHelper.setButtonEnabled(acceptObj.GetComponent<UIButton>(), false);
 				presentsUI.TurnOffGetAllButton();
 			}
 			
