@@ -88,13 +88,13 @@ public class BuyBoostWindowController : OrientableWindowController {
 
 	private string GetBoostPreviewName(BoostLibItem data) {
 		switch (data.id) {
-		case 7:
+		case BoostLibrary.ID_GENERATE_COIN:
 				return "item_9";
-		case 8:
+		case BoostLibrary.ID_GENERATE_CLEW:
 				return "item_8";
-		case 9:
+		case BoostLibrary.ID_GENERATE_COLOR_BOMB:
 				return "item_3";
-		case 10:
+		case BoostLibrary.ID_PRESTART_ADD_TIME_BOOST:
 				return "item_6";
 		default:
 			return string.Empty;

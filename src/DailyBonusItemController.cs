@@ -56,19 +56,19 @@ public class DailyBonusItemController : MonoBehaviour
             // sprite name.
             switch (item.id)
             {
-                case 1:
+                case BoostLibrary.ID_WHIP:
                     return "item_04_256x256";
-                case 6:
+                case BoostLibrary.ID_IN_GAME_ADDITIONAL_TURNS:
                     return "item_07_256x256";
-                case 7:
+                case BoostLibrary.ID_GENERATE_COIN:
                     return "item_09_256x256";
-                case 8:
+                case BoostLibrary.ID_GENERATE_CLEW:
                     return "item_08_256x256";
-                case 9:
+                case BoostLibrary.ID_GENERATE_COLOR_BOMB:
                     return "item_03_256x256";
-                case 10:
+                case BoostLibrary.ID_PRESTART_ADD_TIME_BOOST:
                     return "item_06_256x256";
-                case 11:
+                case BoostLibrary.ID_FREEZE_TIME:
                     return "item_10_256x256";
             }
         }
