@@ -135,23 +135,23 @@ public class SelectLevelController : WindowController
             digit.name = digitText.Substring(0, 1);
             digit.mainTexture = digitTexture[System.Convert.ToInt32(digit.name)];
             digit.transform.localPosition = new Vector3(-3 - (digitText.Length - 1) * 6, 24, 0);
-            var obj = (GameObject)Object.Instantiate(pillowPrefab);
+            var pillow = (GameObject)Object.Instantiate(pillowPrefab);
 
-            UIEventListener.Get(obj).onPress += OnSelectLevel;
-            obj.transform.parent = this.transform.Find("Body");
-            obj.transform.localScale = this.transform.Find("Body").localScale;
+            UIEventListener.Get(pillow).onPress += OnSelectLevel;
+            pillow.transform.parent = this.transform.Find("Body");
+            pillow.transform.localScale = this.transform.Find("Body").localScale;
 
             for (int i = 0; i < digitText.Length - 1; i++)
             {
                 digit.name = digitText.Substring(i + 1, 1);
                 var tex = (UITexture)Object.Instantiate(digit);
                 tex.mainTexture = digitTexture[System.Convert.ToInt32(digit.name)];
-                tex.transform.parent = obj.transform;
+                tex.transform.parent = pillow.transform;
                 tex.transform.localPosition = digit.transform.localPosition + new Vector3((i + 1) * 15, 0, 0);
-                tex.transform.localScale = obj.transform.localScale;
+                tex.transform.localScale = pillow.transform.localScale;
             }
 
-            grid.AddChild(obj.transform);
+            grid.AddChild(pillow.transform);
         }
 
         pillowPrefab.gameObject.SetActive(false);
@@ -173,11 +173,11 @@ public class SelectLevelController : WindowController
     {
         if (isPressed)
         {
-            var l = levels.Find(lli => LevelLibrary.instance.GetItem(lli).dotID + "(Clone)" == btn.name);
+            var levelId = levels.Find(id => LevelLibrary.instance.GetItem(id).dotID + "(Clone)" == btn.name);
 
             if (UserData.instance.life.count > 0)
             {
-                WindowsManager.instance.ShowStartLevel(LevelLibrary.instance.GetItem(l));
+                WindowsManager.instance.ShowStartLevel(LevelLibrary.instance.GetItem(levelId));
             }
             else
             {
