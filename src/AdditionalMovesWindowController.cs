@@ -358,8 +358,8 @@ public class AdditionalMovesWindowController : WindowController
 		marketItemPrice = marketItem.price.count + Controls.instance.restrictionFailedBoostPriceDelta;
 		
 		// The buy label keeps its first letter and lowercases the rest.
-		string boost = LocaleManager.instance.GetItem("window-additional-moves-buy").Substring(0, 1) + LocaleManager.instance.GetItem("window-additional-moves-buy").Substring(1).ToLower() + " " + LocaleManager.instance.GetItem(marketItem.title);
-		currentView.SetBuyLabelText(boost);
+		string buyText = LocaleManager.instance.GetItem("window-additional-moves-buy").Substring(0, 1) + LocaleManager.instance.GetItem("window-additional-moves-buy").Substring(1).ToLower() + " " + LocaleManager.instance.GetItem(marketItem.title);
+		currentView.SetBuyLabelText(buyText);
 		string description = LocaleManager.instance.GetItem("window-additional-moves-description");
 		if(marketItem.id == 16) {
 			description = LocaleManager.instance.GetItem("window-additional-moves-description-time");
