@@ -158,10 +158,10 @@ public class ChampionsPanelController : MonoBehaviour, IAnimatedSocialPanel
 		if (waitSendUserID != null)
 		{
 			ViralityLibItem vir = ViralityLibrary.instance.GetByType(14);
-			foreach (string fusr in waitSendUserID)
+			foreach (string friendID in waitSendUserID)
 			{
-				LogTable.AddTransactionPlatformAction(vir.id, true, UserData.instance.socialID, fusr, "send");
-				TALTETRA.RequestVirality.GiveLife(fusr, null);
+				LogTable.AddTransactionPlatformAction(vir.id, true, UserData.instance.socialID, friendID, "send");
+				TALTETRA.RequestVirality.GiveLife(friendID, null);
 			}
 			FB.AppRequest(vir.wallMessage, Facebook.OGActionType.Send, "YOUR_FACEBOOK_APP_ID", waitSendUserID.ToArray(), string.Empty, string.Empty, null);
 		}

@@ -316,13 +316,13 @@ public class PresentsUI : ScrollableUI
 		}
 		if (acceptIds.Count != 0)
 		{
-			string strVIDs = string.Join(",", acceptIds.ToArray());
-			RequestVirality.Accept(strVIDs, null);
+			string acceptVIDs = string.Join(",", acceptIds.ToArray());
+			RequestVirality.Accept(acceptVIDs, null);
 		}
 		if (cancelIds.Count != 0)
 		{
-			string strVIDs2 = string.Join(",", cancelIds.ToArray());
-			RequestVirality.Cancel(strVIDs2, null);
+			string cancelVIDs = string.Join(",", cancelIds.ToArray());
+			RequestVirality.Cancel(cancelVIDs, null);
 		}
 	}
 
