@@ -285,7 +285,7 @@ public class AdditionalMovesWindowController : WindowController
 		WindowsManager.instance.ShowLoading();
 
 		FB.AppRequest(
-			message = message,
+			message: message,
 			to: new[] { viralityFriendId },
 			filters: null,
 			excludeIds: null,
